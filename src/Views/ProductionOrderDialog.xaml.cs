@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace BELTATRO.Module.Production.Views
+{
+    public partial class ProductionOrderDialog : UserControl
+    {
+        /// <summary>
+        /// InitializeComponent must run first, since it creates every element named in the XAML.
+        /// </summary>
+        public ProductionOrderDialog()
+        {
+            InitializeComponent();
+        }
+    }
+}
