@@ -1,0 +1,6 @@
+namespace BELTATRO.Core.Distribution.Interfaces
+{
+    public interface IInventoryService
+    {
+    }
+}

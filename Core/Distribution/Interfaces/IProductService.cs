@@ -1,0 +1,10 @@
+using System.Collections.ObjectModel;
+using BELTATRO.Core.Distribution.Models;
+
+namespace BELTATRO.Core.Distribution.Interfaces
+{
+    public interface IProductService
+    {
+        ObservableCollection<Product> GetEntitesBySearchText(uint pageNumber, uint pageRowCount, string searchText, string productType2Code, ref uint numberOfTotalRows, ref uint numberOfFilteredRows);
+    }
+}

@@ -1,0 +1,11 @@
+using BELTATRO.Core.Classes;
+
+namespace BELTATRO.Core.Distribution.Models
+{
+    public class WoodPattern : ModelBase
+    {
+        public int WoodPatternID { get; set; }
+        public string WoodPatternCode { get; set; }
+        public string WoodPatternDescription { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections.ObjectModel;
+using BELTATRO.Core.Models;
+
+namespace BELTATRO.Core.Interfaces
+{
+    public interface IAppUserService
+    {
+        ObservableCollection<AppUser> GetAppUsers();
+    }
+}

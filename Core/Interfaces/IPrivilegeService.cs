@@ -1,0 +1,6 @@
+namespace BELTATRO.Core.Interfaces
+{
+    public interface IPrivilegeService
+    {
+    }
+}

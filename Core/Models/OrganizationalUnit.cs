@@ -1,0 +1,10 @@
+using BELTATRO.Core.Classes;
+
+namespace BELTATRO.Core.Models
+{
+    public class OrganizationalUnit : ModelBase
+    {
+        public int OrganizationalUnitID { get; set; }
+        public string OrganizationalUnitName { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace BELTATRO.Core.Production.Interfaces
+{
+    public interface IProductionOrderResultService
+    {
+    }
+}

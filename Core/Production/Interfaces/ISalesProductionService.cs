@@ -1,0 +1,14 @@
+using System;
+using System.Collections.ObjectModel;
+using BELTATRO.Core.Distribution.Models;
+using BELTATRO.Core.Production.Models;
+
+namespace BELTATRO.Core.Production.Interfaces
+{
+    public interface ISalesProductionService
+    {
+        ObservableCollection<SalesLine> GetSalesLineListByPage(uint pageNumber, uint pageRowCount, ref uint numberOfTotalRows, ref uint numberOfFilteredRows);
+        ObservableCollection<SalesProduction> GetSalesProductionsBySalesLine(SalesLine salesLine);
+        ObservableCollection<SalesProduction> GetSalesProductions(int productID, int customerID, string salesOrderNumber, DateTime fromDueDate, DateTime toDueDate);
+    }
+}

@@ -1,0 +1,293 @@
+-- Database of the production module (PostgreSQL 15). Tables carry the names and snake_case columns
+-- that the services read. No foreign keys: each section stands alone.
+
+-- ==== app users (login) ====
+CREATE TABLE app_user (
+    app_user_id serial PRIMARY KEY,
+    user_account varchar(50) NOT NULL UNIQUE,
+    name varchar(100) NOT NULL,
+    organizational_unit_id integer,
+    deleted_flag boolean NOT NULL DEFAULT false
+);
+INSERT INTO app_user (user_account, name) VALUES ('admin', 'Administrator');
+
+-- ==== code lists (code_type, code, code_translation) ====
+-- A category is a top-level code_type (parent_code_type_id null, code_type_name = the name the code
+-- lists use); its sub code types (UOM: Length/Weight, DefectiveType: the defect groups,
+-- ProcessAttribute: the attributes) have it as parent. A code belongs to a category and optionally to
+-- a sub code type (DefectiveReason codes point at DefectiveType's sub code types).
+CREATE TABLE code_type (
+    code_type_id serial PRIMARY KEY,
+    code_type_name varchar(100) NOT NULL,
+    parent_code_type_id integer
+);
+CREATE TABLE code (
+    code_id serial PRIMARY KEY,
+    code_type_id integer NOT NULL,
+    sub_code_type_id integer,
+    code_name varchar(100) NOT NULL,
+    deleted_flag boolean NOT NULL DEFAULT false,
+    created_by integer,
+    created_date timestamp NOT NULL DEFAULT now(),
+    modified_by integer,
+    modified_date timestamp NOT NULL DEFAULT now()
+);
+CREATE TABLE code_translation (
+    code_translation_id serial PRIMARY KEY,
+    code_id integer NOT NULL,
+    culture varchar(20),
+    translation varchar(200),
+    UNIQUE (code_id, culture)
+);
+CREATE TABLE organizational_unit (
+    organizational_unit_id serial PRIMARY KEY,
+    organizational_unit_name varchar(100) NOT NULL
+);
+CREATE TABLE quality_value_type (
+    quality_value_type_id serial PRIMARY KEY,
+    quality_value_type_name varchar(100) NOT NULL,
+    quality_value_type_description varchar(200) NOT NULL DEFAULT '',
+    created_by integer,
+    created_date timestamp NOT NULL DEFAULT now()
+);
+INSERT INTO organizational_unit (organizational_unit_name) VALUES ('Production');
+INSERT INTO code_type (code_type_name) VALUES ('UOM'), ('ProductType1'), ('ProductType2'), ('ProductionStatus'),
+    ('ProductionOrderStatus'), ('MaterialType'), ('BacksheetType'), ('AdhesiveType'), ('CoatingType'),
+    ('IsPartialAdhesive'), ('PaperTubeType'), ('FoilType'), ('EquipmentType'), ('RollType'), ('CuttingType'),
+    ('EngravingType'), ('PrintingResolution'), ('DotDensity'), ('ProcessType'), ('EquipmentStatus'), ('WorkerType'),
+    ('OccurrenceType'), ('DefectiveType'), ('DefectiveReason'), ('DisposalRecord'), ('ProcessAttribute'),
+    ('ExtraAttributeValueType'), ('ProductionBOMType'), ('UnitPeriod'), ('QualityResultType'), ('QualityCheckType'),
+    ('QualityResult'), ('Culture'), ('MenuLevel'), ('FileAttachType');
+INSERT INTO code_type (code_type_name, parent_code_type_id)
+SELECT v.name, p.code_type_id FROM (VALUES (1, 'UOM', 'Length'), (2, 'UOM', 'Weight'), (3, 'UOM', 'Quantity'),
+    (4, 'DefectiveType', 'Appearance'), (5, 'DefectiveType', 'Dimension'),
+    (6, 'ProcessAttribute', 'Color'), (7, 'ProcessAttribute', 'Thickness')) v(n, parent, name)
+JOIN code_type p ON p.code_type_name = v.parent AND p.parent_code_type_id IS NULL ORDER BY v.n;
+INSERT INTO code (code_type_id, sub_code_type_id, code_name)
+SELECT t.code_type_id, s.code_type_id, v.name FROM (VALUES
+    (1, 'UOM', 'Length', 'm'), (2, 'UOM', 'Length', 'mm'), (3, 'UOM', 'Weight', 'kg'), (4, 'UOM', 'Quantity', 'EA'),
+    (5, 'ProductType1', NULL, 'Product'), (6, 'ProductType1', NULL, 'Material'),
+    (7, 'ProductType2', NULL, 'SubsidiaryMaterials'), (8, 'ProductType2', NULL, 'RawMaterials'),
+    (9, 'ProductionStatus', NULL, 'New'), (10, 'ProductionStatus', NULL, 'InProduction'), (11, 'ProductionStatus', NULL, 'Completed'),
+    (12, 'ProductionOrderStatus', NULL, 'New'), (13, 'ProductionOrderStatus', NULL, 'Created'),
+    (14, 'ProductionOrderStatus', NULL, 'InProduction'), (15, 'ProductionOrderStatus', NULL, 'Completed'),
+    (16, 'ProcessType', NULL, 'Printing'), (17, 'ProcessType', NULL, 'Coating'), (18, 'ProcessType', NULL, 'Cutting'),
+    (19, 'EquipmentStatus', NULL, 'Running'), (20, 'EquipmentStatus', NULL, 'Stopped'),
+    (21, 'WorkerType', NULL, 'Individual'), (22, 'WorkerType', NULL, 'Organization'),
+    (23, 'OccurrenceType', NULL, 'Customer'), (24, 'OccurrenceType', NULL, 'InProcess'),
+    (25, 'DefectiveReason', 'Appearance', 'Scratch'), (26, 'DefectiveReason', 'Appearance', 'Stain'),
+    (27, 'DefectiveReason', 'Dimension', 'Width'),
+    (28, 'DisposalRecord', NULL, 'Rework'), (29, 'DisposalRecord', NULL, 'Scrap'),
+    (30, 'ProcessAttribute', 'Color', 'White'), (31, 'ProcessAttribute', 'Color', 'Black'),
+    (32, 'ProcessAttribute', 'Thickness', 'Thin'), (33, 'ProcessAttribute', 'Thickness', 'Thick'),
+    (34, 'ExtraAttributeValueType', NULL, 'Text'), (35, 'ExtraAttributeValueType', NULL, 'Number'),
+    (36, 'ExtraAttributeValueType', NULL, 'CheckBox'),
+    (37, 'ProductionBOMType', NULL, 'Inputs'), (38, 'ProductionBOMType', NULL, 'Outputs'),
+    (39, 'UnitPeriod', NULL, 'Hour'), (40, 'UnitPeriod', NULL, 'Day'),
+    (41, 'QualityResultType', NULL, 'SelectOne'), (42, 'QualityResultType', NULL, 'InputNumeric'),
+    (43, 'QualityCheckType', NULL, 'InProductionQI'), (44, 'QualityCheckType', NULL, 'ProductionQI'),
+    (45, 'QualityCheckType', NULL, 'ReceivingQI'),
+    (46, 'QualityResult', NULL, 'Passed'), (47, 'QualityResult', NULL, 'Failed'),
+    (48, 'Culture', NULL, 'ko-KR'), (49, 'Culture', NULL, 'en-US'), (50, 'Culture', NULL, 'ja-JP'),
+    (51, 'FileAttachType', NULL, 'Joint'), (52, 'FileAttachType', NULL, 'Packing')) v(n, category, sub, name)
+JOIN code_type t ON t.code_type_name = v.category AND t.parent_code_type_id IS NULL
+LEFT JOIN code_type s ON s.code_type_name = v.sub AND s.parent_code_type_id IS NOT NULL ORDER BY v.n;
+
+-- ==== workers, equipment, organizational units ====
+ALTER TABLE app_user ADD COLUMN IF NOT EXISTS email varchar(100), ADD COLUMN IF NOT EXISTS employee_number varchar(50);
+CREATE TABLE worker (
+    worker_id serial PRIMARY KEY,
+    worker_name varchar(100) NOT NULL,
+    worker_type_id integer NOT NULL,
+    app_user_id integer,
+    deleted_flag boolean NOT NULL DEFAULT false,
+    created_by integer,
+    created_date timestamp NOT NULL DEFAULT now(),
+    modified_by integer,
+    modified_date timestamp NOT NULL DEFAULT now()
+);
+CREATE TABLE map_worker_to_worker (
+    worker_id integer NOT NULL,
+    sub_worker_id integer NOT NULL,
+    PRIMARY KEY (worker_id, sub_worker_id)
+);
+CREATE TABLE equipment (
+    equipment_id serial PRIMARY KEY,
+    equipment_code varchar(50),
+    equipment_name varchar(100),
+    equipment_description text,
+    manufacturer varchar(100),
+    model varchar(100),
+    acquisition_date timestamp,
+    width double precision,
+    height double precision,
+    depth double precision,
+    size_uom_id integer,
+    weight double precision,
+    weight_uom_id integer,
+    ip_address varchar(50),
+    equipment_status_id integer NOT NULL,
+    deleted_flag boolean NOT NULL DEFAULT false,
+    created_by integer,
+    created_date timestamp NOT NULL DEFAULT now(),
+    modified_by integer,
+    modified_date timestamp NOT NULL DEFAULT now()
+);
+
+-- ==== manufacturing processes and attributes ====
+CREATE TABLE manufacturing_process (
+    manufacturing_process_id serial PRIMARY KEY,
+    manufacturing_process_name varchar(100),
+    manufacturing_process_description text,
+    process_type_id integer,
+    color varchar(20),
+    sort_order integer,
+    is_quality_check_required boolean NOT NULL DEFAULT false,
+    is_optical_inspection_available boolean NOT NULL DEFAULT false,
+    deleted_flag boolean NOT NULL DEFAULT false,
+    created_by integer,
+    created_date timestamp NOT NULL DEFAULT now(),
+    modified_by integer,
+    modified_date timestamp NOT NULL DEFAULT now()
+);
+CREATE TABLE extra_attribute (
+    extra_attribute_id serial PRIMARY KEY,
+    extra_attribute_name varchar(100),
+    extra_attribute_description text,
+    translation varchar(100),
+    extra_attribute_value_type_id integer,
+    number_of_lines integer,
+    decimal_position integer,
+    checkbox_default_value boolean NOT NULL DEFAULT false
+);
+CREATE TABLE manufacturing_process_attribute (
+    manufacturing_process_attribute_id serial PRIMARY KEY,
+    manufacturing_process_id integer NOT NULL,
+    extra_attribute_id integer NOT NULL,
+    sort_order integer NOT NULL DEFAULT 0,
+    created_by integer,
+    created_date timestamp NOT NULL DEFAULT now(),
+    modified_by integer,
+    modified_date timestamp NOT NULL DEFAULT now()
+);
+CREATE TABLE manufacturing_process_quality_attribute (
+    manufacturing_process_quality_attribute_id serial PRIMARY KEY,
+    manufacturing_process_id integer NOT NULL,
+    extra_attribute_id integer NOT NULL,
+    sort_order integer NOT NULL DEFAULT 0,
+    created_by integer,
+    created_date timestamp NOT NULL DEFAULT now(),
+    modified_by integer,
+    modified_date timestamp NOT NULL DEFAULT now()
+);
+CREATE TABLE sales_line_process_attribute (
+    sales_line_id integer PRIMARY KEY,
+    wood_pattern_id integer NOT NULL,
+    changeable_label_text text,
+    special_notes text
+);
+
+-- ==== quality values, check points, check lists ====
+CREATE TABLE quality_check_list (
+    quality_check_list_id serial PRIMARY KEY,
+    quality_check_list_name varchar(100),
+    quality_check_list_description text,
+    created_date timestamp NOT NULL DEFAULT now(),
+    modified_date timestamp NOT NULL DEFAULT now(),
+    deleted_flag boolean NOT NULL DEFAULT false
+);
+CREATE TABLE quality_check_point (
+    quality_check_point_id serial PRIMARY KEY,
+    quality_check_point_name varchar(100),
+    quality_check_point_instruction text,
+    quality_result_type_id integer NOT NULL,
+    quality_value_type_id integer NOT NULL,
+    tolerance_min double precision,
+    tolerance_max double precision,
+    created_date timestamp NOT NULL DEFAULT now(),
+    modified_date timestamp NOT NULL DEFAULT now(),
+    deleted_flag boolean NOT NULL DEFAULT false
+);
+
+-- ==== products, routings, BOM, product check lists ====
+CREATE TABLE product (
+    product_id serial PRIMARY KEY,
+    product_number varchar(50),
+    product_name varchar(100)
+);
+
+-- ==== customers, sales orders, sales production, production orders, wood patterns ====
+CREATE TABLE customer (
+    customer_id serial PRIMARY KEY,
+    customer_name varchar(100)
+);
+CREATE TABLE sales_order (
+    sales_order_id serial PRIMARY KEY,
+    sales_order_number varchar(50)
+);
+CREATE TABLE sales_line (
+    sales_line_id serial PRIMARY KEY,
+    sales_order_id integer NOT NULL
+);
+CREATE TABLE sales_production (
+    sales_production_id serial PRIMARY KEY,
+    sales_order_id integer NOT NULL,
+    sales_line_id integer NOT NULL,
+    due_date timestamp
+);
+CREATE TABLE wood_pattern (
+    wood_pattern_id serial PRIMARY KEY,
+    wood_pattern_code varchar(50),
+    wood_pattern_description text
+);
+
+-- ==== production quality results, conformity ====
+CREATE TABLE production_quality_check_result (
+    production_quality_check_result_id serial PRIMARY KEY,
+    production_order_id integer NOT NULL,
+    quality_check_type_id integer NOT NULL,
+    quality_check_list_id integer NOT NULL,
+    quality_check_date timestamp NOT NULL,
+    sampling_qty numeric NOT NULL,
+    passed_qty numeric,
+    created_by integer,
+    created_date timestamp NOT NULL DEFAULT now(),
+    modified_by integer,
+    modified_date timestamp NOT NULL DEFAULT now()
+);
+CREATE TABLE production_quality_check_result_details (
+    production_quality_check_result_details_id serial PRIMARY KEY,
+    production_quality_check_result_id integer NOT NULL,
+    quality_check_point_id integer NOT NULL,
+    qty double precision NOT NULL,
+    value double precision,
+    quality_value_id integer,
+    result_id integer NOT NULL,
+    deleted_flag boolean NOT NULL DEFAULT false,
+    created_by integer,
+    created_date timestamp NOT NULL DEFAULT now(),
+    modified_by integer,
+    modified_date timestamp NOT NULL DEFAULT now()
+);
+CREATE TABLE conformity (
+    conformity_id serial PRIMARY KEY,
+    sales_production_id integer NOT NULL,
+    sales_order_id integer NOT NULL,
+    product_id integer NOT NULL,
+    customer_id integer NOT NULL,
+    occurrence_type_id integer NOT NULL,
+    conformity_date timestamp NOT NULL,
+    qty double precision,
+    price double precision,
+    defective_type_id integer NOT NULL,
+    defective_reason_id integer NOT NULL,
+    result text,
+    disposal_record_id integer,
+    worker_name varchar(100),
+    created_by integer,
+    created_date timestamp NOT NULL DEFAULT now(),
+    modified_by integer,
+    modified_date timestamp NOT NULL DEFAULT now()
+);
+
+-- ==== files ====
