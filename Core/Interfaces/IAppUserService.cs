@@ -6,5 +6,8 @@ namespace BELTATRO.Core.Interfaces
     public interface IAppUserService
     {
         ObservableCollection<AppUser> GetAppUsers();
+
+        /// <summary>The user with this account, or null; the Shell loads the login user with it.</summary>
+        AppUser GetAppUserByAccount(string userAccount);
     }
 }

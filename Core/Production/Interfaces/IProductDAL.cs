@@ -1,11 +1,15 @@
+using System.Data;
+
 namespace BELTATRO.Core.Production.Interfaces
 {
     /// <summary>
-    /// The product-level copies of the production attributes, one row per product and sales line; the
+    /// Products, and the product-level copies of the production attributes: one row per product and sales line; the
     /// product's current attribute is its most recently written row.
     /// </summary>
     public interface IProductDAL
     {
+        /// <summary>Table 0: one page of products (with inventory_controlled); 1: total_row_count, filtered_row_count.</summary>
+        DataSet GetProductsBySearchText(uint pageNumber, uint pageRowCount, string searchText, string productType2Code);
         int InsertProductProductAttribute(int productID, int salesLineID,
             int? material1TypeID, int? material1BacksheetTypeID, int? material1AdhesiveTypeID, int? material1VendorID, double? material1Width,
             double? material1Height, int? material1NumberOfColors, double? material1MaterialWidth, bool material1ColorCMYK, string material1Color1,

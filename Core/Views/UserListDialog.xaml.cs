@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace BELTATRO.Core.Views
+{
+    public partial class UserListDialog : UserControl
+    {
+        public UserListDialog()
+        {
+            InitializeComponent();
+        }
+    }
+}
