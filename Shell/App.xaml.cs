@@ -1,9 +1,17 @@
+using System;
 using System.Configuration;
+using System.Linq;
+using System.Reflection;
 using System.Windows;
+using BELTATRO.Core.Codes;
+using BELTATRO.Core.Interfaces;
+using BELTATRO.Core.Models;
+using BELTATRO.Core.Views;
 using BELTATRO.DAL.Service;
 using BELTATRO.Module.Production;
 using Prism.Ioc;
 using Prism.Unity;
+using Unity;
 
 namespace BELTATRO.Shell
 {
@@ -19,8 +27,27 @@ namespace BELTATRO.Shell
             DataAccess.ConnectionString = ConfigurationManager.ConnectionStrings["BELTATRO"].ConnectionString;
 
             var container = new UnityContainerExtension();
+            RegisterImplementations(container.Instance, typeof(DataAccess).Assembly);
+            RegisterImplementations(container.Instance, typeof(Codes).Assembly);
+            foreach (Type type in typeof(Codes).Assembly.GetTypes().Where(t => t.Namespace == typeof(Codes).Namespace && t.GetConstructor(new[] { typeof(ICodeService) }) != null))
+                container.Instance.RegisterSingleton(type);
             container.RegisterDialogWindow<CustomDialogWindow>("CustomDialogWindow");
             container.RegisterDialogWindow<InformDialogWindow>("InformDialogWindow");
+            container.RegisterDialog<InformationDialog>();
+            container.RegisterDialog<ConfirmationDialog>();
+            container.RegisterDialog<UserListDialog>();
+            container.RegisterDialog<ProductLookupDialog>();
+            container.RegisterDialog<CustomerLookupDialog>();
+
+            // Sign-in is not part of this module: the account named in App.config is the login user.
+            AppUser loginUser = container.Resolve<IAppUserService>().GetAppUserByAccount(ConfigurationManager.AppSettings["LoginAccount"]);
+            if (loginUser == null)
+            {
+                MessageBox.Show("The login account of App.config is not an app user.");
+                Shutdown();
+                return;
+            }
+            container.RegisterInstance<ILoginUser>(loginUser);
 
             var module = new ProductionModule();
             module.RegisterTypes(container);
@@ -28,6 +55,17 @@ namespace BELTATRO.Shell
 
             MainWindow = container.Resolve<MainWindow>();
             MainWindow.Show();
+        }
+
+        /// <summary>Registers each public class X of the assembly under its interface IX.</summary>
+        private static void RegisterImplementations(IUnityContainer container, Assembly assembly)
+        {
+            foreach (Type type in assembly.GetExportedTypes().Where(t => t.IsClass && !t.IsAbstract))
+            {
+                Type contract = type.GetInterface("I" + type.Name);
+                if (contract != null)
+                    container.RegisterType(contract, type);
+            }
         }
     }
 }

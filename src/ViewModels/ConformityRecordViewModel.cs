@@ -578,9 +578,9 @@ public class ConformityRecordViewModel : ListViewModelBase<Conformity,IConformit
         // contents in the meantime.
         if (FromConformityDate.Year != 1 && ToConformityDate.Year != 1)
         {
-            // Both row counts come back through out parameters on every query. GetTotalCount reads
+            // Both row counts come back through ref parameters on every query. GetTotalCount reads
             // the filtered count, so the pager always reflects the last query that actually ran.
-            EntityList = new ObservableCollection<Conformity>(_service.GetConformityRecord(_pageNumber, _pageRowCount, FromConformityDate, ToConformityDate, SalesOrderNumber, OccurrenceType, Customer, Product, DefectiveType, DefectiveReason, DisposalRecord, WorkerName, SortConformityDate, SortOccurrenceType, SortCustomer, SortProductName, SortProductNumber, SortDefectiveType, SortDefectiveReason, SortDisposalRecord, out _numberOfTotalRows, out _numberOfFilteredRows));
+            EntityList = new ObservableCollection<Conformity>(_service.GetConformityRecord(_pageNumber, _pageRowCount, FromConformityDate, ToConformityDate, SalesOrderNumber, OccurrenceType, Customer, Product, DefectiveType, DefectiveReason, DisposalRecord, WorkerName, SortConformityDate, SortOccurrenceType, SortCustomer, SortProductName, SortProductNumber, SortDefectiveType, SortDefectiveReason, SortDisposalRecord, ref _numberOfTotalRows, ref _numberOfFilteredRows));
         }
     }
     /// <summary>

@@ -1,5 +1,6 @@
 using BELTATRO.Core.Classes;
 using BELTATRO.Core.Codes;
+using BELTATRO.Core.Events;
 using BELTATRO.Core.Interfaces;
 using BELTATRO.Core.Production.Interfaces;
 using BELTATRO.Core.Production.Models;
@@ -29,6 +30,15 @@ namespace BELTATRO.Module.Production.ViewModels
         {
             get { return _chkDelete; }
             set { SetProperty(ref _chkDelete, value); }
+        }
+
+        public ManufacturingProcessListViewModel(IEventAggregator eventAggregator, IManufacturingProcessService manufacturingProcessService,
+                                                 IRegionManager regionManager, ILoginUser loginUser, IDialogService dialogService, ICodeService codeService) :
+                                                 base(eventAggregator, manufacturingProcessService, regionManager, loginUser)
+        {
+            _dialogService = dialogService;
+            _codeService = codeService;
+            eventAggregator.GetEvent<ManufacturingProcessUpdatedEvent>().Subscribe(OnUpdate);
         }
         protected sealed override void OnLoad()
         {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using CM = BELTATRO.Core.Classes.CommonMembers;
 using BELTATRO.Core.Interfaces;
 using BELTATRO.Core.Production.Interfaces;
 using BELTATRO.Core.Production.Models;

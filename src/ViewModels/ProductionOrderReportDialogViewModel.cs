@@ -1,10 +1,5 @@
 using BELTATRO.Core.Classes;
-using BELTATRO.Core.Infra;
-using BELTATRO.Core.Infra.Events;
-using BELTATRO.Core.Infra.Interfaces;
 using BELTATRO.Core.Models;
-using BELTATRO.Core.Util;
-using BELTATRO.Resource.String;
 using Microsoft.Win32;
 using Prism.Commands;
 using Prism.Events;
@@ -17,7 +12,6 @@ using System.Windows.Controls;
 using BELTATRO.Core.Interfaces;
 using BELTATRO.Core.Production.Interfaces;
 using BELTATRO.Core.Production.Models;
-using FastReport.Utils;
 using FastReport;
 using FastReport.Export;
 using FastReport.Export.Image;

@@ -47,6 +47,8 @@ namespace BELTATRO.Module.Production.ViewModels
         }
 
         NetworkConnector share1 = new NetworkConnector();
+        // The host of the result-file share, from the ResultFileShareHost setting.
+        private static readonly string ShareHost = System.Configuration.ConfigurationManager.AppSettings["ResultFileShareHost"];
         private bool IsLocal;
 
         protected sealed override void OnLoad()
@@ -68,7 +70,7 @@ namespace BELTATRO.Module.Production.ViewModels
             FileRead file = new FileRead();
             string direcroty = "";
             if (!IsLocal)
-                direcroty = @"\\192.168.219.108\리핑\";
+                direcroty = @"\\" + ShareHost + @"\리핑\";
             else
                 direcroty = @"D:\리핑\";
             System.IO.DirectoryInfo dirInfo = new System.IO.DirectoryInfo(direcroty);
@@ -107,13 +109,13 @@ namespace BELTATRO.Module.Production.ViewModels
             {
                 // If any local address matches the share's host, the local path is used and no
                 // logon is tried.
-                if (addresses[i].ToString().Equals("192.168.219.108"))
+                if (addresses[i].ToString().Equals(ShareHost))
                 {
                     IsLocal = true;
                     return IsLocal;
                 }
             }
-            string serverIP = @"\\192.168.219.108\리핑";
+            string serverIP = @"\\" + ShareHost + @"\리핑";
             string username = "shareuser";
             string password = "<password>";
             // Repeats the logon until TryConnectNetwork returns 0, which TryConnectResult counts

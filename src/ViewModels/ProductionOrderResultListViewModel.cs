@@ -1,5 +1,4 @@
 using BELTATRO.Core.Classes;
-using BELTATRO.Core.Distribution.Messages;
 using BELTATRO.Core.Events;
 using BELTATRO.Core.Interfaces;
 using BELTATRO.Core.Production.Interfaces;
@@ -163,7 +162,7 @@ namespace BELTATRO.Module.Production.ViewModels
             // The service fills _numberOfTotalRows and _numberOfFilteredRows through ref, so the
             // count label and GetTotalCount reflect the last query; the page is replaced
             // wholesale, discarding any unsaved in-list edits.
-            this.EntityList = new ObservableCollection<ProductionOrder>(_service.GetProductionOrdersByFilter(this._pageNumber, this._pageRowCount, this._chkDelete, ref this._numberOfTotalRows, ref this._numberOfFilteredRows));
+            this.EntityList = new ObservableCollection<ProductionOrder>(_service.GetProductionOrdersByFilter(this._pageNumber, this._pageRowCount, this._chkDelete, out this._numberOfTotalRows, out this._numberOfFilteredRows));
             this.NumberOfRows = "(" + this._numberOfTotalRows.ToString() + ")";
 
             // Only picks a selection when none exists; a nonzero _updatedID selects that order

@@ -27,6 +27,14 @@ namespace BELTATRO.Module.Production.ViewModels
       set { SetProperty(ref _chkDelete, value); }
     }
 
+    public QualityCheckListListViewModel(IEventAggregator eventAggregator, IQualityCheckListService qualityCheckListService,
+                                         IRegionManager regionManager, ILoginUser loginUser, IDialogService dialogService) :
+                                         base(eventAggregator, qualityCheckListService, regionManager, loginUser)
+    {
+      _dialogService = dialogService;
+      eventAggregator.GetEvent<QualityCheckListUpdatedEvent>().Subscribe(OnUpdate);
+    }
+
     protected sealed override void OnLoad()
     {
       // Registers the details view and loads data only on the first load, while the list is still

@@ -3,10 +3,13 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using BELTATRO.Core;
 using BELTATRO.Core.Classes;
+using BELTATRO.Core.Events;
+using BELTATRO.Core.Interfaces;
 using BELTATRO.Core.Production.Interfaces;
 using BELTATRO.Core.Production.Models;
 using BELTATRO.Module.Production.Views;
 using Prism.Commands;
+using Prism.Events;
 using Prism.Regions;
 using Prism.Services.Dialogs;
 using System.Runtime.CompilerServices;
@@ -45,6 +48,16 @@ namespace BELTATRO.Module.Production.ViewModels
         {
             get { return _chkDelete; }
             set { SetProperty(ref _chkDelete, value); }
+        }
+
+        public QualityValueListViewModel(IEventAggregator eventAggregator, IQualityValueService qualityValueService,
+                                         IRegionManager regionManager, ILoginUser loginUser, IDialogService dialogService) :
+                                         base(eventAggregator, qualityValueService, regionManager, loginUser)
+        {
+            _dialogService = dialogService;
+            eventAggregator.GetEvent<QualityValueUpdatedEvent>().Subscribe(OnUpdate);
+            QualityValueTypeChangedCommand = new DelegateCommand(OnQualityValueTypeChanged);
+            NewQualityValueTypeCommand = new DelegateCommand(OnNewQualityValueType);
         }
 
         protected sealed override void OnLoad()

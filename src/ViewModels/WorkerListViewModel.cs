@@ -2,11 +2,14 @@
 
 using BELTATRO.Core.Classes;
 using BELTATRO.Core.Codes;
+using BELTATRO.Core.Events;
+using BELTATRO.Core.Interfaces;
 using BELTATRO.Core.Models;
 using BELTATRO.Core.Production.Interfaces;
 using BELTATRO.Core.Production.Models;
 using BELTATRO.Module.Production.Views;
 using Prism.Commands;
+using Prism.Events;
 using Prism.Regions;
 using Prism.Services.Dialogs;
 using System;
@@ -33,6 +36,20 @@ namespace BELTATRO.Module.Production.ViewModels
         #region Properties
 
         public DelegateCommand AddWorkersCommand { get; private set; }
+
+        #endregion
+
+        #region Constructors
+
+        public WorkerListViewModel(IEventAggregator eventAggregator, IWorkerService workerService, IRegionManager regionManager,
+                                   ILoginUser loginUser, IDialogService dialogService, WorkerTypeCodes workerTypeCodes) :
+                                   base(eventAggregator, workerService, regionManager, loginUser)
+        {
+            _dialogService = dialogService;
+            _workerTypeCodes = workerTypeCodes;
+            eventAggregator.GetEvent<WorkerUpdatedEvent>().Subscribe(OnUpdate);
+            AddWorkersCommand = new DelegateCommand(OnAddWorkers);
+        }
 
         #endregion
 

@@ -1,6 +1,5 @@
 using BELTATRO.Core.Classes;
 using BELTATRO.Core.Controls;
-using BELTATRO.Core.Enumerations;
 using BELTATRO.Core.Services;
 using BELTATRO.DAL.Service;
 using BELTATRO.Module.Production.ViewModels;

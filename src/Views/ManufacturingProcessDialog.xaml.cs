@@ -1,6 +1,4 @@
 using BELTATRO.Core.Classes;
-using BELTATRO.Core.Classes.Dialogs;
-using BELTATRO.Core.Enumerations;
 using BELTATRO.Core.Services;
 using BELTATRO.DAL.Service;
 using BELTATRO.Module.Production.ViewModels;

@@ -5,8 +5,6 @@ using System.Windows.Media.Animation;
 using BELTATRO.Core.Classes;
 using Prism.Events;
 using BELTATRO.Core.Events;
-using BELTATRO.Core.StateManagement;
-using BELTATRO.Core.Extensions;
 using System.Diagnostics.CodeAnalysis;
 
 namespace BELTATRO.Module.Production.Views

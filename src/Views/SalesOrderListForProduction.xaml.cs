@@ -8,10 +8,7 @@ using BELTATRO.Core.Classes;
 using System.Collections.ObjectModel;
 using Prism.Events;
 using BELTATRO.Core.Events;
-using BELTATRO.Core.StateManagement;
-using BELTATRO.Core.Extensions;
 using BELTATRO.Core.Controls;
-using BELTATRO.Core.Helpers;
 
 namespace BELTATRO.Module.Production.Views
 {

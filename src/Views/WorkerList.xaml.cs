@@ -6,7 +6,6 @@ using System.Windows.Media.Animation;
 using BELTATRO.Core.Classes;
 using Prism.Events;
 using BELTATRO.Core.Events;
-using BELTATRO.Core.StateManagement;
 
 
 namespace BELTATRO.Module.Production.Views

@@ -15,14 +15,14 @@ namespace BELTATRO.Core.Production.Interfaces
         DataTable GetProductionBOMConsumptionByProductID(int productID);
         /// <summary>Table 0: the product's steps; 1: every manufacturing process not deleted plus those the steps use, with sort_order.</summary>
         DataSet GetYKProductManufacturingProcesses(int productID);
-        /// <summary>Returns the id of the product's live step for the process (its values rewritten) when one exists, else of the new step.</summary>
+        /// <summary>Returns the id of the product's step for the process (its values rewritten) when one exists, else of the new step.</summary>
         int InsertProductManufacturingProcess(int manufacturingProcessID, int productID, double? unitProductionQty, int? unitProductionUOMID, bool isLastProcess,
             int processOrder, string specialNotes, int? qualityCheckListID, int appUserID);
         void UpdateProductManufacturingProcess(int productManufacturingProcessID, int manufacturingProcessID, int productID, double? unitProductionQty,
             int? unitProductionUOMID, bool isLastProcess, int processOrder, string specialNotes, int? qualityCheckListID, int appUserID);
-        /// <summary>Marks the step deleted, with its attributes and consumption rows.</summary>
+        /// <summary>Deletes the step with its attributes and consumption rows.</summary>
         void DeleteProductManufacturingProcess(int productManufacturingProcessID, int appUserID);
-        /// <summary>Returns the id of the step's live attribute of that sub code type (its values rewritten) when one exists, else of the new row.</summary>
+        /// <summary>Returns the id of the step's attribute of that sub code type (its values rewritten) when one exists, else of the new row.</summary>
         int InsertProductManufacturingProcessAttribute(int productManufacturingProcessID, int subCodeTypeID, int? processAttributeValueID,
             string processAttributeTextValue, int appUserID);
         void UpdateProductManufacturingProcessAttribute(int productManufacturingProcessAttributeID, int productManufacturingProcessID, int subCodeTypeID,
