@@ -23,6 +23,12 @@ namespace BELTATRO.DAL
                 "searchText", searchText, "chkDelete", chkDelete);
         }
 
+        public DataTable GetExtraAttributes()
+        {
+            return GetDataTable(@"SELECT extra_attribute_id, extra_attribute_name, extra_attribute_description, translation,
+                extra_attribute_value_type_id, number_of_lines, decimal_position FROM extra_attribute ORDER BY extra_attribute_id");
+        }
+
         /// <summary>Table 0: the process; 1: its last editor; 2: its attributes; 3: its quality attributes; 4: the extra attributes they use.</summary>
         public DataSet GetManufacturingProcessByID(int manufacturingProcessID)
         {

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using BELTATRO.Core.Production.Interfaces;
 using BELTATRO.DAL.Service;
 
@@ -7,22 +8,72 @@ namespace BELTATRO.DAL
 {
     public class ProductionOrderDAL : DataAccess, IProductionOrderDAL
     {
+        // The check list of an order's inspection: the product's ProductionQI list for the production inspection, the list of
+        // the product's routing step for the order's process for the in-production inspection; an order shows the first for
+        // its last process, else the second.
+        private const string ProductList = @"(SELECT q.quality_check_list_id FROM product_quality_check_list q JOIN code t ON t.code_id = q.quality_check_type_id
+            WHERE q.product_id = po.product_id AND t.code_name = 'ProductionQI')";
+        private const string StepList = @"(SELECT s.quality_check_list_id FROM product_manufacturing_process s
+            WHERE s.product_id = po.product_id AND s.manufacturing_process_id = po.manufacturing_process_id)";
+        private const string Orders = "SELECT po.*, CASE WHEN po.is_last_process THEN " + ProductList + " ELSE " + StepList + " END AS quality_check_list_id FROM production_order po ";
+
+        /// <summary>Tables 0-6 (see IProductionOrderDAL) for the orders that page selects, then the SELECTs of more.</summary>
+        private static DataSet GetOrders(string page, string more, params object[] parameters)
+        {
+            Func<string, string> of = column => " IN (SELECT x." + column + " FROM (" + page + ") x);";
+            return GetDataSet(page + @";
+                SELECT m.manufacturing_process_id, m.manufacturing_process_name, m.is_quality_check_required, m.is_optical_inspection_available
+                    FROM manufacturing_process m WHERE m.manufacturing_process_id" + of("manufacturing_process_id") + @"
+                SELECT e.equipment_id, e.equipment_code, e.equipment_name FROM equipment e WHERE e.equipment_id" + of("equipment_id") + @"
+                SELECT w.worker_id, w.worker_name FROM worker w WHERE w.worker_id" + of("worker_id") + @"
+                SELECT " + SqlParts.WoodPattern + " FROM wood_pattern w WHERE w.wood_pattern_id" + of("wood_pattern_id") + @"
+                SELECT l.quality_check_list_id, l.quality_check_list_name FROM quality_check_list l WHERE l.quality_check_list_id" + of("quality_check_list_id") + @"
+                SELECT " + SqlParts.Product + " FROM product p WHERE p.product_id" + of("product_id") + more, parameters);
+        }
+
+        /// <summary>A page of the orders of filter (a FROM ... WHERE of rows aliased po), newest first, and table 7: the counts.</summary>
+        private static DataSet GetPage(string filter, string total, uint pageNumber, uint pageRowCount, params object[] parameters)
+        {
+            return GetOrders("SELECT po.* " + filter + " ORDER BY po.production_order_id DESC LIMIT @rowCount OFFSET @offset",
+                "SELECT (SELECT count(*)::int " + total + ") AS total_row_count, (SELECT count(*)::int " + filter + ") AS filtered_row_count;",
+                parameters.Concat(new object[] { "rowCount", (long)pageRowCount, "offset", ((long)pageNumber - 1) * pageRowCount }).ToArray());
+        }
+
         public DataSet GetProductionOrdersBySalesProduction(int? salesProductionID)
         {
-            const string orders = "FROM production_order po WHERE po.sales_production_id = @id AND NOT po.deleted_flag";
-            return GetDataSet(@"SELECT po.production_order_id, po.sales_production_id, po.product_id, po.manufacturing_process_id, po.process_order,
-                    po.is_last_process, po.special_notes, po.equipment_id, po.worker_id, po.estimated_production_time, po.ordered_date, po.due_date,
-                    po.production_order_status_id, po.start_date, po.qty, po.qty_half_finished, po.is_vision_inspection_requested,
-                    po.use_intermediate_product, po.notes, po.default_issuing_location_id, po.default_receiving_location_id, po.is_quality_check_passed,
-                    po.is_optical_inspection_passed, po.wood_pattern_id, po.created_date, po.modified_date " + orders + @"
-                    ORDER BY po.process_order, po.production_order_id;
-                SELECT m.manufacturing_process_id, m.manufacturing_process_name, m.manufacturing_process_description, m.process_type_id, m.color,
-                    m.sort_order, m.is_quality_check_required, m.is_optical_inspection_available, m.modified_date FROM manufacturing_process m
-                    WHERE m.manufacturing_process_id IN (SELECT po.manufacturing_process_id " + orders + @");
-                SELECT e.equipment_id, e.equipment_code, e.equipment_name FROM equipment e WHERE e.equipment_id IN (SELECT po.equipment_id " + orders + @");
-                SELECT w.worker_id, w.worker_name, w.worker_type_id FROM worker w WHERE w.worker_id IN (SELECT po.worker_id " + orders + @");
-                SELECT " + SqlParts.WoodPattern + " FROM wood_pattern w WHERE w.wood_pattern_id IN (SELECT po.wood_pattern_id " + orders + ");",
+            return GetOrders(Orders + "WHERE po.sales_production_id = @id AND NOT po.deleted_flag ORDER BY po.process_order, po.production_order_id", "",
                 "id", salesProductionID);
+        }
+
+        public DataSet GetProductionOrderByID(int productionOrderID)
+        {
+            return GetOrders(Orders + "WHERE po.production_order_id = @id", "", "id", productionOrderID);
+        }
+
+        public DataSet GetProductionOrdersByFilter(uint pageNumber, uint pageRowCount, bool chkDelete)
+        {
+            return GetPage("FROM (" + Orders + "WHERE @chkDelete OR NOT po.deleted_flag) po", "FROM production_order", pageNumber, pageRowCount,
+                "chkDelete", chkDelete);
+        }
+
+        /// <summary>Not deleted, in status InProduction, of a process that requires a quality check, with a check list on its routing step.</summary>
+        public DataSet GetProductionOrdersForInProductionQI(uint pageNumber, uint pageRowCount)
+        {
+            return GetInspection(StepList, "JOIN manufacturing_process m ON m.manufacturing_process_id = po.manufacturing_process_id " +
+                "WHERE s.code_name = 'InProduction' AND m.is_quality_check_required", pageNumber, pageRowCount);
+        }
+
+        /// <summary>Not deleted, of the last process, Completed and not yet judged (is_quality_check_passed null), with a ProductionQI list on its product.</summary>
+        public DataSet GetProductionOrdersForProductionQI(uint pageNumber, uint pageRowCount)
+        {
+            return GetInspection(ProductList, "WHERE s.code_name = 'Completed' AND po.is_last_process AND po.is_quality_check_passed IS NULL", pageNumber, pageRowCount);
+        }
+
+        private static DataSet GetInspection(string checkList, string where, uint pageNumber, uint pageRowCount)
+        {
+            string filter = "FROM (SELECT po.*, " + checkList + @" AS quality_check_list_id FROM production_order po
+                JOIN code s ON s.code_id = po.production_order_status_id " + where + " AND NOT po.deleted_flag) po WHERE po.quality_check_list_id IS NOT NULL";
+            return GetPage(filter, filter, pageNumber, pageRowCount);
         }
 
         public int InsertProductionOrder(int? salesProductionID, int productID, int manufacturingProcessID, int processOrder, bool isLastProcess, string specialNotes,

@@ -19,8 +19,9 @@ namespace BELTATRO.DAL
         private const string Vendors = "SELECT v.vendor_id, v.vendor_name, v.vendor_description FROM vendor v ORDER BY v.vendor_name, v.vendor_id;";
         private static readonly string ProductAttributes = string.Join(", ", SqlParts.ProductAttribute);
         private static readonly string ProcessAttributes = string.Join(", ", SqlParts.ProcessAttribute);
+        // Null texts are stored as '', as in the product-level copy, so that an unchanged request compares equal to it.
         private static readonly string ProductAttributeSql = SqlParts.Upsert("production_product_attribute", "production_product_attribute_id",
-            "sales_production_id", SqlParts.ProductAttribute, false);
+            "sales_production_id", SqlParts.ProductAttribute, true);
         private static readonly string ProcessAttributeSql = SqlParts.Upsert("production_process_attribute", "production_process_attribute_id",
             "sales_production_id", SqlParts.ProcessAttribute, false);
 

@@ -6,6 +6,7 @@ using System.Windows;
 using BELTATRO.Core.Codes;
 using BELTATRO.Core.Interfaces;
 using BELTATRO.Core.Models;
+using BELTATRO.Core.Services;
 using BELTATRO.Core.Views;
 using BELTATRO.DAL.Service;
 using BELTATRO.Module.Production;
@@ -25,6 +26,7 @@ namespace BELTATRO.Shell
         {
             base.OnStartup(e);
             DataAccess.ConnectionString = ConfigurationManager.ConnectionStrings["BELTATRO"].ConnectionString;
+            FileService.FilesFolder = ConfigurationManager.AppSettings["FilesFolder"];
 
             var container = new UnityContainerExtension();
             RegisterImplementations(container.Instance, typeof(DataAccess).Assembly);

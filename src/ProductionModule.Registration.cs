@@ -65,6 +65,8 @@ namespace BELTATRO.Module.Production
             containerRegistry.Register<IEquipmentService, EquipmentService>();
             containerRegistry.Register<IManufacturingProcessService, ManufacturingProcessService>();
             containerRegistry.Register<IProductManufacturingProcessService, ProductManufacturingProcessService>();
+            containerRegistry.Register<IProductQualityCheckListService, ProductQualityCheckListService>();
+            containerRegistry.Register<IProductionOrderService, ProductionOrderService>();
             containerRegistry.Register<IProductionOrderResultService, ProductionOrderResultService>();
             containerRegistry.Register<IProductionQualityCheckResultService, ProductionQualityCheckResultService>();
             containerRegistry.Register<IQualityCheckListService, QualityCheckListService>();

@@ -161,6 +161,11 @@ CREATE TABLE extra_attribute (
     decimal_position integer,
     checkbox_default_value boolean NOT NULL DEFAULT false
 );
+INSERT INTO extra_attribute (extra_attribute_name, extra_attribute_description, extra_attribute_value_type_id)
+SELECT v.name, v.description, c.code_id FROM (VALUES (1, 'Speed', 'Line speed', 'Number'), (2, 'Temperature', 'Drying temperature', 'Number'),
+    (3, 'Inspection', 'Checked by the operator', 'CheckBox'), (4, 'Remark', 'Note for the operator', 'Text')) v(n, name, description, value_type)
+JOIN code c ON c.code_name = v.value_type JOIN code_type t ON t.code_type_id = c.code_type_id AND t.code_type_name = 'ExtraAttributeValueType'
+ORDER BY v.n;
 CREATE TABLE manufacturing_process_attribute (
     manufacturing_process_attribute_id serial PRIMARY KEY,
     manufacturing_process_id integer NOT NULL,
@@ -290,6 +295,17 @@ CREATE TABLE production_bom_consumption (
     modified_by integer,
     modified_date timestamp NOT NULL DEFAULT now()
 );
+-- A product's check list per quality check type (ProductionQI, ReceivingQI).
+CREATE TABLE product_quality_check_list (
+    product_id integer NOT NULL,
+    quality_check_type_id integer NOT NULL,
+    quality_check_list_id integer NOT NULL,
+    created_by integer,
+    created_date timestamp NOT NULL DEFAULT now(),
+    modified_by integer,
+    modified_date timestamp NOT NULL DEFAULT now(),
+    PRIMARY KEY (product_id, quality_check_type_id)
+);
 
 -- ==== customers, sales orders, sales production, production orders, wood patterns ====
 CREATE TABLE customer (
@@ -387,9 +403,10 @@ CREATE TABLE product_process_attribute (
     UNIQUE (product_id, sales_line_id)
 );
 ALTER TABLE product_process_attribute DROP COLUMN production_process_attribute_id, DROP COLUMN sales_production_id;
+-- An order of a production request, or (sales_production_id null) one made for a product alone.
 CREATE TABLE production_order (
     production_order_id serial PRIMARY KEY,
-    sales_production_id integer NOT NULL,
+    sales_production_id integer,
     product_id integer NOT NULL,
     manufacturing_process_id integer NOT NULL,
     process_order integer NOT NULL DEFAULT 0,
@@ -474,3 +491,15 @@ CREATE TABLE conformity (
 );
 
 -- ==== files ====
+-- A file attached to an owner (owner_type "ProductionOrder" and its id), stored as {file_attach_id}_{file_name}{extension}
+-- in the program's files folder (App.config FilesFolder).
+CREATE TABLE file_attach (
+    file_attach_id serial PRIMARY KEY,
+    owner_id integer NOT NULL,
+    owner_type varchar(50) NOT NULL,
+    file_attach_type_id integer NOT NULL,
+    file_name varchar(200) NOT NULL,
+    extension varchar(20) NOT NULL,
+    created_by integer,
+    created_date timestamp NOT NULL DEFAULT now()
+);

@@ -447,5 +447,27 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
                 ts.Complete(); // Commit the transaction
             }
         }
+
+        /// <summary>
+        /// All extra attributes, for picking the attributes of a process.
+        /// </summary>
+        public ObservableCollection<ExtraAttribute> GetExtraAttributes()
+        {
+            var result = new ObservableCollection<ExtraAttribute>();
+            foreach (DataRow t in _manufacturingProcessDAL.GetExtraAttributes().Rows)
+            {
+                result.Add(new ExtraAttribute
+                {
+                    ExtraAttributeID = t.Field<int>("extra_attribute_id"),
+                    ExtraAttributeName = t.Field<string>("extra_attribute_name"),
+                    ExtraAttributeDescription = t.Field<string>("extra_attribute_description"),
+                    Translation = t.Field<string>("translation"),
+                    ExtraAttributeValueType = _extraAttributeValueTypeCodes.ListOfCodes.ToList().Find(c => c.CodeID == t.Field<int?>("extra_attribute_value_type_id")),
+                    NumberOfLines = t.Field<int?>("number_of_lines"),
+                    DecimalPosition = t.Field<int?>("decimal_position")
+                });
+            }
+            return result;
+        }
     }
 }

@@ -69,8 +69,8 @@ namespace BELTATRO.Module.Production.Services
 
             ObservableCollection<QualityCheckList> qualityCheckListCollection = new ObservableCollection<QualityCheckList>();
 
-            // The DataSet tables are read by position: 0 steps, 1 processes, 4 consumption rows, 5
-            // consumed products, 6 check lists, 7 check points. Lookup tables are read before the
+            // The DataSet tables are read by position: 0 steps, 1 processes, 3 step attributes, 4
+            // consumption rows, 5 consumed products, 6 check lists, 7 check points. Lookup tables are read before the
             // rows that point into them, so each Find has a list to match against.
             DataSet ds = _productManufacturingProcessDAL.GetProductManufacturingProcesses(product.ProductID);
 
@@ -153,6 +153,25 @@ namespace BELTATRO.Module.Production.Services
                     QualityCheckList = qualityCheckListCollection.ToList().Find (qcl => qcl.QualityCheckListID == row.Field<int?>("quality_check_list_id"))
 
                 });
+            }
+
+            dt = ds.Tables[3];
+
+            foreach (DataRow row in dt.Rows)
+            {
+                ProductManufacturingProcessAttribute productManufacturingProcessAttribute = new ProductManufacturingProcessAttribute
+                {
+                    ProductManufacturingProcessAttributeID = row.Field<int>("product_manufacturing_process_attribute_id"),
+                    SubCodeType = _processAttributeCodeTypes.ToList().Find(pa => pa.CodeTypeID == row.Field<int>("sub_code_type_id")),
+                    ProcessAttributeValue = _processAttributeCodes.ListOfCodes.ToList().Find(c => c.CodeID == row.Field<int?>("process_attribute_value_id")),
+                    ProcessAttributeTextValue = row.Field<string>("process_attribute_text_value")
+                };
+                productManufacturingProcessAttribute.ProcessAttributeValues = new CollectionViewSource { Source = _processAttributeCodes.ListOfCodes }.View;
+                productManufacturingProcessAttribute.ProcessAttributeValues.Filter = new Predicate<object>(productManufacturingProcessAttribute.Filter);
+
+                ProductManufacturingProcess productManufacturingProcess = productManufacturingProcessList.ToList().Find(mp => mp.ProductManufacturingProcessID == row.Field<int>("product_manufacturing_process_id"));
+                productManufacturingProcess.ProcessAttributeList.Add(productManufacturingProcessAttribute);
+                productManufacturingProcess.ProcessAttributeCollection = new CollectionViewSource { Source = productManufacturingProcess.ProcessAttributeList }.View;
             }
 
             dt = ds.Tables[5];

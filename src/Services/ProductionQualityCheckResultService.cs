@@ -116,9 +116,9 @@ namespace BELTATRO.Module.Production.Services
             // one-minute timeout.
             using (TransactionScope ts = new TransactionScope())
             {
-                // For any Action other than Insert or Update, id stays 0. The detail writes then
-                // use 0 as their parent ID, and the header's ID is set to 0 below.
-                int id = 0;
+                // For any Action other than Insert or Update, id stays the header's own ID, which
+                // the detail writes then use as their parent ID.
+                int id = productionQualityCheckResult.ProductionQualityCheckResultID;
 
 
                 if (productionQualityCheckResult.Action == BELTATRO.Core.Classes.ListAction.Insert)
@@ -150,7 +150,7 @@ namespace BELTATRO.Module.Production.Services
                     {
                         _productionQualityCheckResultDAL.UpdateProductionQualityCheckResultDetails(productionQualityCheckResultDetails.ProductionQualityCheckResultDetailsID, id,
                             productionQualityCheckResultDetails.QualityCheckPoint.QualityCheckPointID,
-                            productionQualityCheckResultDetails.Qty, productionQualityCheckResultDetails.Value, productionQualityCheckResultDetails.QualityValue.QualityValueID, productionQualityCheckResultDetails.Result.CodeID, loginUser.AppUserID);
+                            productionQualityCheckResultDetails.Qty, productionQualityCheckResultDetails.Value, productionQualityCheckResultDetails.QualityValue?.QualityValueID ?? 0, productionQualityCheckResultDetails.Result.CodeID, loginUser.AppUserID);
                     }
                     else if (productionQualityCheckResultDetails.Action == BELTATRO.Core.Classes.ListAction.Delete)
                     {
@@ -161,11 +161,11 @@ namespace BELTATRO.Module.Production.Services
 
 
                 // These resets run only after every write has returned. An exception skips them,
-                // so the Action flags still describe the pending changes. Deleted details stay in
-                // the list, now marked Normal.
+                // so the Action flags still describe the pending changes. Deleted details keep
+                // their mark, so the dialog then removes them from the list.
                 productionQualityCheckResult.ProductionQualityCheckResultID = id;
                 productionQualityCheckResult.Action = BELTATRO.Core.Classes.ListAction.Normal;
-                foreach (ProductionQualityCheckResultDetails productionQualityCheckResultDetails in productionQualityCheckResult.ProductionQualityCheckResultDetailsList)
+                foreach (ProductionQualityCheckResultDetails productionQualityCheckResultDetails in productionQualityCheckResult.ProductionQualityCheckResultDetailsList.Where(d => d.Action != BELTATRO.Core.Classes.ListAction.Delete))
                     productionQualityCheckResultDetails.Action = BELTATRO.Core.Classes.ListAction.Normal;
 
                 
@@ -249,7 +249,7 @@ namespace BELTATRO.Module.Production.Services
                 // Each detail receives the code lists so it can resolve result codes itself.
                 productionQualityCheckResultDetailsList.Add(new ProductionQualityCheckResultDetails() { _qualityResultCodes = _qualityResultCodes, _qualityResultTypeCodes = _qualityResultTypeCodes,
                 
-                    QualityValues = new ObservableCollection<QualityValue>(qualityValues.Where(qv => qv.QualityValueType.QualityValueTypeID == qualityCheckPointList.ToList().Find(qcp => qcp.QualityCheckPointID == dr.Field<int>("quality_check_point_id")).QualityValueType.QualityValueTypeID)),
+                    QualityValues = new ObservableCollection<QualityValue>(qualityValues.Where(qv => qv.QualityValueType.QualityValueTypeID == qualityCheckPointList.ToList().Find(qcp => qcp.QualityCheckPointID == dr.Field<int>("quality_check_point_id")).QualityValueType?.QualityValueTypeID)),
                     ProductionQualityCheckResultDetailsID = dr.Field<int>("production_quality_check_result_details_id"),
                     QualityCheckPoint = qualityCheckPointList.ToList().Find(qcp => qcp.QualityCheckPointID == dr.Field<int>("quality_check_point_id")),
                     Qty = getDouble(dr["qty"]).Value,

@@ -60,6 +60,8 @@ namespace BELTATRO.Module.Production.ViewModels
 			set { SetProperty(ref _selectedConformity, value); }
 		}
 		IDialogService _dialogService;
+		IEventAggregator _eventAggregator;
+		int _hashcode;
 
 		public DelegateCommand AddRowCommand { get; private set; }
 		public DelegateCommand RemoveRowCommand { get; private set; }
@@ -84,7 +86,7 @@ namespace BELTATRO.Module.Production.ViewModels
 		}
 
 		public ConformityDetailsDialogViewModel(IConformityService conformityService, ILoginUser loginUser, OccurrenceTypeCodes occurrenceTypeCodes,
-			DefectiveTypeCodes defectiveTypeCodes, DisposalRecordCodes disposalRecordCodes, DefectiveReasonCodes defectiveReasonCodes, IAppUserService appUserService, IDialogService dialogService)
+			DefectiveTypeCodes defectiveTypeCodes, DisposalRecordCodes disposalRecordCodes, DefectiveReasonCodes defectiveReasonCodes, IAppUserService appUserService, IDialogService dialogService, IEventAggregator ea)
 			: base(conformityService)
 		{
 			_loginUser = loginUser;
@@ -99,6 +101,7 @@ namespace BELTATRO.Module.Production.ViewModels
 			SaveCommand = new DelegateCommand(OnSave);
 
 			_dialogService = dialogService;
+			_eventAggregator = ea;
 		}
 
 		/// <summary>
@@ -186,6 +189,7 @@ namespace BELTATRO.Module.Production.ViewModels
 				dp.Add("Message", "저장하였습니다.");
 				_dialogService.ShowDialog("InformationDialog", dp, null);
 				GetEntity();
+				_eventAggregator.GetEvent<ConformityUpdatedEvent>().Publish(new EventArgsStrInt("Update", _salesProductionID, _hashcode));
 			});
 		}
 
@@ -238,6 +242,7 @@ namespace BELTATRO.Module.Production.ViewModels
 		public override void OnDialogOpened(IDialogParameters parameters)
 		{
 			Message = parameters.GetValue<string>("message");
+			_hashcode = parameters.GetValue<int>("HashCode");
 			if (parameters.ContainsKey("SalesProductionID"))
 			{
 				_salesProductionID = parameters.GetValue<int>("SalesProductionID");

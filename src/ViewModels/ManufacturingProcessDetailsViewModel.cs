@@ -327,10 +327,10 @@ namespace BELTATRO.Module.Production.ViewModels
 
                     SetInitialization();
 
-                    // The default view is used here, not a new CollectionViewSource. It keeps
-                    // whatever filter and sort that default view already had, which can differ
-                    // from the filtered, sorted view built on navigation.
+                    // The default view is used here, not a new CollectionViewSource; it gets the
+                    // Delete filter so that rows still marked Delete stay hidden.
                     ProcessAttributeCollection = CollectionViewSource.GetDefaultView(Entity.ProcessAttributeList);
+                    ProcessAttributeCollection.Filter = new Predicate<object>(Filter);
                     OnPropertyChanged(new PropertyChangedEventArgs("DetailList"));        //화면에 나타난 Attribute code들도 Refresh
 
                 }
@@ -360,7 +360,7 @@ namespace BELTATRO.Module.Production.ViewModels
                     {
                         // Stored rows are only marked Delete so the service can delete them on
                         // save. Create rows were never stored, so they are simply dropped.
-                        if (pa.Action == ListAction.Normal)
+                        if (pa.Action == ListAction.Normal || pa.Action == ListAction.Modify)
                         {
                             pa.Action = ListAction.Delete;          //기존에 저장되어 있는 것은 Delete로 표시
                             pa.IsSelected = false;
@@ -430,6 +430,7 @@ namespace BELTATRO.Module.Production.ViewModels
                     SetInitialization();
 
                     ProcessQualityAttributeCollection = CollectionViewSource.GetDefaultView(Entity.ProcessQualityAttributeList);
+                    ProcessQualityAttributeCollection.Filter = new Predicate<object>(QAFilter);
                     OnPropertyChanged(new PropertyChangedEventArgs("DetailList"));        //화면에 나타난 Attribute code들도 Refresh
 
                 }
@@ -456,7 +457,7 @@ namespace BELTATRO.Module.Production.ViewModels
                     ManufacturingProcessQualityAttribute pa = Entity.ProcessQualityAttributeList[i];
                     if (pa.IsSelected)
                     {
-                        if (pa.Action == ListAction.Normal)
+                        if (pa.Action == ListAction.Normal || pa.Action == ListAction.Modify)
                         {
                             pa.Action = ListAction.Delete;
                             pa.IsSelected = false;

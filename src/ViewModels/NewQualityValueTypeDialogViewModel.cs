@@ -64,9 +64,10 @@ namespace BELTATRO.Module.Production.ViewModels
             {
                 var newCodeTypeID = _qualityValueService.AddQualityValueType(_newQualityValueType, _loginUser);
 
-                // A returned ID of 0 leaves the type's ID unchanged, but the dialog still closes
-                // as OK.
+                // A returned ID of 0 means the database already holds the name or description:
+                // the dialog stays open with the duplicate message.
                 if (newCodeTypeID != 0) _newQualityValueType.QualityValueTypeID = newCodeTypeID;
+                else { Message = (string)Application.Current.Resources["CodeType.Duplicated"]; return; }
                 CloseDialog("true");
             }
             else

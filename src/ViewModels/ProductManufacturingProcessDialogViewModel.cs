@@ -115,10 +115,10 @@ namespace BELTATRO.Module.Production.ViewModels
         #region Save
         protected sealed override void OnSave()
         {
-            // Groups every row by ProcessOrder, including rows flagged Delete. A deleted step
-            // whose order matches a live one therefore still blocks the save.
+            // Groups the rows not flagged Delete by ProcessOrder (a removed step no longer counts).
             var dup =
                 from l in _productManufacturingProcessList
+                where l.Action != ListAction.Delete
                 group l by l.ProcessOrder
                 into g
                 where g.Count() > 1

@@ -165,7 +165,7 @@ namespace BELTATRO.Module.Production.ViewModels
             {
                 foreach (QualityValue qv in qualityValues)
                 {
-                    if (qv.QualityValueType.QualityValueTypeID == qcp.QualityValueType.QualityValueTypeID && !qv.IsPassed)
+                    if (qv.QualityValueType.QualityValueTypeID == qcp.QualityValueType?.QualityValueTypeID && !qv.IsPassed)
                     {
                         SelectedEntity.ProductionQualityCheckResultDetailsList.Add(new ProductionQualityCheckResultDetails
                         {

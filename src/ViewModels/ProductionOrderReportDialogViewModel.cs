@@ -76,7 +76,6 @@ namespace BELTATRO.Module.Production.ViewModels
             Entity = parameters.GetValue<ProductionOrder>("ProductionOrder");
         }
 
-        public event Action<IDialogResult> RequestClose;
         protected override void CloseDialog(string parameter)
         {
             // Closing always reports None with empty parameters, so the caller cannot tell how the
@@ -89,8 +88,7 @@ namespace BELTATRO.Module.Production.ViewModels
 
         public override void RaiseRequestClose(IDialogResult dialogResult)
         {
-            // If nothing has subscribed to RequestClose, the close request is dropped.
-            RequestClose?.Invoke(dialogResult);
+            base.RaiseRequestClose(dialogResult);
         }
         #endregion
 

@@ -192,7 +192,7 @@ namespace BELTATRO.Module.Production.ViewModels
                         _qualityResultCodes = _qualityResultCodes,
                         QualityCheckPoint = qualityCheckPoint,
                         QualityValues = new ObservableCollection<QualityValue>(
-                                qualityValues.Where(qv => qv.QualityValueType.QualityValueTypeID == qualityCheckPoint.QualityValueType.QualityValueTypeID)
+                                qualityValues.Where(qv => qv.QualityValueType.QualityValueTypeID == qualityCheckPoint.QualityValueType?.QualityValueTypeID)
                             )
                     }
                 );

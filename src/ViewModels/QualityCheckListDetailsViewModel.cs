@@ -175,12 +175,12 @@ namespace BELTATRO.Module.Production.ViewModels
             
             foreach (var pc in Entity.QualityCheckPoints)
             {
-              // A re-picked point already present is set to None, which also revives one pending
-              // Delete instead of adding a duplicate.
+              // A re-picked point already present is not added again; one pending Delete is
+              // revived (None), one pending Insert stays Insert.
               if (pc.QualityCheckPointID == item.QualityCheckPointID)
               {
                 bExist = true;
-                pc.Action = ListAction.None;
+                if (pc.Action == ListAction.Delete) pc.Action = ListAction.None;
               }
             }
             if (!bExist)

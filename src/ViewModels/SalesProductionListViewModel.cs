@@ -94,6 +94,7 @@ namespace BELTATRO.Module.Production.ViewModels
             if (_entity != null)
             _dialogService.ShowDialog("SalesProductionDialog", parameters, r =>
             {
+                if (r.Result == ButtonResult.OK) SalesProductionList.Insert(0, r.Parameters.GetValue<SalesProduction>("SalesProduction"));
             }, "CustomDialogWindow");
         }
         /// <summary>

@@ -168,6 +168,7 @@ namespace BELTATRO.Module.Production.ViewModels
                     {
                         IsReadOnly = false;
                         IsChanged = false;
+                        _entity.IsInitialized = true;
                         break;
                     }
                 case "Save":
@@ -176,7 +177,7 @@ namespace BELTATRO.Module.Production.ViewModels
                         // the worker is saved.
                         if (_entity.WorkerType.CodeName == "Individual")
                         {
-                            _entity.WorkerList = null;
+                            _entity.WorkerList = new ObservableCollection<Worker>();
                         }
 
                         // WorkerID 0 marks a worker that has not been stored yet.
@@ -206,7 +207,7 @@ namespace BELTATRO.Module.Production.ViewModels
 
                             this._eventAggregator.GetEvent<WorkerUpdatedEvent>().Publish(new EventArgsStrInt("Update", this._entity.WorkerID, hashCode));
                         }
-                        // The view is rebuilt without a filter; for individuals WorkerList is null
+                        // The view is rebuilt without a filter; for individuals WorkerList is empty
                         // at this point.
                         WorkerCollection = CollectionViewSource.GetDefaultView(Entity.WorkerList);
                         Nothing = false;

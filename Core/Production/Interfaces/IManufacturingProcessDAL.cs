@@ -5,6 +5,7 @@ namespace BELTATRO.Core.Production.Interfaces
     public interface IManufacturingProcessDAL
     {
         DataSet GetManufacturingProcesses(string searchText, bool chkDelete);
+        DataTable GetExtraAttributes();
         DataSet GetManufacturingProcessByID(int manufacturingProcessID);
         int InsertManufacturingProcess(string manufacturingProcessName, string manufacturingProcessDescription, int processTypeID, string color,
             int? sortOrder, bool isQualityCheckRequired, bool isOpticalInspectionAvailable, int appUserID);

@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using BELTATRO.Core.Distribution.Models;
 using BELTATRO.Core.Interfaces;
 using BELTATRO.Core.Production.Models;
 
@@ -11,5 +12,6 @@ namespace BELTATRO.Core.Production.Interfaces
         int AddManufacturingProcess(ManufacturingProcess entity, ILoginUser loginUser);
         void UpdateManufacturingProcess(ManufacturingProcess entity, ILoginUser loginUser);
         void DeleteManufacturingProcess(int manufacturingProcessID, ILoginUser loginUser);
+        ObservableCollection<ExtraAttribute> GetExtraAttributes();
     }
 }

@@ -9,5 +9,6 @@ namespace BELTATRO.Core.Production.Interfaces
     {
         ObservableCollection<ProductManufacturingProcess> GetProductManufacturingProcesses(Product product);
         void UpdateProductManufacturingProcesses(Product entity, ObservableCollection<ProductManufacturingProcess> productManufacturingProcessList, ILoginUser loginUser);
+        ObservableCollection<ProductionBOMConsumption> GetProductionBOMConsumptionByProductID(int productID);
     }
 }

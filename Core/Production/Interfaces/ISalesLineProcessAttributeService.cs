@@ -1,6 +1,9 @@
+using BELTATRO.Core.Distribution.Models;
+
 namespace BELTATRO.Core.Production.Interfaces
 {
     public interface ISalesLineProcessAttributeService
     {
+        SalesLineProcessAttribute GetSalesLineProcessAttributesBySalesLineID(SalesLine salesLine);
     }
 }

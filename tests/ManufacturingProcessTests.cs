@@ -1,0 +1,168 @@
+using System.Linq;
+using BELTATRO.Core.Classes;
+using BELTATRO.Core.Codes;
+using BELTATRO.Core.Distribution.Models;
+using BELTATRO.Core.Models;
+using BELTATRO.Core.Production.Models;
+using BELTATRO.Core.Services;
+using BELTATRO.DAL;
+using BELTATRO.DAL.Service;
+using BELTATRO.Module.Production.Services;
+using Npgsql;
+using Xunit;
+
+namespace BELTATRO.Module.Production.Tests
+{
+    /// <summary>The service's paths of the process screens; the view model's CollectionView part needs WPF.</summary>
+    public class ManufacturingProcessTests
+    {
+        private static readonly CodeService Codes = TestDatabase.CodeService;
+        private readonly ManufacturingProcessService _service = new ManufacturingProcessService(new ManufacturingProcessDAL(),
+            new ProcessTypeCodes(Codes), new ProcessAttributeCodes(Codes), new ExtraAttributeValueTypeCodes(Codes), Codes);
+        private readonly AppUser _user = new AppUser { AppUserID = 1 };
+
+        // No service of the program writes extra attributes.
+        private static ExtraAttribute NewExtraAttribute()
+        {
+            using (var connection = new NpgsqlConnection(DataAccess.ConnectionString))
+            using (var command = new NpgsqlCommand("INSERT INTO extra_attribute (extra_attribute_name) VALUES (@name) RETURNING extra_attribute_id", connection))
+            {
+                connection.Open();
+                command.Parameters.AddWithValue("name", TestDatabase.Unique("ea"));
+                return new ExtraAttribute { ExtraAttributeID = (int)command.ExecuteScalar() };
+            }
+        }
+
+        private static ManufacturingProcessAttribute Attribute(ExtraAttribute ea, ListAction action, int sortOrder = 0)
+        {
+            return new ManufacturingProcessAttribute { ExtraAttribute = ea, Action = action, SortOrder = sortOrder };
+        }
+
+        private static ManufacturingProcessQualityAttribute QualityAttribute(ExtraAttribute ea, ListAction action)
+        {
+            return new ManufacturingProcessQualityAttribute { ExtraAttribute = ea, Action = action };
+        }
+
+        private ManufacturingProcess NewProcess(string name)
+        {
+            return new ManufacturingProcess
+            {
+                ManufacturingProcessName = name,
+                ManufacturingProcessType = new ProcessTypeCodes(Codes).ListOfCodes.First(c => c.CodeName == "Printing"),
+                IsQualityCheckRequired = true
+            };
+        }
+
+        [Fact]
+        public void ANewProcessIsStoredWithItsAttributesAndItsIDReturned()
+        {
+            var pa = NewExtraAttribute();
+            var qa = NewExtraAttribute();
+            var process = NewProcess(TestDatabase.Unique("mp"));
+            process.ProcessAttributeList.Add(Attribute(pa, ListAction.New, 2));
+            process.ProcessQualityAttributeList.Add(QualityAttribute(qa, ListAction.New));
+
+            int id = _service.AddManufacturingProcess(process, _user);
+
+            var stored = _service.GetManufacturingProcessByID(id);
+            Assert.Equal(process.ManufacturingProcessName, stored.ManufacturingProcessName);
+            Assert.Equal("Printing", stored.ManufacturingProcessType.CodeName);
+            Assert.True(stored.IsQualityCheckRequired);
+            Assert.Equal("Administrator", stored.ModifiedBy.Name);
+            var storedPa = Assert.Single(stored.ProcessAttributeList);
+            Assert.Equal((pa.ExtraAttributeID, 2), (storedPa.ExtraAttribute.ExtraAttributeID, storedPa.SortOrder));
+            Assert.Equal(qa.ExtraAttributeID, Assert.Single(stored.ProcessQualityAttributeList).ExtraAttribute.ExtraAttributeID);
+            // The new row IDs are handed back and the rows count as stored.
+            Assert.Equal(id, process.ManufacturingProcessID);
+            Assert.Equal(storedPa.ManufacturingProcessAttributeID, process.ProcessAttributeList[0].ManufacturingProcessAttributeID);
+            Assert.Equal(ListAction.Unchanged, process.ProcessQualityAttributeList[0].Action);
+        }
+
+        [Fact]
+        public void SearchFindsProcessesByNameWithTheirAttributes()
+        {
+            string token = TestDatabase.Unique("mp");
+            var ea = NewExtraAttribute();
+            var first = NewProcess(token + "a");
+            first.ProcessAttributeList.Add(Attribute(ea, ListAction.New));
+            _service.AddManufacturingProcess(first, _user);
+            _service.AddManufacturingProcess(NewProcess(token + "b"), _user);
+
+            Assert.Equal(2, _service.GetManufacturingProcesses(token, false).Count);
+            var found = Assert.Single(_service.GetManufacturingProcesses(token + "a", false));
+            Assert.Equal("Printing", found.ManufacturingProcessType.CodeName);
+            Assert.Equal(ea.ExtraAttributeID, Assert.Single(found.ProcessAttributeList).ExtraAttribute.ExtraAttributeID);
+        }
+
+        [Fact]
+        public void AnEditWritesTheHeaderAndTheRowsMarkedNewOrChanged()
+        {
+            var kept = NewExtraAttribute();
+            var changed = NewExtraAttribute();
+            var process = NewProcess(TestDatabase.Unique("mp"));
+            process.ProcessAttributeList.Add(Attribute(kept, ListAction.New, 1));
+            process.ProcessAttributeList.Add(Attribute(changed, ListAction.New, 2));
+            int id = _service.AddManufacturingProcess(process, _user);
+
+            var edited = _service.GetManufacturingProcessByID(id);
+            edited.Action = ListAction.Update;
+            edited.ManufacturingProcessName += "x";
+            edited.ProcessAttributeList.First(a => a.ExtraAttribute.ExtraAttributeID == kept.ExtraAttributeID).SortOrder = 8; // unmarked: not written
+            var changedRow = edited.ProcessAttributeList.First(a => a.ExtraAttribute.ExtraAttributeID == changed.ExtraAttributeID);
+            changedRow.SortOrder = 9;
+            changedRow.Action = ListAction.Update;
+            var added = NewExtraAttribute();
+            edited.ProcessAttributeList.Add(Attribute(added, ListAction.New, 5));
+            edited.ProcessQualityAttributeList.Add(QualityAttribute(added, ListAction.New));
+            _service.UpdateManufacturingProcess(edited, _user);
+
+            var stored = _service.GetManufacturingProcessByID(id);
+            Assert.Equal(edited.ManufacturingProcessName, stored.ManufacturingProcessName);
+            Assert.Equal(new[] { (kept.ExtraAttributeID, 1), (added.ExtraAttributeID, 5), (changed.ExtraAttributeID, 9) },
+                stored.ProcessAttributeList.Select(a => (a.ExtraAttribute.ExtraAttributeID, a.SortOrder)));
+            Assert.Equal(added.ExtraAttributeID, Assert.Single(stored.ProcessQualityAttributeList).ExtraAttribute.ExtraAttributeID);
+        }
+
+        [Fact]
+        public void RowsMarkedDeletedAreRemovedAndAnUnmarkedHeaderIsNotWritten()
+        {
+            var kept = NewExtraAttribute();
+            var removed = NewExtraAttribute();
+            var process = NewProcess(TestDatabase.Unique("mp"));
+            process.ProcessAttributeList.Add(Attribute(kept, ListAction.New));
+            process.ProcessAttributeList.Add(Attribute(removed, ListAction.New));
+            process.ProcessQualityAttributeList.Add(QualityAttribute(removed, ListAction.New));
+            int id = _service.AddManufacturingProcess(process, _user);
+
+            var edited = _service.GetManufacturingProcessByID(id);
+            edited.ManufacturingProcessName += "x";
+            edited.ProcessAttributeList.First(a => a.ExtraAttribute.ExtraAttributeID == removed.ExtraAttributeID).Action = ListAction.Delete;
+            edited.ProcessQualityAttributeList[0].Action = ListAction.Delete;
+            _service.UpdateManufacturingProcess(edited, _user);
+
+            Assert.Equal(kept.ExtraAttributeID, Assert.Single(edited.ProcessAttributeList).ExtraAttribute.ExtraAttributeID);
+            var stored = _service.GetManufacturingProcessByID(id);
+            Assert.Equal(process.ManufacturingProcessName, stored.ManufacturingProcessName);
+            Assert.Equal(kept.ExtraAttributeID, Assert.Single(stored.ProcessAttributeList).ExtraAttribute.ExtraAttributeID);
+            Assert.Empty(stored.ProcessQualityAttributeList);
+        }
+
+        [Fact]
+        public void ADeletedProcessIsFoundOnlyWhenDeletedOnesAreAskedFor()
+        {
+            var ea = NewExtraAttribute();
+            var process = NewProcess(TestDatabase.Unique("mp"));
+            process.ProcessAttributeList.Add(Attribute(ea, ListAction.New));
+            process.ProcessQualityAttributeList.Add(QualityAttribute(ea, ListAction.New));
+            int id = _service.AddManufacturingProcess(process, _user);
+
+            _service.DeleteManufacturingProcess(id, _user);
+
+            Assert.Empty(_service.GetManufacturingProcesses(process.ManufacturingProcessName, false));
+            Assert.Empty(Assert.Single(_service.GetManufacturingProcesses(process.ManufacturingProcessName, true)).ProcessAttributeList);
+            var stored = _service.GetManufacturingProcessByID(id);
+            Assert.True(stored.DeletedFlag);
+            Assert.Empty(stored.ProcessQualityAttributeList);
+        }
+    }
+}
