@@ -143,7 +143,7 @@ namespace BELTATRO.Module.Production.Services
                     {
                         _productionQualityCheckResultDAL.InsertProductionQualityCheckResultDetails(id, 
                             productionQualityCheckResultDetails.QualityCheckPoint.QualityCheckPointID, productionQualityCheckResultDetails.Qty, productionQualityCheckResultDetails.Value, 
-                            productionQualityCheckResultDetails.QualityValue.QualityValueID, productionQualityCheckResultDetails.Result.CodeID, loginUser.AppUserID);
+                            productionQualityCheckResultDetails.QualityValue?.QualityValueID ?? 0, productionQualityCheckResultDetails.Result.CodeID, loginUser.AppUserID);
 
                     }
                     else if (productionQualityCheckResultDetails.Action == BELTATRO.Core.Classes.ListAction.Update)

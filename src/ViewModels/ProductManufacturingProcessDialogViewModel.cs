@@ -468,9 +468,8 @@ namespace BELTATRO.Module.Production.ViewModels
                 ProductManufacturingProcessAttribute pa = ((ProductManufacturingProcess)pmp).ProcessAttributeList[i];
                 if (pa.IsSelected)
                 {
-                    // Only rows flagged Update are flagged Delete here. Rows flagged Notting are
-                    // neither flagged nor removed, so deleting them has no effect.
-                    if (pa.Action == ListAction.Update)
+                    // Stored rows (Update or Notting) are flagged Delete; new rows are dropped.
+                    if (pa.Action == ListAction.Update || pa.Action == ListAction.Notting)
                     {
                         pa.Action = ListAction.Delete;
                         pa.IsSelected = false;
@@ -569,7 +568,7 @@ namespace BELTATRO.Module.Production.ViewModels
                 ProductionBOMConsumption pa = ((ProductManufacturingProcess)pmp).ProductionBOMList[i];
                 if (pa.IsSelected)
                 {
-                    if (pa.Action == ListAction.Update)
+                    if (pa.Action == ListAction.Update || pa.Action == ListAction.Notting)
                     {
                         pa.Action = ListAction.Delete;
                         pa.IsSelected = false;

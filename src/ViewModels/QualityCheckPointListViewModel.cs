@@ -102,8 +102,10 @@ namespace BELTATRO.Module.Production.ViewModels
 
                     var q = param.GetValue<QualityCheckPoint>("QualityCheckPoint");
 
-                    // New entries go to the top of the current page without a requery.
-                    EntityList.Insert(0, q);
+                    // New entries go to the top of the current page without a requery, unless the
+                    // reload after the dialog's save already lists them.
+                    if (!EntityList.Any(e => e.QualityCheckPointID == q.QualityCheckPointID))
+                        EntityList.Insert(0, q);
                 }
             }, "CustomDialogWindow");
             _dialogService.Activate(_token);

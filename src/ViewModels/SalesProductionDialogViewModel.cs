@@ -83,7 +83,7 @@ namespace BELTATRO.Module.Production.ViewModels
                 salesProduction = new SalesProduction() { Action = ListAction.Insert, SalesOrder = salesLine.SalesOrder, Product = salesLine.Item };
             }
             // Requests read by sales line come without it.
-            //MUT salesProduction.SalesLine = salesLine;
+            salesProduction.SalesLine = salesLine;
 
             ProductionProductAttribute productAttribute = _service.GetProductionProductAttributeByProductID(salesProduction, salesProduction.Product) ?? new ProductionProductAttribute();
             productAttribute.Action = productAttribute.ProductionProductAttributeID == 0 ? ListAction.Insert : ListAction.Update;
