@@ -159,7 +159,7 @@ namespace BELTATRO.Module.Production.ViewModels
 
         protected override void GetEntitiesByFilter()
         {
-            // The service fills _numberOfTotalRows and _numberOfFilteredRows through ref, so the
+            // The service fills _numberOfTotalRows and _numberOfFilteredRows through out, so the
             // count label and GetTotalCount reflect the last query; the page is replaced
             // wholesale, discarding any unsaved in-list edits.
             this.EntityList = new ObservableCollection<ProductionOrder>(_service.GetProductionOrdersByFilter(this._pageNumber, this._pageRowCount, this._chkDelete, out this._numberOfTotalRows, out this._numberOfFilteredRows));

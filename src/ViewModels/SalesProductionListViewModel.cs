@@ -40,6 +40,7 @@ namespace BELTATRO.Module.Production.ViewModels
         public DelegateCommand SalesProductionSelectedCommand { get; private set; }
         public DelegateCommand<object> ProductionOrderSelectedCommand { get; private set; }
         public DelegateCommand<object> EditSalesProductionCommand { get; private set; }
+        public DelegateCommand<object> ShowSalesProductionDetailsCommand { get; private set; }
 
         public bool IsEditable { get => _isEditable; set => SetProperty(ref _isEditable, value); }
         public SalesProduction SelectedSalesProduction { get => _selectedSalesProduction; set => SetProperty(ref _selectedSalesProduction, value); }
@@ -74,6 +75,7 @@ namespace BELTATRO.Module.Production.ViewModels
             SalesProductionSelectedCommand = new DelegateCommand(OnSalesProductionSelected);
             EditSalesProductionCommand = new DelegateCommand<object>(OnEditSalesProduction);
             ProductionOrderSelectedCommand = new DelegateCommand<object>(OnProductionOrderSelected);
+            ShowSalesProductionDetailsCommand = new DelegateCommand<object>(OnShowSalesProductionDetails);
 
             _container = container;
             _productionOrderService = productionOrderService;        
@@ -135,6 +137,18 @@ namespace BELTATRO.Module.Production.ViewModels
             _dialogService.ShowDialog("SalesProductionDialog", parameters, r =>
             {
             }, "CustomDialogWindow");
+        }
+        /// <summary>
+        /// Opens the production with its orders in the SalesProductionDetails screen of the main region,
+        /// through the region manager the sales order list passed on.
+        /// </summary>
+        private void OnShowSalesProductionDetails(object parameter)
+        {
+            if (parameter != null)
+                _regionManager.RequestNavigate("MainRegion", "SalesProductionDetails", new NavigationParameters
+                {
+                    { "Command", "Show" }, { "EntityCount", 1 }, { "SalesProduction", parameter }
+                });
         }
         /// <summary>
         /// Orders still "New" or "Created" only get an information message; the order dialog opens
