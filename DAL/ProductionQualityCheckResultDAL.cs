@@ -42,12 +42,13 @@ namespace BELTATRO.DAL
                 "appUserID", appUserID);
         }
 
-        public void InsertProductionQualityCheckResultDetails(int productionQualityCheckResultID, int qualityCheckPointID, double qty, double? value,
+        public int InsertProductionQualityCheckResultDetails(int productionQualityCheckResultID, int qualityCheckPointID, double qty, double? value,
             int qualityValueID, int resultID, int appUserID)
         {
-            ExecuteNonQuery(@"INSERT INTO production_quality_check_result_details (production_quality_check_result_id, quality_check_point_id, qty, value,
+            return (int)ExecuteScalar(@"INSERT INTO production_quality_check_result_details (production_quality_check_result_id, quality_check_point_id, qty, value,
                 quality_value_id, result_id, created_by, modified_by)
-                VALUES (@resultHeaderID, @qualityCheckPointID, @qty, @value, @qualityValueID, @resultID, @appUserID, @appUserID)",
+                VALUES (@resultHeaderID, @qualityCheckPointID, @qty, @value, @qualityValueID, @resultID, @appUserID, @appUserID)
+                RETURNING production_quality_check_result_details_id",
                 "resultHeaderID", productionQualityCheckResultID, "qualityCheckPointID", qualityCheckPointID, "qty", qty, "value", value,
                 "qualityValueID", qualityValueID, "resultID", resultID, "appUserID", appUserID);
         }

@@ -36,7 +36,7 @@ namespace BELTATRO.Module.Production.Tests
             var pointService = new QualityCheckPointService(new QualityCheckPointDAL(), _resultTypes, _types);
             var list = new QualityCheckList { QualityCheckListName = TestDatabase.Unique("L") };
             foreach (var p in new[] { new QualityCheckPoint { QualityCheckPointName = TestDatabase.Unique("colour"), QualityResultType = Code(_resultTypes, "SelectOne"), QualityValueType = type },
-                new QualityCheckPoint { QualityCheckPointName = TestDatabase.Unique("width"), QualityResultType = Code(_resultTypes, "InputNumeric") } })
+                new QualityCheckPoint { QualityCheckPointName = TestDatabase.Unique("width"), QualityResultType = Code(_resultTypes, "InputNumeric"), ToleranceMin = 5, ToleranceMax = 20 } })
             {
                 p.QualityCheckPointID = pointService.InsertQualityCheckPoint(p, User);
                 p.Action = ListAction.Insert;
@@ -56,16 +56,17 @@ namespace BELTATRO.Module.Production.Tests
 
         private static Code Code(Codes codes, string name) => codes.ListOfCodes.Single(c => c.CodeName == name);
 
-        /// <summary>A line as the dialogs build it: the point's own values offered, a value chosen (SelectOne) or measured (InputNumeric).</summary>
+        /// <summary>A line as the dialogs build it: the point's own values offered, a value chosen (SelectOne) or measured (InputNumeric),
+        /// and its result following from them.</summary>
         private ProductionQualityCheckResultDetails Line(QualityCheckPoint point, double qty, bool passed) => new ProductionQualityCheckResultDetails
         {
             Action = ListAction.Insert,
+            _qualityResultCodes = _results,
             QualityCheckPoint = point,
             Qty = qty,
             QualityValues = new ObservableCollection<QualityValue>(_values.Where(v => v.QualityValueType.QualityValueTypeID == point.QualityValueType?.QualityValueTypeID)),
             QualityValue = point.QualityValueType == null ? null : _values.Single(v => v.IsPassed == passed),
-            Value = point.QualityValueType == null ? (passed ? 10 : 99) : (double?)null,
-            Result = Code(_results, passed ? "Passed" : "Failed")
+            Value = point.QualityValueType == null ? (passed ? 10 : 99) : (double?)null
         };
 
         /// <summary>A new inspection as ProductionQualityCheckResultDialog's New makes it: one line per check point.</summary>
@@ -95,6 +96,8 @@ namespace BELTATRO.Module.Production.Tests
 
             Save(inspection);
 
+            // The new lines take the ids they were stored under, so a later edit of them is written.
+            Assert.All(inspection.ProductionQualityCheckResultDetailsList, l => Assert.True(l.ProductionQualityCheckResultDetailsID > 0));
             var saved = Assert.Single(_service.GetProductionQualityCheckResultByProductionOrder(_order, "ProductionQI"));
             Assert.Equal((inspection.ProductionQualityCheckResultID, 5d, 3d), (saved.ProductionQualityCheckResultID, saved.SamplingQty, saved.PassedQty));
             Assert.Same(inspection.QualityCheckType, saved.QualityCheckType);

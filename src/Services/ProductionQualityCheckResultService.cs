@@ -141,7 +141,7 @@ namespace BELTATRO.Module.Production.Services
                 {
                     if (productionQualityCheckResultDetails.Action == BELTATRO.Core.Classes.ListAction.Insert)
                     {
-                        _productionQualityCheckResultDAL.InsertProductionQualityCheckResultDetails(id, 
+                        productionQualityCheckResultDetails.ProductionQualityCheckResultDetailsID = _productionQualityCheckResultDAL.InsertProductionQualityCheckResultDetails(id, 
                             productionQualityCheckResultDetails.QualityCheckPoint.QualityCheckPointID, productionQualityCheckResultDetails.Qty, productionQualityCheckResultDetails.Value, 
                             productionQualityCheckResultDetails.QualityValue?.QualityValueID ?? 0, productionQualityCheckResultDetails.Result.CodeID, loginUser.AppUserID);
 

@@ -10,7 +10,7 @@ namespace BELTATRO.Core.Production.Interfaces
             double samplingQty, double passedQty, int appUserID);
         void UpdateProductionQualityCheckResult(int productionQualityCheckResultID, int productionOrderID, int qualityCheckTypeID, int qualityCheckListID,
             DateTime qualityCheckDate, double samplingQty, double passedQty, int appUserID);
-        void InsertProductionQualityCheckResultDetails(int productionQualityCheckResultID, int qualityCheckPointID, double qty, double? value,
+        int InsertProductionQualityCheckResultDetails(int productionQualityCheckResultID, int qualityCheckPointID, double qty, double? value,
             int qualityValueID, int resultID, int appUserID);
         void UpdateProductionQualityCheckResultDetails(int productionQualityCheckResultDetailsID, int productionQualityCheckResultID, int qualityCheckPointID,
             double qty, double? value, int qualityValueID, int resultID, int appUserID);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using BELTATRO.Core.Classes;
 using BELTATRO.Core.Codes;
 
@@ -22,8 +23,8 @@ namespace BELTATRO.Core.Production.Models
         public int ProductionQualityCheckResultDetailsID { get => _productionQualityCheckResultDetailsID; set => SetProperty(ref _productionQualityCheckResultDetailsID, value); }
         public QualityCheckPoint QualityCheckPoint { get => _qualityCheckPoint; set => SetProperty(ref _qualityCheckPoint, value); }
         public double Qty { get => _qty; set => SetProperty(ref _qty, value); }
-        public double? Value { get => _value; set => SetProperty(ref _value, value); }
-        public QualityValue QualityValue { get => _qualityValue; set => SetProperty(ref _qualityValue, value); }
+        public double? Value { get => _value; set { if (SetProperty(ref _value, value)) SetResult(); } }
+        public QualityValue QualityValue { get => _qualityValue; set { if (SetProperty(ref _qualityValue, value)) SetResult(); } }
         public ObservableCollection<QualityValue> QualityValues { get => _qualityValues; set => SetProperty(ref _qualityValues, value); }
         public Code Result { get => _result; set => SetProperty(ref _result, value); }
         public bool IsOriginal { get => _isOriginal; set => SetProperty(ref _isOriginal, value); }
@@ -33,5 +34,18 @@ namespace BELTATRO.Core.Production.Models
 
         public QualityResultCodes _qualityResultCodes;
         public QualityResultTypeCodes _qualityResultTypeCodes;
+
+        /// <summary>
+        /// The result follows what is entered: a chosen value passes when it is a passing value, a measured
+        /// value when it lies within the check point's tolerances.
+        /// </summary>
+        private void SetResult()
+        {
+            if (_qualityResultCodes == null || (_qualityValue == null && _value == null))
+                return;
+            bool passed = _qualityValue != null ? _qualityValue.IsPassed
+                : !(_value < _qualityCheckPoint?.ToleranceMin) && !(_value > _qualityCheckPoint?.ToleranceMax);
+            Result = _qualityResultCodes.ListOfCodes.FirstOrDefault(c => c.CodeName == (passed ? "Passed" : "Failed"));
+        }
     }
 }
