@@ -16,7 +16,7 @@ namespace BELTATRO.Shell
         {
             "WorkerList", "EquipmentList", "ManufacturingProcessList", "ProcessAttributeList",
             "QualityValueList", "QualityCheckPointList", "QualityCheckListList",
-            "SalesOrderListForProduction", "SalesProductionDetails", "ProductionOrderList", "ProductionOrderResultList",
+            "SalesOrderListForProduction", "ProductionOrderList", "ProductionOrderResultList",
             "ProductionOrderListForProductionQI", "ProductionOrderListForInProductionQI", "ProductionOrderResultByFileRead",
             "ProductionQualityResult", "ConformityList", "ConformityRecord"
         };
@@ -26,8 +26,9 @@ namespace BELTATRO.Shell
         public MainWindow(IRegionManager regionManager, IDialogService dialogService)
         {
             InitializeComponent();
+            // The screen left behind may confirm the navigation, which reads its "Command".
             foreach (string screen in Screens)
-                AddMenuItem(screen, () => regionManager.RequestNavigate("MainRegion", screen, new NavigationParameters()));
+                AddMenuItem(screen, () => regionManager.RequestNavigate("MainRegion", screen, new NavigationParameters { { "Command", "Show" } }));
             foreach (string dialog in ProductDialogs)
                 AddMenuItem(dialog, () => dialogService.ShowDialog("ProductLookupDialog", new DialogParameters(), r =>
                 {

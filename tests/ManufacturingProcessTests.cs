@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using BELTATRO.Core.Classes;
 using BELTATRO.Core.Codes;
@@ -8,7 +9,9 @@ using BELTATRO.Core.Services;
 using BELTATRO.DAL;
 using BELTATRO.DAL.Service;
 using BELTATRO.Module.Production.Services;
+using BELTATRO.Module.Production.ViewModels;
 using Npgsql;
+using Prism.Services.Dialogs;
 using Xunit;
 
 namespace BELTATRO.Module.Production.Tests
@@ -163,6 +166,35 @@ namespace BELTATRO.Module.Production.Tests
             var stored = _service.GetManufacturingProcessByID(id);
             Assert.True(stored.DeletedFlag);
             Assert.Empty(stored.ProcessQualityAttributeList);
+        }
+
+        [Fact]
+        public void ThePickerOffersTheUnchosenExtraAttributesWithFiltersAndTheAttributeTypesWithout()
+        {
+            var chosen = NewExtraAttribute();
+            var other = NewExtraAttribute();
+            IDialogResult result = null;
+            var picker = new ProcessAttributeDialogViewModel(Codes, _service);
+            picker.RequestClose += r => result = r;
+            picker.OnDialogOpened(new DialogParameters { { "Filters", new List<ExtraAttribute> { chosen } } });
+            picker.LoadedCommand.Execute(null);
+            var offered = picker.EntityList.Cast<ExtraAttribute>().ToList();
+            Assert.DoesNotContain(offered, ea => ea.ExtraAttributeID == chosen.ExtraAttributeID);
+            offered.Single(ea => ea.ExtraAttributeID == other.ExtraAttributeID).IsSelected = true;
+            picker.CloseDialogCommand.Execute("true");
+            Assert.Equal(new[] { other.ExtraAttributeID }, result.Parameters.GetValue<List<ExtraAttribute>>("SelectedExtraAttributes").Select(ea => ea.ExtraAttributeID));
+
+            // A product step's picker (no parameters) offers the process attributes, the sub code types of ProcessAttribute.
+            picker = new ProcessAttributeDialogViewModel(Codes, _service);
+            picker.RequestClose += r => result = r;
+            picker.OnDialogOpened(new DialogParameters());
+            picker.LoadedCommand.Execute(null);
+            var types = picker.EntityList.Cast<CodeType>().ToList();
+            Assert.Equal(new[] { "Color", "Thickness" }, types.Select(t => t.CodeTypeName));
+            types[1].IsSelected = true;
+            picker.CloseDialogCommand.Execute("true");
+            Assert.Equal(ButtonResult.OK, result.Result);
+            Assert.Equal("Thickness", Assert.Single(result.Parameters.GetValue<List<CodeType>>("SelectedCodeTypes")).CodeTypeName);
         }
     }
 }

@@ -112,7 +112,8 @@ namespace BELTATRO.Module.Production.Tests
         private SalesProductionDialogViewModel Dialog(SalesLine line, SalesProduction salesProduction = null, AppUser user = null)
         {
             var dialog = new SalesProductionDialogViewModel(_service, _orders, user ?? User, _materialTypes, new BackSheetTypeCodes(Codes), new AdhesiveTypeCodes(Codes),
-                new CoatingTypeCodes(Codes), new PaperTubeTypeCodes(Codes), _engravingTypes, new PrintingResolutionCodes(Codes), new DotDensityCodes(Codes));
+                new CoatingTypeCodes(Codes), new PaperTubeTypeCodes(Codes), _engravingTypes, new PrintingResolutionCodes(Codes), new DotDensityCodes(Codes),
+                new VendorService(new VendorDAL()));
             var parameters = new DialogParameters { { "mode", salesProduction == null ? Mode.Create : Mode.Edit }, { "Source", "SalesProduction" }, { "SalesLine", line } };
             if (salesProduction != null)
                 parameters.Add("SalesProduction", salesProduction);
@@ -167,11 +168,14 @@ namespace BELTATRO.Module.Production.Tests
         public void TheDialogCreatesARequestWithItsAttributesForALine()
         {
             SalesLine line = NewLine();
+            // No service of the program writes vendors.
+            int vendorID = (int)Scalar("INSERT INTO vendor (vendor_name) VALUES (@n) RETURNING vendor_id", "n", TestDatabase.Unique("v"));
             SalesProductionDialogViewModel dialog = Dialog(line);
             IDialogResult result = null;
             dialog.RequestClose += r => result = r;
             dialog.Entity.QtyRequested = 7;
             dialog.Entity.ProductionProductAttribute.Material1Type = Material(MaterialID);
+            dialog.Material2Vendor = dialog.Vendors.Single(v => v.VendorID == vendorID);
             dialog.Entity.ProductionProcessAttribute.EngravingType = _engravingTypes.ListOfCodes.First(c => c.CodeID == EngravingID);
 
             dialog.SaveCommand.Execute(null);
@@ -181,6 +185,7 @@ namespace BELTATRO.Module.Production.Tests
             Assert.Equal(stored.SalesProductionID, result.Parameters.GetValue<SalesProduction>("SalesProduction").SalesProductionID);
             Assert.Equal(7, stored.QtyRequested);
             Assert.Same(Material(MaterialID), _service.GetProductionProductAttributeByProductID(stored, line.Item).Material1Type);
+            Assert.Equal(vendorID, _service.GetProductionProductAttributeByProductID(stored, line.Item).Material2Vendor.VendorID);
             Assert.Equal(EngravingID, _service.GetProductionProcessAttributeByProductID(stored, line.Item).EngravingType.CodeID);
             // The product's own copy, which the next new request of the product starts from.
             Assert.Same(Material(MaterialID), Dialog(line).Entity.ProductionProductAttribute.Material1Type);

@@ -5,6 +5,7 @@ using BELTATRO.Core.Codes;
 using BELTATRO.Core.Models;
 using BELTATRO.Core.Production.Models;
 using BELTATRO.Core.Services;
+using BELTATRO.Core.ViewModels;
 using BELTATRO.DAL;
 using BELTATRO.DAL.Service;
 using BELTATRO.Module.Production.Services;
@@ -62,14 +63,23 @@ namespace BELTATRO.Module.Production.Tests
         }
 
         [Fact]
-        public void AppUsersAddedAsIndividualsComeBackLinkedToTheirUserAndType()
+        public void AppUsersTickedInTheUserListComeBackAsIndividualsLinkedToTheirUserAndType()
         {
             string name = TestDatabase.Unique("U");
-            int userID = InsertAppUser(name);
-            var appUsers = new AppUserService(new AppUserDAL(), new OrganizationalUnits(TestDatabase.CodeService));
-            AppUser user = appUsers.GetAppUsers().Single(u => u.AppUserID == userID);
+            int linkedID = InsertAppUser(name + "Linked"), userID = InsertAppUser(name);
+            var dialog = new UserListDialogViewModel(new AppUserService(new AppUserDAL(), new OrganizationalUnits(TestDatabase.CodeService)));
+            IDialogResult result = null;
+            dialog.RequestClose += r => result = r;
+            // As WorkerListViewModel.OnAddWorkers: the users of the Individual workers are the filters.
+            var parameters = new DialogParameters();
+            parameters.Add("Filters", new List<AppUser> { new AppUser { AppUserID = linkedID } });
+            dialog.OnDialogOpened(parameters);
+            Assert.DoesNotContain(dialog.EntityList, u => u.AppUserID == linkedID);
+            dialog.EntityList.Single(u => u.AppUserID == userID).IsSelected = true;
+            dialog.CloseDialogCommand.Execute("true");
+            AppUser user = result.Parameters.GetValue<List<AppUser>>("Users").Single();
 
-            // As WorkerListViewModel.OnAddWorkers adds a ticked user (and as WorkerDetails saves an Individual: no members).
+            // As OnAddWorkers adds a ticked user (and as WorkerDetails saves an Individual: no members).
             _service.AddWorker(new Worker { WorkerName = user.Name, WorkerType = Type("Individual"), User = user }, Login);
 
             Worker worker = _service.GetWorkers(name).Single();

@@ -6,7 +6,7 @@ namespace BELTATRO.Core.Classes
     /// <summary>
     /// Common root of the list and details bases: IsChanged is set by any property change of the
     /// view model, or of an entity that got _propertyChangedEventHandler through setEventHandler,
-    /// except the state flags below, which are not edits.
+    /// except the state flags below and the selections (Selected...), which are not edits.
     /// </summary>
     public abstract class ViewModelBase : BindableBase
     {
@@ -19,7 +19,7 @@ namespace BELTATRO.Core.Classes
         {
             _propertyChangedEventHandler = (s, e) =>
             {
-                if (e.PropertyName != null && !NotEdits.Contains("," + e.PropertyName + ","))
+                if (e.PropertyName != null && !e.PropertyName.StartsWith("Selected") && !NotEdits.Contains("," + e.PropertyName + ","))
                     IsChanged = true;
             };
             PropertyChanged += _propertyChangedEventHandler;

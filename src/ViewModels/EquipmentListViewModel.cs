@@ -210,8 +210,10 @@ namespace BELTATRO.Module.Production.ViewModels
 
                     Equipment entity = resultParameters.GetValue<Equipment>("Equipment");
                     // A newly created item is put at the top of the list without reloading, so it
-                    // appears even if it does not match the current filters.
-                    EntityList.Insert(0, entity);
+                    // appears even if it does not match the current filters; the reload after its
+                    // saved event may have listed it already.
+                    if (!EntityList.Any(e => e.EquipmentID == entity.EquipmentID))
+                        EntityList.Insert(0, entity);
                 }
             }, "CustomDialogWindow");
             CustomDialogServiceExtension.Activate(_dialogService, _token);            

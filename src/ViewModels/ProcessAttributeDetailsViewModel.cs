@@ -158,7 +158,7 @@ namespace BELTATRO.Module.Production.ViewModels
                     IsReadOnly = false;
                     // A new Code has CodeID 0, which makes Save call AddCode instead of
                     // UpdateCode.
-                    _entity = new Code();
+                    Entity = new Code();
 
                     _entity.CodeType = codeType;
                     _entity.SubCodeType = subCodeType;
@@ -180,7 +180,7 @@ namespace BELTATRO.Module.Production.ViewModels
                     {
                         updatedID = navigationContext.Parameters.GetValue<int>("CodeID");
                         code = _entityService.GetCodeByID(updatedID);
-                        _entity = code;
+                        Entity = code;
 
                         // The code types from the parameters replace the ones on the loaded code.
                         _entity.CodeType = codeType;

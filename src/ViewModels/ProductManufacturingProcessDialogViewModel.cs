@@ -134,8 +134,8 @@ namespace BELTATRO.Module.Production.ViewModels
 
                 _dialogService.ShowDialog("InformationDialog", parameters, r => { });
             }
-            else if (_productManufacturingProcessList.Any(pmp => pmp.IsLastProcess) == false ||
-                    _productManufacturingProcessList.Where(g => g.IsLastProcess).ToList().Count > 1)
+            else if (_productManufacturingProcessList.Any(pmp => pmp.IsLastProcess && pmp.Action != ListAction.Delete) == false ||
+                    _productManufacturingProcessList.Where(g => g.IsLastProcess && g.Action != ListAction.Delete).ToList().Count > 1)
             {
                 // Set parameters
                 var parameters = new DialogParameters();

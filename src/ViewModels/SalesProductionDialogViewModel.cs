@@ -1,6 +1,9 @@
+using System.Collections.ObjectModel;
+using System.Linq;
 using System.Reflection;
 using BELTATRO.Core.Classes;
 using BELTATRO.Core.Codes;
+using BELTATRO.Core.Distribution.Interfaces;
 using BELTATRO.Core.Distribution.Models;
 using BELTATRO.Core.Interfaces;
 using BELTATRO.Core.Production.Interfaces;
@@ -31,22 +34,24 @@ namespace BELTATRO.Module.Production.ViewModels
         public PrintingResolutionCodes PrintingResolutionCodes { get; private set; }
         public DotDensityCodes DotDensityCodes { get; private set; }
 
-        /// <summary>The vendor boxes show the name; clearing the text clears the vendor.</summary>
-        public string Material1VendorName
+        public ObservableCollection<Vendor> Vendors { get; private set; }
+
+        /// <summary>The vendor boxes pick from Vendors; a stored vendor shows as its entry there.</summary>
+        public Vendor Material1Vendor
         {
-            get { return Entity?.ProductionProductAttribute?.Material1Vendor?.VendorName; }
-            set { if (string.IsNullOrEmpty(value)) Entity.ProductionProductAttribute.Material1Vendor = null; }
+            get { return Vendors.FirstOrDefault(v => v.VendorID == Entity?.ProductionProductAttribute?.Material1Vendor?.VendorID); }
+            set { Entity.ProductionProductAttribute.Material1Vendor = value; }
         }
 
-        public string Material2VendorName
+        public Vendor Material2Vendor
         {
-            get { return Entity?.ProductionProductAttribute?.Material2Vendor?.VendorName; }
-            set { if (string.IsNullOrEmpty(value)) Entity.ProductionProductAttribute.Material2Vendor = null; }
+            get { return Vendors.FirstOrDefault(v => v.VendorID == Entity?.ProductionProductAttribute?.Material2Vendor?.VendorID); }
+            set { Entity.ProductionProductAttribute.Material2Vendor = value; }
         }
 
         public SalesProductionDialogViewModel(ISalesProductionService salesProductionService, IProductionOrderService productionOrderService, ILoginUser loginUser,
             MaterialTypeCodes materialTypeCodes, BackSheetTypeCodes backSheetTypeCodes, AdhesiveTypeCodes adhesiveTypeCodes, CoatingTypeCodes coatingTypeCodes,
-            PaperTubeTypeCodes paperTubeTypeCodes, EngravingTypeCodes engravingTypeCodes, PrintingResolutionCodes printingResolutionCodes, DotDensityCodes dotDensityCodes)
+            PaperTubeTypeCodes paperTubeTypeCodes, EngravingTypeCodes engravingTypeCodes, PrintingResolutionCodes printingResolutionCodes, DotDensityCodes dotDensityCodes, IVendorService vendorService)
             : base(salesProductionService)
         {
             _productionOrderService = productionOrderService;
@@ -59,6 +64,7 @@ namespace BELTATRO.Module.Production.ViewModels
             EngravingTypeCodes = engravingTypeCodes;
             PrintingResolutionCodes = printingResolutionCodes;
             DotDensityCodes = dotDensityCodes;
+            Vendors = vendorService.GetVendors();
 
             SaveCommand = new DelegateCommand(OnSave);
         }
@@ -98,8 +104,8 @@ namespace BELTATRO.Module.Production.ViewModels
             _productProcessAttribute = Copy<ProductProcessAttribute>(_service.GetProductionProcessAttributeByProductID(none, salesProduction.Product));
 
             Entity = salesProduction;
-            RaisePropertyChanged(nameof(Material1VendorName));
-            RaisePropertyChanged(nameof(Material2VendorName));
+            RaisePropertyChanged(nameof(Material1Vendor));
+            RaisePropertyChanged(nameof(Material2Vendor));
         }
 
         private void OnSave()

@@ -147,7 +147,7 @@ namespace BELTATRO.Module.Production.ViewModels
             if (parameter != null)
                 _regionManager.RequestNavigate("MainRegion", "SalesProductionDetails", new NavigationParameters
                 {
-                    { "Command", "Show" }, { "EntityCount", 1 }, { "SalesProduction", parameter }
+                    { "Command", "Show" }, { "HashCode", GetHashCode() }, { "EntityCount", 1 }, { "SalesProduction", parameter }
                 });
         }
         /// <summary>

@@ -42,6 +42,7 @@ namespace BELTATRO.Core.Production.Models
         public double? Weight { get => _weight; set => SetProperty(ref _weight, value); }
         public Code WeightUOM { get => _weightUOM; set => SetProperty(ref _weightUOM, value); }
         public string IPAddress { get => _iPAddress; set => SetProperty(ref _iPAddress, value); }
+        [Required]
         public Code EquipmentStatus { get => _equipmentStatus; set => SetProperty(ref _equipmentStatus, value); }
         public bool DeletedFlag { get => _deletedFlag; set => SetProperty(ref _deletedFlag, value); }
         public AppUser ModifiedBy { get => _modifiedBy; set => SetProperty(ref _modifiedBy, value); }

@@ -28,6 +28,7 @@ namespace BELTATRO.Core.Production.Models
         [Required]
         public string ManufacturingProcessName { get => _manufacturingProcessName; set => SetProperty(ref _manufacturingProcessName, value); }
         public string ManufacturingProcessDescription { get => _manufacturingProcessDescription; set => SetProperty(ref _manufacturingProcessDescription, value); }
+        [Required]
         public Code ManufacturingProcessType { get => _manufacturingProcessType; set => SetProperty(ref _manufacturingProcessType, value); }
         public string Color { get => _color; set => SetProperty(ref _color, value); }
         public int? SortOrder { get => _sortOrder; set => SetProperty(ref _sortOrder, value); }

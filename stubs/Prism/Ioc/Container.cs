@@ -17,19 +17,13 @@ namespace Prism.Ioc
     {
         IContainerRegistry Register<TFrom, TTo>() where TTo : TFrom;
 
-        IContainerRegistry RegisterSingleton<T>();
-
-        IContainerRegistry RegisterSingleton<TFrom, TTo>() where TTo : TFrom;
-
         IContainerRegistry RegisterInstance<T>(T instance);
 
         // Navigation target named after the view class.
         IContainerRegistry RegisterForNavigation<TView>();
 
-        // Dialog named after the view class; its view model by the naming convention, or TViewModel.
+        // Dialog named after the view class; its view model by the naming convention.
         IContainerRegistry RegisterDialog<TView>();
-
-        IContainerRegistry RegisterDialog<TView, TViewModel>();
 
         IContainerRegistry RegisterDialogWindow<TWindow>(string name) where TWindow : Window;
     }

@@ -1,7 +1,6 @@
 // Stand-in for Prism (not served here): AutoWireViewModel sets a view's DataContext to its view model,
-// resolved from the container (…Views.X → …ViewModels.XViewModel in the view's assembly, or the type given by RegisterDialog<TView,TViewModel>).
+// resolved from the container (…Views.X → …ViewModels.XViewModel in the view's assembly).
 using System;
-using System.Collections.Generic;
 using System.Windows;
 using Prism.Ioc;
 
@@ -9,19 +8,12 @@ namespace Prism.Mvvm
 {
     public static class ViewModelLocator
     {
-        private static readonly Dictionary<Type, Type> _viewModels = new Dictionary<Type, Type>();
-
         public static readonly DependencyProperty AutoWireViewModelProperty = DependencyProperty.RegisterAttached(
             "AutoWireViewModel", typeof(bool), typeof(ViewModelLocator), new PropertyMetadata(false, OnAutoWireViewModelChanged));
 
         public static bool GetAutoWireViewModel(DependencyObject obj) => (bool)obj.GetValue(AutoWireViewModelProperty);
 
         public static void SetAutoWireViewModel(DependencyObject obj, bool value) => obj.SetValue(AutoWireViewModelProperty, value);
-
-        internal static void Register(Type viewType, Type viewModelType)
-        {
-            _viewModels[viewType] = viewModelType;
-        }
 
         private static void OnAutoWireViewModelChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -30,10 +22,7 @@ namespace Prism.Mvvm
                 return;
             }
             Type viewType = d.GetType();
-            if (!_viewModels.TryGetValue(viewType, out Type viewModelType))
-            {
-                viewModelType = viewType.Assembly.GetType(viewType.FullName.Replace(".Views.", ".ViewModels.") + "ViewModel");
-            }
+            Type viewModelType = viewType.Assembly.GetType(viewType.FullName.Replace(".Views.", ".ViewModels.") + "ViewModel");
             if (viewModelType != null)
             {
                 ((FrameworkElement)d).DataContext = ContainerLocator.Container.Resolve(viewModelType);

@@ -4,7 +4,6 @@
 using System.Windows;
 using Prism.Events;
 using Prism.Ioc;
-using Prism.Mvvm;
 using Prism.Regions;
 using Prism.Services.Dialogs;
 using Unity;
@@ -38,18 +37,6 @@ namespace Prism.Unity
             return this;
         }
 
-        public IContainerRegistry RegisterSingleton<T>()
-        {
-            Instance.RegisterSingleton<T>();
-            return this;
-        }
-
-        public IContainerRegistry RegisterSingleton<TFrom, TTo>() where TTo : TFrom
-        {
-            Instance.RegisterSingleton<TFrom, TTo>();
-            return this;
-        }
-
         public IContainerRegistry RegisterInstance<T>(T instance)
         {
             Instance.RegisterInstance<T>(instance);
@@ -66,12 +53,6 @@ namespace Prism.Unity
         {
             Instance.RegisterType<object, TView>(typeof(TView).Name);
             return this;
-        }
-
-        public IContainerRegistry RegisterDialog<TView, TViewModel>()
-        {
-            ViewModelLocator.Register(typeof(TView), typeof(TViewModel));
-            return RegisterDialog<TView>();
         }
 
         public IContainerRegistry RegisterDialogWindow<TWindow>(string name) where TWindow : Window

@@ -1,0 +1,9 @@
+using System.Data;
+
+namespace BELTATRO.Core.Distribution.Interfaces
+{
+    public interface IVendorDAL
+    {
+        DataTable GetVendors();
+    }
+}
