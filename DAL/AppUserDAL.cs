@@ -9,10 +9,9 @@ namespace BELTATRO.DAL
         public DataTable GetAppUsers(string userAccount)
         {
             return GetDataTable(
-                @"SELECT app_user_id, user_account, name, email, employee_number, organizational_unit_id
-                  FROM app_user
-                  WHERE NOT deleted_flag AND (@user_account::varchar IS NULL OR user_account = @user_account)
-                  ORDER BY name",
+                "SELECT " + SqlParts.AppUser + @" FROM app_user u
+                  WHERE NOT u.deleted_flag AND (@user_account::varchar IS NULL OR u.user_account = @user_account)
+                  ORDER BY u.name",
                 "user_account", userAccount);
         }
     }

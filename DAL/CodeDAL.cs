@@ -8,6 +8,9 @@ namespace BELTATRO.DAL
     /// <summary>Code lists: a category is a top-level code_type (no parent); its sub code types have it as parent.</summary>
     public class CodeDAL : DataAccess, ICodeDAL
     {
+        private const string Codes = @"c.code_id, c.code_name, c.sub_code_type_id, s.code_type_name AS sub_code_type_name
+            FROM code c JOIN code_type t ON t.code_type_id = c.code_type_id LEFT JOIN code_type s ON s.code_type_id = c.sub_code_type_id";
+
         public DataTable GetCodeTypeByName(string codeTypeName)
         {
             return GetDataTable(@"SELECT code_type_id, code_type_name FROM code_type
@@ -25,8 +28,7 @@ namespace BELTATRO.DAL
             return GetDataSet(@"SELECT s.code_type_id, s.code_type_name FROM code_type s
                     JOIN code_type t ON t.code_type_id = s.parent_code_type_id
                     WHERE t.code_type_name = @codeTypeName AND t.parent_code_type_id IS NULL ORDER BY s.code_type_id;
-                SELECT c.code_id, c.code_name, c.sub_code_type_id, s.code_type_name AS sub_code_type_name FROM code c
-                    JOIN code_type t ON t.code_type_id = c.code_type_id LEFT JOIN code_type s ON s.code_type_id = c.sub_code_type_id
+                SELECT " + Codes + @"
                     WHERE t.code_type_name = @codeTypeName AND t.parent_code_type_id IS NULL AND NOT c.deleted_flag
                     AND c.code_name ILIKE '%' || coalesce(@searchText::text, '') || '%' ORDER BY c.code_id;",
                 "codeTypeName", codeTypeName, "searchText", searchText);
@@ -34,9 +36,7 @@ namespace BELTATRO.DAL
 
         public DataSet GetCodeByID(int codeID)
         {
-            return GetDataSet(@"SELECT c.code_id, c.code_name, c.code_type_id, t.code_type_name, c.sub_code_type_id, s.code_type_name AS sub_code_type_name
-                    FROM code c JOIN code_type t ON t.code_type_id = c.code_type_id LEFT JOIN code_type s ON s.code_type_id = c.sub_code_type_id
-                    WHERE c.code_id = @codeID;
+            return GetDataSet("SELECT c.code_type_id, t.code_type_name, " + Codes + @" WHERE c.code_id = @codeID;
                 SELECT code_translation_id, culture, translation FROM code_translation WHERE code_id = @codeID ORDER BY code_translation_id;",
                 "codeID", codeID);
         }
@@ -87,7 +87,7 @@ namespace BELTATRO.DAL
 
         public DataTable GetOrganizationalUnits()
         {
-            return GetDataTable("SELECT organizational_unit_id, organizational_unit_name FROM organizational_unit ORDER BY organizational_unit_id");
+            return GetDataTable("SELECT organizational_unit_id FROM organizational_unit ORDER BY organizational_unit_id");
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using BELTATRO.Core.Codes;
 using BELTATRO.Core.Distribution.Models;
 using BELTATRO.Core.Interfaces;
@@ -29,12 +30,9 @@ namespace BELTATRO.DAL
                 qty, price, defective_type_id, defective_reason_id, result, disposal_record_id, worker_name, created_by, modified_by)
                 VALUES (@salesProductionID, @salesOrderID, @productID, @customerID, @occurrenceTypeID, @conformityDate, @qty, @price,
                 @defectiveTypeID, @defectiveReasonID, @result, @disposalRecordID, @workerName, @appUserID, @appUserID)",
-                "salesProductionID", conformity.SalesProduction.SalesProductionID, "salesOrderID", conformity.SalesProduction.SalesOrder.SalesOrderID,
-                "productID", conformity.Product.ProductID, "customerID", conformity.Customer.CustomerID,
-                "occurrenceTypeID", conformity.OccurrenceType.CodeID, "conformityDate", conformity.ConformityDate, "qty", conformity.Qty,
-                "price", conformity.Price, "defectiveTypeID", conformity.DefectiveType.CodeTypeID, "defectiveReasonID", conformity.DefectiveReason.CodeID,
-                "result", conformity.Result, "disposalRecordID", conformity.DisposalRecord?.CodeID, "workerName", conformity.WorkerName,
-                "appUserID", loginUser.AppUserID);
+                Values(conformity, loginUser, "salesProductionID", conformity.SalesProduction.SalesProductionID,
+                    "salesOrderID", conformity.SalesProduction.SalesOrder.SalesOrderID, "productID", conformity.Product.ProductID,
+                    "customerID", conformity.Customer.CustomerID));
         }
 
         /// <summary>Keeps the stored sales production, order, product and customer.</summary>
@@ -43,10 +41,16 @@ namespace BELTATRO.DAL
             ExecuteNonQuery(@"UPDATE conformity SET occurrence_type_id = @occurrenceTypeID, conformity_date = @conformityDate, qty = @qty, price = @price,
                 defective_type_id = @defectiveTypeID, defective_reason_id = @defectiveReasonID, result = @result, disposal_record_id = @disposalRecordID,
                 worker_name = @workerName, modified_by = @appUserID, modified_date = now() WHERE conformity_id = @id",
-                "id", conformity.ConformityID, "occurrenceTypeID", conformity.OccurrenceType.CodeID, "conformityDate", conformity.ConformityDate,
-                "qty", conformity.Qty, "price", conformity.Price, "defectiveTypeID", conformity.DefectiveType.CodeTypeID,
-                "defectiveReasonID", conformity.DefectiveReason.CodeID, "result", conformity.Result, "disposalRecordID", conformity.DisposalRecord?.CodeID,
-                "workerName", conformity.WorkerName, "appUserID", loginUser.AppUserID);
+                Values(conformity, loginUser, "id", conformity.ConformityID));
+        }
+
+        /// <summary>The pairs of the values that insert and update write, then the pairs of more.</summary>
+        private static object[] Values(Conformity conformity, ILoginUser loginUser, params object[] more)
+        {
+            return new object[] { "occurrenceTypeID", conformity.OccurrenceType.CodeID, "conformityDate", conformity.ConformityDate, "qty", conformity.Qty,
+                "price", conformity.Price, "defectiveTypeID", conformity.DefectiveType.CodeTypeID, "defectiveReasonID", conformity.DefectiveReason.CodeID,
+                "result", conformity.Result, "disposalRecordID", conformity.DisposalRecord?.CodeID, "workerName", conformity.WorkerName,
+                "appUserID", loginUser.AppUserID }.Concat(more).ToArray();
         }
 
         public void DeleteConformity(int conformityID)
@@ -88,13 +92,12 @@ namespace BELTATRO.DAL
             foreach (var s in sorts)
                 if (s.Sort != null)
                     orderBy += s.Column + (s.Sort.Value ? " DESC, " : ", ");
-            return GetDataSet("SELECT c.product_id, p.product_number, p.product_name, c.sales_order_id, c.customer_id, " + Columns + " " + filter
-                + " ORDER BY " + orderBy + @"c.conformity_id LIMIT @rowCount OFFSET @offset;
-                SELECT (SELECT count(*)::int FROM conformity) AS total_row_count, (SELECT count(*)::int " + filter + ") AS filtered_row_count;",
+            return GetDataSet(SqlParts.Page("c.product_id, p.product_number, p.product_name, c.sales_order_id, c.customer_id, " + Columns, filter,
+                orderBy + "c.conformity_id", "FROM conformity"), SqlParts.PageParameters(pageNumber, pageRowCount,
                 "fromDate", fromConformityDate, "toDate", toConformityDate, "salesOrderNumber", salesOrderNumber,
                 "occurrenceTypeID", occurrenceType?.CodeID, "customerID", customer?.CustomerID, "productID", product?.ProductID,
                 "defectiveTypeID", defectiveType?.CodeTypeID, "defectiveReasonID", defectiveReason?.CodeID, "disposalRecordID", disposalRecord?.CodeID,
-                "workerName", workerName, "rowCount", (long)pageRowCount, "offset", ((long)pageNumber - 1) * pageRowCount);
+                "workerName", workerName));
         }
     }
 }

@@ -8,6 +8,8 @@ namespace BELTATRO.DAL
     {
         private const string ProcessColumns = @"p.manufacturing_process_id, p.manufacturing_process_name, p.manufacturing_process_description,
             p.process_type_id, p.color, p.sort_order, p.is_quality_check_required, p.is_optical_inspection_available";
+        private const string ExtraColumns = @"x.extra_attribute_id, x.extra_attribute_name, x.extra_attribute_description, x.extra_attribute_value_type_id,
+            x.number_of_lines, x.decimal_position";
 
         /// <summary>Table 0: the processes found; 1: their attribute rows; 2: the extra attributes.</summary>
         public DataSet GetManufacturingProcesses(string searchText, bool chkDelete)
@@ -18,15 +20,13 @@ namespace BELTATRO.DAL
                 SELECT a.manufacturing_process_attribute_id, a.extra_attribute_id, a.manufacturing_process_id FROM manufacturing_process_attribute a
                     WHERE a.manufacturing_process_id IN (SELECT p.manufacturing_process_id " + filter + @")
                     ORDER BY a.sort_order, a.manufacturing_process_attribute_id;
-                SELECT x.extra_attribute_id, x.extra_attribute_name, x.extra_attribute_description, x.extra_attribute_value_type_id,
-                    x.number_of_lines, x.decimal_position, x.checkbox_default_value FROM extra_attribute x ORDER BY x.extra_attribute_id;",
+                SELECT " + ExtraColumns + ", x.checkbox_default_value FROM extra_attribute x ORDER BY x.extra_attribute_id;",
                 "searchText", searchText, "chkDelete", chkDelete);
         }
 
         public DataTable GetExtraAttributes()
         {
-            return GetDataTable(@"SELECT extra_attribute_id, extra_attribute_name, extra_attribute_description, translation,
-                extra_attribute_value_type_id, number_of_lines, decimal_position FROM extra_attribute ORDER BY extra_attribute_id");
+            return GetDataTable("SELECT " + ExtraColumns + ", x.translation FROM extra_attribute x ORDER BY x.extra_attribute_id");
         }
 
         /// <summary>Table 0: the process; 1: its last editor; 2: its attributes; 3: its quality attributes; 4: the extra attributes they use.</summary>
@@ -34,14 +34,13 @@ namespace BELTATRO.DAL
         {
             return GetDataSet("SELECT " + ProcessColumns + @", p.created_date, p.modified_date, p.deleted_flag
                     FROM manufacturing_process p WHERE p.manufacturing_process_id = @id;
-                SELECT u.app_user_id, u.user_account, u.name, u.email, u.employee_number, u.deleted_flag
-                    FROM manufacturing_process p JOIN app_user u ON u.app_user_id = p.modified_by WHERE p.manufacturing_process_id = @id;
+                SELECT " + SqlParts.AppUser + @", u.deleted_flag FROM manufacturing_process p JOIN app_user u ON u.app_user_id = p.modified_by
+                    WHERE p.manufacturing_process_id = @id;
                 SELECT manufacturing_process_attribute_id, extra_attribute_id, sort_order FROM manufacturing_process_attribute
                     WHERE manufacturing_process_id = @id ORDER BY sort_order, manufacturing_process_attribute_id;
                 SELECT manufacturing_process_quality_attribute_id, extra_attribute_id, sort_order FROM manufacturing_process_quality_attribute
                     WHERE manufacturing_process_id = @id ORDER BY sort_order, manufacturing_process_quality_attribute_id;
-                SELECT x.extra_attribute_id, x.extra_attribute_name, x.extra_attribute_description, x.translation, x.extra_attribute_value_type_id,
-                    x.number_of_lines, x.decimal_position FROM extra_attribute x
+                SELECT " + ExtraColumns + @", x.translation FROM extra_attribute x
                     WHERE x.extra_attribute_id IN (SELECT extra_attribute_id FROM manufacturing_process_attribute WHERE manufacturing_process_id = @id
                         UNION SELECT extra_attribute_id FROM manufacturing_process_quality_attribute WHERE manufacturing_process_id = @id)
                     ORDER BY x.extra_attribute_id;",

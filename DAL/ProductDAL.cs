@@ -25,22 +25,13 @@ namespace BELTATRO.DAL
             const string kind = @"FROM product p WHERE NOT p.deleted_flag AND (coalesce(@type2::text, '') = '' OR p.product_type2_id IN
                 (SELECT c.code_id FROM code c JOIN code_type t ON t.code_type_id = c.code_type_id WHERE t.code_type_name = 'ProductType2' AND c.code_name = @type2::text))";
             const string match = "coalesce(p.product_number, '') || ' ' || coalesce(p.product_name, '') ILIKE '%' || coalesce(@searchText::text, '') || '%'";
-            return GetDataSet("SELECT " + SqlParts.Product + ", p.inventory_controlled " + kind + " AND " + match
-                + @" ORDER BY p.product_number, p.product_id LIMIT @rowCount OFFSET @offset;
-                SELECT count(*)::int AS total_row_count, (count(*) FILTER (WHERE " + match + "))::int AS filtered_row_count " + kind + ";",
-                "type2", productType2Code, "searchText", searchText, "rowCount", (long)pageRowCount, "offset", ((long)pageNumber - 1) * pageRowCount);
+            return GetDataSet(SqlParts.Page(SqlParts.Product, kind + " AND " + match, "p.product_number, p.product_id", kind),
+                SqlParts.PageParameters(pageNumber, pageRowCount, "type2", productType2Code, "searchText", searchText));
         }
 
-        private static int WriteProductAttribute(int productID, int salesLineID, int appUserID, params object[] values)
+        private static int Write(string sql, string[] columns, int productID, int salesLineID, int appUserID, params object[] values)
         {
-            return (int)ExecuteScalar(ProductAttributeSql, SqlParts.Parameters(SqlParts.ProductAttribute, values,
-                "product_id", productID, "sales_line_id", salesLineID, "app_user_id", appUserID));
-        }
-
-        private static int WriteProcessAttribute(int productID, int salesLineID, int appUserID, params object[] values)
-        {
-            return (int)ExecuteScalar(ProcessAttributeSql, SqlParts.Parameters(SqlParts.ProcessAttribute, values,
-                "product_id", productID, "sales_line_id", salesLineID, "app_user_id", appUserID));
+            return (int)ExecuteScalar(sql, SqlParts.Parameters(columns, values, "product_id", productID, "sales_line_id", salesLineID, "app_user_id", appUserID));
         }
 
         public int InsertProductProductAttribute(int productID, int salesLineID,
@@ -55,7 +46,7 @@ namespace BELTATRO.DAL
             string coatingOthers, int? paperTubeTypeID, string foilStandard, int? numberOfFoil,
             int appUserID)
         {
-            return WriteProductAttribute(productID, salesLineID, appUserID,
+            return Write(ProductAttributeSql, SqlParts.ProductAttribute, productID, salesLineID, appUserID,
                 material1TypeID, material1BacksheetTypeID, material1AdhesiveTypeID, material1VendorID, material1Width, material1Height,
                 material1NumberOfColors, material1MaterialWidth, material1ColorCMYK, material1Color1, material1Color2, material1Color3,
                 material1Color4, material1Color5, material1Color6, material1Color7, material1Color8, material1Color9, material1Color10,
@@ -77,7 +68,7 @@ namespace BELTATRO.DAL
             string coatingOthers, int? paperTubeTypeID, string foilStandard, int? numberOfFoil,
             int appUserID)
         {
-            WriteProductAttribute(productID, salesLineID, appUserID,
+            Write(ProductAttributeSql, SqlParts.ProductAttribute, productID, salesLineID, appUserID,
                 material1TypeID, material1BacksheetTypeID, material1AdhesiveTypeID, material1VendorID, material1Width, material1Height,
                 material1NumberOfColors, material1MaterialWidth, material1ColorCMYK, material1Color1, material1Color2, material1Color3,
                 material1Color4, material1Color5, material1Color6, material1Color7, material1Color8, material1Color9, material1Color10,
@@ -99,7 +90,7 @@ namespace BELTATRO.DAL
             string coatingOthers, int? paperTubeTypeID, string foilStandard, int? numberOfFoil,
             int appUserID)
         {
-            return WriteProductAttribute(productID, salesLineID, appUserID,
+            return Write(ProductAttributeSql, SqlParts.ProductAttribute, productID, salesLineID, appUserID,
                 material1TypeID, material1BacksheetTypeID, material1AdhesiveTypeID, material1VendorID, material1Width, material1Height,
                 material1NumberOfColors, material1MaterialWidth, material1ColorCMYK, material1Color1, material1Color2, material1Color3,
                 material1Color4, material1Color5, material1Color6, material1Color7, material1Color8, material1Color9, material1Color10,
@@ -115,7 +106,7 @@ namespace BELTATRO.DAL
             string arrangement, string backsheetNumbering, int? engravingTypeID, int? printingResolutionID, int? dotDensityID,
             int appUserID)
         {
-            return WriteProcessAttribute(productID, salesLineID, appUserID,
+            return Write(ProcessAttributeSql, SqlParts.ProcessAttribute, productID, salesLineID, appUserID,
                 equipmentTypeID, cylinderPhi, cylinderSize1, cylinderSize2, cylinderSize3, scaleDownRate, spaceVertical, spaceHorizontal, rollTypeID,
                 cuttingTypeID, printWidth, sheetPerSet, arrangement, backsheetNumbering, engravingTypeID, printingResolutionID, dotDensityID);
         }
@@ -126,7 +117,7 @@ namespace BELTATRO.DAL
             string arrangement, string backsheetNumbering, int? engravingTypeID, int? printingResolutionID, int? dotDensityID,
             int appUserID)
         {
-            WriteProcessAttribute(productID, salesLineID, appUserID,
+            Write(ProcessAttributeSql, SqlParts.ProcessAttribute, productID, salesLineID, appUserID,
                 equipmentTypeID, cylinderPhi, cylinderSize1, cylinderSize2, cylinderSize3, scaleDownRate, spaceVertical, spaceHorizontal, rollTypeID,
                 cuttingTypeID, printWidth, sheetPerSet, arrangement, backsheetNumbering, engravingTypeID, printingResolutionID, dotDensityID);
         }
@@ -137,7 +128,7 @@ namespace BELTATRO.DAL
             string arrangement, string backsheetNumbering, int? engravingTypeID, int? printingResolutionID, int? dotDensityID,
             int appUserID)
         {
-            return WriteProcessAttribute(productID, salesLineID, appUserID,
+            return Write(ProcessAttributeSql, SqlParts.ProcessAttribute, productID, salesLineID, appUserID,
                 equipmentTypeID, cylinderPhi, cylinderSize1, cylinderSize2, cylinderSize3, scaleDownRate, spaceVertical, spaceHorizontal, rollTypeID,
                 cuttingTypeID, printWidth, sheetPerSet, arrangement, backsheetNumbering, engravingTypeID, printingResolutionID, dotDensityID);
         }

@@ -9,14 +9,29 @@ namespace BELTATRO.DAL
     {
         private const string Process = @"m.manufacturing_process_id, m.manufacturing_process_name, m.manufacturing_process_description, m.process_type_id,
             coalesce(m.sort_order, 0) AS sort_order, m.modified_date";
+        // A step is one per product and process, a step attribute one per step and sub code type: their inserts write that row.
+        private static readonly string[] StepColumns = { "unit_production_qty", "unit_production_uom_id", "is_last_process", "process_order", "special_notes",
+            "quality_check_list_id" };
+        private static readonly string StepSql = SqlParts.Upsert("product_manufacturing_process", "product_manufacturing_process_id",
+            "product_id, manufacturing_process_id", StepColumns, false);
+        private static readonly string[] AttributeColumns = { "process_attribute_value_id", "process_attribute_text_value" };
+        private static readonly string AttributeSql = SqlParts.Upsert("product_manufacturing_process_attribute", "product_manufacturing_process_attribute_id",
+            "product_manufacturing_process_id, sub_code_type_id", AttributeColumns, false);
+
+        /// <summary>The steps that match where (on s).</summary>
+        private static string Steps(string where)
+        {
+            return @"SELECT s.product_manufacturing_process_id, s.manufacturing_process_id, s.process_order, s.unit_production_qty, s.unit_production_uom_id,
+                s.is_last_process, s.special_notes, s.quality_check_list_id FROM product_manufacturing_process s WHERE " + where + @"
+                ORDER BY s.process_order, s.product_manufacturing_process_id;";
+        }
 
         /// <summary>Tables 0-5 for the steps that match where (on s): steps, processes, process attributes, step attributes, consumption rows, consumed products.</summary>
         private static string StepTables(string where)
         {
             string steps = "FROM product_manufacturing_process s WHERE " + where;
             string consumption = "FROM production_bom_consumption b WHERE b.product_manufacturing_process_id IN (SELECT s.product_manufacturing_process_id " + steps + ")";
-            return @"SELECT s.product_manufacturing_process_id, s.manufacturing_process_id, s.process_order, s.unit_production_qty, s.unit_production_uom_id,
-                    s.is_last_process, s.special_notes, s.quality_check_list_id " + steps + @" ORDER BY s.process_order, s.product_manufacturing_process_id;
+            return Steps(where) + @"
                 SELECT " + Process + " FROM manufacturing_process m WHERE m.manufacturing_process_id IN (SELECT s.manufacturing_process_id " + steps + @");
                 SELECT a.manufacturing_process_attribute_id, a.manufacturing_process_id FROM manufacturing_process_attribute a
                     WHERE a.manufacturing_process_id IN (SELECT s.manufacturing_process_id " + steps + @") ORDER BY a.sort_order, a.manufacturing_process_attribute_id;
@@ -33,13 +48,11 @@ namespace BELTATRO.DAL
         {
             const string lists = "FROM quality_check_list l WHERE l.quality_check_list_id IN (SELECT s.quality_check_list_id FROM product_manufacturing_process s WHERE s.product_id = @id)";
             return GetDataSet(StepTables("s.product_id = @id") + @"
-                SELECT l.quality_check_list_id, l.quality_check_list_name, l.quality_check_list_description, l.created_date, l.modified_date, l.deleted_flag
-                    " + lists + @";
-                SELECT lp.quality_check_list_id, q.quality_check_point_id, q.quality_check_point_name, q.quality_check_point_instruction,
-                    q.quality_result_type_id, q.quality_value_type_id, q.tolerance_min, q.tolerance_max, q.created_date, q.modified_date, q.deleted_flag
-                    FROM quality_check_list_point lp JOIN quality_check_point q ON q.quality_check_point_id = lp.quality_check_point_id
-                    WHERE lp.quality_check_list_id IN (SELECT l.quality_check_list_id " + lists + @")
-                    ORDER BY lp.quality_check_list_id, q.quality_check_point_name, q.quality_check_point_id;",
+                SELECT " + SqlParts.QualityCheckList + " " + lists + @";
+                SELECT m.quality_check_list_id, " + SqlParts.QualityCheckPoint + @"
+                    FROM quality_check_list_point m JOIN quality_check_point p ON p.quality_check_point_id = m.quality_check_point_id
+                    WHERE m.quality_check_list_id IN (SELECT l.quality_check_list_id " + lists + @")
+                    ORDER BY m.quality_check_list_id, p.quality_check_point_name, p.quality_check_point_id;",
                 "id", productID);
         }
 
@@ -58,9 +71,7 @@ namespace BELTATRO.DAL
 
         public DataSet GetYKProductManufacturingProcesses(int productID)
         {
-            return GetDataSet(@"SELECT s.product_manufacturing_process_id, s.manufacturing_process_id, s.process_order, s.unit_production_qty,
-                    s.unit_production_uom_id, s.is_last_process, s.special_notes, s.quality_check_list_id FROM product_manufacturing_process s
-                    WHERE s.product_id = @id ORDER BY s.process_order, s.product_manufacturing_process_id;
+            return GetDataSet(Steps("s.product_id = @id") + @"
                 SELECT " + Process + @" FROM manufacturing_process m WHERE NOT m.deleted_flag
                     OR m.manufacturing_process_id IN (SELECT s.manufacturing_process_id FROM product_manufacturing_process s WHERE s.product_id = @id)
                     ORDER BY sort_order, m.manufacturing_process_name, m.manufacturing_process_id;",
@@ -70,18 +81,9 @@ namespace BELTATRO.DAL
         public int InsertProductManufacturingProcess(int manufacturingProcessID, int productID, double? unitProductionQty, int? unitProductionUOMID, bool isLastProcess,
             int processOrder, string specialNotes, int? qualityCheckListID, int appUserID)
         {
-            return (int)ExecuteScalar(@"INSERT INTO product_manufacturing_process (manufacturing_process_id, product_id, unit_production_qty, unit_production_uom_id,
-                    is_last_process, process_order, special_notes, quality_check_list_id, created_by, modified_by)
-                VALUES (@manufacturingProcessID, @productID, @unitProductionQty, @unitProductionUOMID, @isLastProcess, @processOrder, @specialNotes,
-                    @qualityCheckListID, @appUserID, @appUserID)
-                ON CONFLICT (product_id, manufacturing_process_id) DO UPDATE SET unit_production_qty = EXCLUDED.unit_production_qty,
-                    unit_production_uom_id = EXCLUDED.unit_production_uom_id, is_last_process = EXCLUDED.is_last_process, process_order = EXCLUDED.process_order,
-                    special_notes = EXCLUDED.special_notes, quality_check_list_id = EXCLUDED.quality_check_list_id, modified_by = EXCLUDED.modified_by,
-                    modified_date = now()
-                RETURNING product_manufacturing_process_id",
-                "manufacturingProcessID", manufacturingProcessID, "productID", productID, "unitProductionQty", unitProductionQty,
-                "unitProductionUOMID", unitProductionUOMID, "isLastProcess", isLastProcess, "processOrder", processOrder, "specialNotes", specialNotes,
-                "qualityCheckListID", qualityCheckListID, "appUserID", appUserID);
+            return (int)ExecuteScalar(StepSql, SqlParts.Parameters(StepColumns,
+                new object[] { unitProductionQty, unitProductionUOMID, isLastProcess, processOrder, specialNotes, qualityCheckListID },
+                "product_id", productID, "manufacturing_process_id", manufacturingProcessID, "app_user_id", appUserID));
         }
 
         public void UpdateProductManufacturingProcess(int productManufacturingProcessID, int manufacturingProcessID, int productID, double? unitProductionQty,
@@ -107,14 +109,8 @@ namespace BELTATRO.DAL
         public int InsertProductManufacturingProcessAttribute(int productManufacturingProcessID, int subCodeTypeID, int? processAttributeValueID,
             string processAttributeTextValue, int appUserID)
         {
-            return (int)ExecuteScalar(@"INSERT INTO product_manufacturing_process_attribute (product_manufacturing_process_id, sub_code_type_id,
-                    process_attribute_value_id, process_attribute_text_value, created_by, modified_by)
-                VALUES (@stepID, @subCodeTypeID, @valueID, @textValue, @appUserID, @appUserID)
-                ON CONFLICT (product_manufacturing_process_id, sub_code_type_id) DO UPDATE SET process_attribute_value_id = EXCLUDED.process_attribute_value_id,
-                    process_attribute_text_value = EXCLUDED.process_attribute_text_value, modified_by = EXCLUDED.modified_by, modified_date = now()
-                RETURNING product_manufacturing_process_attribute_id",
-                "stepID", productManufacturingProcessID, "subCodeTypeID", subCodeTypeID, "valueID", processAttributeValueID,
-                "textValue", processAttributeTextValue, "appUserID", appUserID);
+            return (int)ExecuteScalar(AttributeSql, SqlParts.Parameters(AttributeColumns, new object[] { processAttributeValueID, processAttributeTextValue },
+                "product_manufacturing_process_id", productManufacturingProcessID, "sub_code_type_id", subCodeTypeID, "app_user_id", appUserID));
         }
 
         public void UpdateProductManufacturingProcessAttribute(int productManufacturingProcessAttributeID, int productManufacturingProcessID, int subCodeTypeID,

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.Linq;
 using BELTATRO.Core.Production.Interfaces;
 using BELTATRO.DAL.Service;
 
@@ -22,21 +21,20 @@ namespace BELTATRO.DAL
         {
             Func<string, string> of = column => " IN (SELECT x." + column + " FROM (" + page + ") x);";
             return GetDataSet(page + @";
-                SELECT m.manufacturing_process_id, m.manufacturing_process_name, m.is_quality_check_required, m.is_optical_inspection_available
-                    FROM manufacturing_process m WHERE m.manufacturing_process_id" + of("manufacturing_process_id") + @"
-                SELECT e.equipment_id, e.equipment_code, e.equipment_name FROM equipment e WHERE e.equipment_id" + of("equipment_id") + @"
+                SELECT m.manufacturing_process_id, m.manufacturing_process_name FROM manufacturing_process m
+                    WHERE m.manufacturing_process_id" + of("manufacturing_process_id") + @"
+                SELECT e.equipment_id, e.equipment_name FROM equipment e WHERE e.equipment_id" + of("equipment_id") + @"
                 SELECT w.worker_id, w.worker_name FROM worker w WHERE w.worker_id" + of("worker_id") + @"
-                SELECT " + SqlParts.WoodPattern + " FROM wood_pattern w WHERE w.wood_pattern_id" + of("wood_pattern_id") + @"
+                SELECT w.wood_pattern_id, w.wood_pattern_code FROM wood_pattern w WHERE w.wood_pattern_id" + of("wood_pattern_id") + @"
                 SELECT l.quality_check_list_id, l.quality_check_list_name FROM quality_check_list l WHERE l.quality_check_list_id" + of("quality_check_list_id") + @"
-                SELECT " + SqlParts.Product + " FROM product p WHERE p.product_id" + of("product_id") + more, parameters);
+                SELECT p.product_id, p.product_number, p.product_name FROM product p WHERE p.product_id" + of("product_id") + more, parameters);
         }
 
         /// <summary>A page of the orders of filter (a FROM ... WHERE of rows aliased po), newest first, and table 7: the counts.</summary>
         private static DataSet GetPage(string filter, string total, uint pageNumber, uint pageRowCount, params object[] parameters)
         {
-            return GetOrders("SELECT po.* " + filter + " ORDER BY po.production_order_id DESC LIMIT @rowCount OFFSET @offset",
-                "SELECT (SELECT count(*)::int " + total + ") AS total_row_count, (SELECT count(*)::int " + filter + ") AS filtered_row_count;",
-                parameters.Concat(new object[] { "rowCount", (long)pageRowCount, "offset", ((long)pageNumber - 1) * pageRowCount }).ToArray());
+            return GetOrders("SELECT po.* " + filter + " ORDER BY po.production_order_id DESC LIMIT @rowCount OFFSET @offset", SqlParts.Counts(total, filter),
+                SqlParts.PageParameters(pageNumber, pageRowCount, parameters));
         }
 
         public DataSet GetProductionOrdersBySalesProduction(int? salesProductionID)

@@ -7,16 +7,19 @@ namespace BELTATRO.DAL
 {
     public class ProductionQualityCheckResultDAL : DataAccess, IProductionQualityCheckResultDAL
     {
+        // The results of the order whose check type has the code name qualityCheckType.
+        private const string OfOrder = @"FROM production_quality_check_result r JOIN code t ON t.code_id = r.quality_check_type_id
+            WHERE r.production_order_id = @productionOrderID AND t.code_name = @qualityCheckType::text";
+        private const string Dates = "r.quality_check_date >= @fromDate::date AND r.quality_check_date < @toDate::date + 1";
+
         /// <summary>Table 0: the results of the order whose check type has the code name qualityCheckType; table 1: their check lists.</summary>
         public DataSet GetProductionQualityCheckResultByProductionOrder(int productionOrderID, string qualityCheckType)
         {
-            const string filter = @"FROM production_quality_check_result r JOIN code t ON t.code_id = r.quality_check_type_id
-                WHERE r.production_order_id = @productionOrderID AND t.code_name = @qualityCheckType::text";
             return GetDataSet(@"SELECT r.production_quality_check_result_id, r.quality_check_type_id, r.quality_check_list_id, r.quality_check_date,
-                    r.sampling_qty, coalesce(r.passed_qty, 0) AS passed_qty " + filter + @"
+                    r.sampling_qty, coalesce(r.passed_qty, 0) AS passed_qty " + OfOrder + @"
                     ORDER BY r.quality_check_date, r.production_quality_check_result_id;
-                SELECT l.quality_check_list_id, l.quality_check_list_name, l.quality_check_list_description, l.created_date, l.modified_date,
-                    l.deleted_flag FROM quality_check_list l WHERE l.quality_check_list_id IN (SELECT r.quality_check_list_id " + filter + ");",
+                SELECT " + SqlParts.QualityCheckList + @" FROM quality_check_list l
+                    WHERE l.quality_check_list_id IN (SELECT r.quality_check_list_id " + OfOrder + ");",
                 "productionOrderID", productionOrderID, "qualityCheckType", qualityCheckType);
         }
 
@@ -82,9 +85,8 @@ namespace BELTATRO.DAL
             return GetDataSet(@"SELECT d.production_quality_check_result_details_id, d.quality_check_point_id, d.qty, d.value, d.quality_value_id, d.result_id,
                     d.created_date, d.modified_date, d.deleted_flag " + filter + @"
                     ORDER BY d.quality_check_point_id, d.production_quality_check_result_details_id;
-                SELECT p.quality_check_point_id, p.quality_check_point_name, p.quality_check_point_instruction, p.quality_result_type_id,
-                    p.quality_value_type_id, p.tolerance_min, p.tolerance_max, p.created_date, p.modified_date, p.deleted_flag
-                    FROM quality_check_point p WHERE p.quality_check_point_id IN (SELECT d.quality_check_point_id " + filter + ");",
+                SELECT " + SqlParts.QualityCheckPoint + @" FROM quality_check_point p
+                    WHERE p.quality_check_point_id IN (SELECT d.quality_check_point_id " + filter + ");",
                 "id", productionQualityCheckResultID);
         }
 
@@ -96,8 +98,7 @@ namespace BELTATRO.DAL
         {
             return GetDataSet(@"SELECT to_char(r.quality_check_date, 'YYYY-MM-DD') AS quality_check_date, sum(r.sampling_qty) AS tested_qty,
                 sum(r.sampling_qty - coalesce(r.passed_qty, 0)) AS failed_qty FROM production_quality_check_result r
-                WHERE r.quality_check_date >= @fromDate::date AND r.quality_check_date < @toDate::date + 1
-                GROUP BY 1 ORDER BY 1", "fromDate", fromDate, "toDate", toDate);
+                WHERE " + Dates + @" GROUP BY 1 ORDER BY 1", "fromDate", fromDate, "toDate", toDate);
         }
 
         /// <summary>One row per day and check point name: the detail quantity as tested, the quantity of "Failed" lines as failed.</summary>
@@ -109,8 +110,7 @@ namespace BELTATRO.DAL
                 JOIN production_quality_check_result_details d ON d.production_quality_check_result_id = r.production_quality_check_result_id
                 JOIN quality_check_point p ON p.quality_check_point_id = d.quality_check_point_id
                 LEFT JOIN code c ON c.code_id = d.result_id
-                WHERE NOT d.deleted_flag AND r.quality_check_date >= @fromDate::date AND r.quality_check_date < @toDate::date + 1
-                GROUP BY 1, 2 ORDER BY 1, 2", "fromDate", fromDate, "toDate", toDate);
+                WHERE NOT d.deleted_flag AND " + Dates + @" GROUP BY 1, 2 ORDER BY 1, 2", "fromDate", fromDate, "toDate", toDate);
         }
 
         public DataTable GetProductionQualityCheckResult(int productionOrderID, int qualityCheckTypeID)
@@ -124,8 +124,7 @@ namespace BELTATRO.DAL
         /// <summary>The latest result of the order for the check type with that code name first.</summary>
         public DataTable GetProductionQualityCheckResultPassedQtyByProductionOrderID(int productionID, string qualityCheckType)
         {
-            return GetDataTable(@"SELECT r.passed_qty FROM production_quality_check_result r JOIN code t ON t.code_id = r.quality_check_type_id
-                WHERE r.production_order_id = @productionOrderID AND t.code_name = @qualityCheckType::text
+            return GetDataTable("SELECT r.passed_qty " + OfOrder + @"
                 ORDER BY r.quality_check_date DESC, r.production_quality_check_result_id DESC",
                 "productionOrderID", productionID, "qualityCheckType", qualityCheckType);
         }

@@ -6,25 +6,21 @@ namespace BELTATRO.DAL
 {
     public class QualityCheckListDAL : DataAccess, IQualityCheckListDAL
     {
-        private const string Columns = @"l.quality_check_list_id, l.quality_check_list_name, l.quality_check_list_description,
-            l.created_date, l.modified_date, l.deleted_flag";
+        // The list's points that are not deleted.
+        private const string Points = @"FROM quality_check_list_point m JOIN quality_check_point p ON p.quality_check_point_id = m.quality_check_point_id
+            WHERE m.quality_check_list_id = @id AND NOT p.deleted_flag";
 
         public DataSet GetQualityCheckListByID(int qualityCheckListID)
         {
-            return GetDataSet("SELECT " + Columns + @" FROM quality_check_list l WHERE l.quality_check_list_id = @id;
-                SELECT p.quality_check_point_id, p.quality_check_point_name, p.quality_check_point_instruction, p.quality_result_type_id,
-                    p.quality_value_type_id, p.tolerance_min, p.tolerance_max, p.created_date, p.modified_date, p.deleted_flag
-                    FROM quality_check_list_point m JOIN quality_check_point p ON p.quality_check_point_id = m.quality_check_point_id
-                    WHERE m.quality_check_list_id = @id AND NOT p.deleted_flag ORDER BY p.quality_check_point_name, p.quality_check_point_id;",
+            return GetDataSet("SELECT " + SqlParts.QualityCheckList + @" FROM quality_check_list l WHERE l.quality_check_list_id = @id;
+                SELECT " + SqlParts.QualityCheckPoint + " " + Points + " ORDER BY p.quality_check_point_name, p.quality_check_point_id;",
                 "id", qualityCheckListID);
         }
 
         public DataTable GetQualityValues(int qualityCheckListID)
         {
-            return GetDataTable(@"SELECT v.quality_value_id, v.quality_value_type_id, v.quality_value_name, v.is_passed FROM quality_value v
-                WHERE NOT v.deleted_flag AND v.quality_value_type_id IN (SELECT p.quality_value_type_id
-                    FROM quality_check_list_point m JOIN quality_check_point p ON p.quality_check_point_id = m.quality_check_point_id
-                    WHERE m.quality_check_list_id = @id AND NOT p.deleted_flag)
+            return GetDataTable("SELECT " + SqlParts.QualityValue + @" FROM quality_value v
+                WHERE NOT v.deleted_flag AND v.quality_value_type_id IN (SELECT p.quality_value_type_id " + Points + @")
                 ORDER BY v.quality_value_type_id, v.quality_value_name, v.quality_value_id", "id", qualityCheckListID);
         }
 
@@ -61,7 +57,7 @@ namespace BELTATRO.DAL
 
         public DataTable GetQualityCheckLists(string searchText, bool chkDelete)
         {
-            return GetDataTable("SELECT " + Columns + @" FROM quality_check_list l
+            return GetDataTable("SELECT " + SqlParts.QualityCheckList + @" FROM quality_check_list l
                 WHERE coalesce(l.quality_check_list_name, '') ILIKE '%' || coalesce(@searchText::text, '') || '%' AND (@chkDelete OR NOT l.deleted_flag)
                 ORDER BY l.quality_check_list_name, l.quality_check_list_id", "searchText", searchText, "chkDelete", chkDelete);
         }
@@ -70,10 +66,8 @@ namespace BELTATRO.DAL
         {
             const string filter = @"FROM quality_check_list l WHERE NOT l.deleted_flag
                 AND coalesce(l.quality_check_list_name, '') ILIKE '%' || coalesce(@searchText::text, '') || '%'";
-            return GetDataSet("SELECT " + Columns + " " + filter + @" ORDER BY l.quality_check_list_name, l.quality_check_list_id LIMIT @rowCount OFFSET @offset;
-                SELECT (SELECT count(*)::int FROM quality_check_list WHERE NOT deleted_flag) AS total_row_count,
-                    (SELECT count(*)::int " + filter + ") AS filtered_row_count;",
-                "searchText", searchText, "rowCount", (long)pageRowCount, "offset", ((long)pageNumber - 1) * pageRowCount);
+            return GetDataSet(SqlParts.Page(SqlParts.QualityCheckList, filter, "l.quality_check_list_name, l.quality_check_list_id",
+                "FROM quality_check_list WHERE NOT deleted_flag"), SqlParts.PageParameters(pageNumber, pageRowCount, "searchText", searchText));
         }
     }
 }

@@ -6,12 +6,10 @@ namespace BELTATRO.DAL
 {
     public class QualityCheckPointDAL : DataAccess, IQualityCheckPointDAL
     {
-        private const string Columns = @"p.quality_check_point_id, p.quality_check_point_name, p.quality_check_point_instruction, p.quality_result_type_id,
-            p.quality_value_type_id, p.tolerance_min, p.tolerance_max, p.created_date, p.modified_date, p.deleted_flag";
-
         public DataTable GetQualityCheckPointByID(int qualityCheckPointID)
         {
-            return GetDataTable("SELECT " + Columns + " FROM quality_check_point p WHERE p.quality_check_point_id = @id", "id", qualityCheckPointID);
+            return GetDataTable("SELECT " + SqlParts.QualityCheckPoint + " FROM quality_check_point p WHERE p.quality_check_point_id = @id",
+                "id", qualityCheckPointID);
         }
 
         public int InsertQualityCheckPoint(string qualityCheckPointName, string qualityCheckPointInstruction, int qualityResultTypeID, int qualityValueTypeID,
@@ -44,10 +42,8 @@ namespace BELTATRO.DAL
         {
             const string filter = @"FROM quality_check_point p WHERE NOT p.deleted_flag
                 AND coalesce(p.quality_check_point_name, '') ILIKE '%' || coalesce(@searchText::text, '') || '%'";
-            return GetDataSet("SELECT " + Columns + " " + filter + @" ORDER BY p.quality_check_point_name, p.quality_check_point_id LIMIT @rowCount OFFSET @offset;
-                SELECT (SELECT count(*)::int FROM quality_check_point WHERE NOT deleted_flag) AS total_row_count,
-                    (SELECT count(*)::int " + filter + ") AS filtered_row_count;",
-                "searchText", searchText, "rowCount", (long)pageRowCount, "offset", ((long)pageNumber - 1) * pageRowCount);
+            return GetDataSet(SqlParts.Page(SqlParts.QualityCheckPoint, filter, "p.quality_check_point_name, p.quality_check_point_id",
+                "FROM quality_check_point WHERE NOT deleted_flag"), SqlParts.PageParameters(pageNumber, pageRowCount, "searchText", searchText));
         }
     }
 }

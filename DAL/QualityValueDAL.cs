@@ -18,7 +18,7 @@ namespace BELTATRO.DAL
 
         public DataSet GetQualityValueByID(int qualityValueID)
         {
-            return GetDataSet(@"SELECT quality_value_id, quality_value_type_id, quality_value_name, is_passed FROM quality_value WHERE quality_value_id = @id;
+            return GetDataSet("SELECT " + SqlParts.QualityValue + @" FROM quality_value v WHERE v.quality_value_id = @id;
                 SELECT quality_value_translation_id, culture_id, translation FROM quality_value_translation
                     WHERE quality_value_id = @id ORDER BY quality_value_translation_id;", "id", qualityValueID);
         }
@@ -63,9 +63,9 @@ namespace BELTATRO.DAL
 
         public DataTable GetQualityValues(int qualityValueTypeID, string searchText, bool chkDelete)
         {
-            return GetDataTable(@"SELECT quality_value_id, quality_value_type_id, quality_value_name, is_passed FROM quality_value
-                WHERE quality_value_type_id = @typeID AND quality_value_name ILIKE '%' || coalesce(@searchText::text, '') || '%'
-                AND (@chkDelete OR NOT deleted_flag) ORDER BY quality_value_name, quality_value_id",
+            return GetDataTable("SELECT " + SqlParts.QualityValue + @" FROM quality_value v
+                WHERE v.quality_value_type_id = @typeID AND v.quality_value_name ILIKE '%' || coalesce(@searchText::text, '') || '%'
+                AND (@chkDelete OR NOT v.deleted_flag) ORDER BY v.quality_value_name, v.quality_value_id",
                 "typeID", qualityValueTypeID, "searchText", searchText, "chkDelete", chkDelete);
         }
     }

@@ -23,7 +23,7 @@ namespace BELTATRO.DAL
         {
             return GetDataSet("SELECT a.sales_line_id, a.wood_pattern_id, a.changeable_label_text, a.special_notes FROM sales_line_process_attribute a WHERE "
                 + where + @" ORDER BY a.sales_line_id;
-                SELECT w.wood_pattern_id, w.wood_pattern_code, w.wood_pattern_description FROM wood_pattern w
+                SELECT " + SqlParts.WoodPattern + @" FROM wood_pattern w
                     WHERE w.wood_pattern_id IN (SELECT a.wood_pattern_id FROM sales_line_process_attribute a WHERE " + where + ");",
                 "id", id);
         }

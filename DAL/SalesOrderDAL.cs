@@ -11,7 +11,7 @@ namespace BELTATRO.DAL
             return GetDataSet("SELECT " + SqlParts.SalesOrder + @" FROM sales_order o WHERE o.sales_order_id = @id;
                 SELECT " + SqlParts.Customer + @" FROM customer c JOIN sales_order o ON o.customer_id = c.customer_id WHERE o.sales_order_id = @id;
                 SELECT l.sales_line_id, l.product_id, l.expected_shipping_date, l.qty FROM sales_line l WHERE l.sales_order_id = @id ORDER BY l.sales_line_id;
-                SELECT " + SqlParts.Product + @", p.inventory_controlled FROM product p
+                SELECT " + SqlParts.Product + @" FROM product p
                     WHERE p.product_id IN (SELECT l.product_id FROM sales_line l WHERE l.sales_order_id = @id);",
                 "id", salesOrderID);
         }

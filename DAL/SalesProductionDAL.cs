@@ -16,7 +16,6 @@ namespace BELTATRO.DAL
             WHERE po.sales_production_id = sp.sales_production_id AND po.is_last_process AND NOT po.deleted_flag AND s.code_name = 'Completed')";
         private const string Request = @"FROM sales_production sp JOIN production_order po ON po.sales_production_id = sp.sales_production_id
             WHERE po.production_order_id = @id";
-        private const string Vendors = "SELECT v.vendor_id, v.vendor_name, v.vendor_description FROM vendor v ORDER BY v.vendor_name, v.vendor_id;";
         private static readonly string ProductAttributes = string.Join(", ", SqlParts.ProductAttribute);
         private static readonly string ProcessAttributes = string.Join(", ", SqlParts.ProcessAttribute);
         // Null texts are stored as '', as in the product-level copy, so that an unchanged request compares equal to it.
@@ -28,15 +27,10 @@ namespace BELTATRO.DAL
         /// <summary>Tables 1-4 of a page: the counts, then the sales orders, customers and products of the page's rows.</summary>
         private static string PageTables(string page, string table)
         {
-            return "SELECT count(*)::int AS total_row_count, count(*)::int AS filtered_row_count FROM " + table + @";
+            return SqlParts.Counts("FROM " + table, "FROM " + table) + @"
                 SELECT " + SqlParts.SalesOrder + " FROM sales_order o WHERE o.sales_order_id IN (SELECT x.sales_order_id FROM (" + page + @") x);
                 SELECT " + SqlParts.Customer + " FROM customer c WHERE c.customer_id IN (SELECT o.customer_id FROM sales_order o WHERE o.sales_order_id IN (SELECT x.sales_order_id FROM (" + page + @") x));
                 SELECT " + SqlParts.Product + " FROM product p WHERE p.product_id IN (SELECT x.product_id FROM (" + page + ") x);";
-        }
-
-        private static object[] Page(uint pageNumber, uint pageRowCount)
-        {
-            return new object[] { "rowCount", (long)pageRowCount, "offset", ((long)pageNumber - 1) * pageRowCount };
         }
 
         /// <summary>One page (1-based) of all sales lines, newest orders first.</summary>
@@ -47,7 +41,7 @@ namespace BELTATRO.DAL
                 (SELECT sum(" + Produced + @") FROM sales_production sp WHERE sp.sales_line_id = l.sales_line_id) AS qty_produced
                 FROM sales_line l JOIN sales_order o ON o.sales_order_id = l.sales_order_id
                 ORDER BY o.ordered_date DESC, o.sales_order_id DESC, l.sales_line_id LIMIT @rowCount OFFSET @offset";
-            return GetDataSet(page + ";" + PageTables(page, "sales_line"), Page(pageNumber, pageRowCount));
+            return GetDataSet(page + ";" + PageTables(page, "sales_line"), SqlParts.PageParameters(pageNumber, pageRowCount));
         }
 
         /// <summary>One page (1-based) of all production requests, newest first.</summary>
@@ -56,7 +50,7 @@ namespace BELTATRO.DAL
             const string page = @"SELECT sp.sales_production_id, sp.sales_order_id, o.customer_id, sp.product_id, sp.due_date, sp.qty_requested,
                 " + Produced + @" AS qty_produced FROM sales_production sp JOIN sales_order o ON o.sales_order_id = sp.sales_order_id
                 ORDER BY sp.created_date DESC, sp.sales_production_id DESC LIMIT @rowCount OFFSET @offset";
-            return GetDataSet(page + ";" + PageTables(page, "sales_production"), Page(pageNumber, pageRowCount));
+            return GetDataSet(page + ";" + PageTables(page, "sales_production"), SqlParts.PageParameters(pageNumber, pageRowCount));
         }
 
         /// <summary>Table 0: the line's requests, newest first; 1: the line's sales order.</summary>
@@ -78,7 +72,7 @@ namespace BELTATRO.DAL
             return GetDataSet(@"SELECT * FROM (SELECT production_product_attribute_id, 0 AS source, modified_date, " + ProductAttributes + @"
                     FROM production_product_attribute WHERE sales_production_id = @salesProductionID
                     UNION ALL SELECT 0, 1, modified_date, " + ProductAttributes + @" FROM product_product_attribute WHERE product_id = @productID) a
-                    ORDER BY source, modified_date DESC LIMIT 1;" + Vendors,
+                    ORDER BY source, modified_date DESC LIMIT 1;" + SqlParts.Vendors,
                 "salesProductionID", salesProductionID, "productID", productID);
         }
 
@@ -103,7 +97,7 @@ namespace BELTATRO.DAL
                 SELECT " + SqlParts.Product + " FROM product p WHERE p.product_id = (SELECT sp.product_id " + Request + @");
                 SELECT l.sales_line_id, l.expected_shipping_date, l.qty FROM sales_line l WHERE l.sales_line_id = (SELECT sp.sales_line_id " + Request + @");
                 SELECT " + ProductAttributes + " FROM production_product_attribute WHERE sales_production_id = (SELECT sp.sales_production_id " + Request + ");"
-                + Vendors + @"
+                + SqlParts.Vendors + @"
                 SELECT " + ProcessAttributes + " FROM production_process_attribute WHERE sales_production_id = (SELECT sp.sales_production_id " + Request + @");
                 SELECT " + SqlParts.WoodPattern + @" FROM wood_pattern w JOIN production_order po ON po.wood_pattern_id = w.wood_pattern_id
                     WHERE po.production_order_id = @id;
@@ -153,16 +147,9 @@ namespace BELTATRO.DAL
         // A request has one attribute row of each kind: insert and update both write the request's row (by
         // sales_production_id), so a repeated insert or an update with the id 0 still reaches it.
 
-        private static int WriteProductAttribute(int? salesProductionID, int appUserID, params object[] values)
+        private static int Write(string sql, string[] columns, int? salesProductionID, int appUserID, params object[] values)
         {
-            return (int)ExecuteScalar(ProductAttributeSql, SqlParts.Parameters(SqlParts.ProductAttribute, values,
-                "sales_production_id", salesProductionID, "app_user_id", appUserID));
-        }
-
-        private static int WriteProcessAttribute(int? salesProductionID, int appUserID, params object[] values)
-        {
-            return (int)ExecuteScalar(ProcessAttributeSql, SqlParts.Parameters(SqlParts.ProcessAttribute, values,
-                "sales_production_id", salesProductionID, "app_user_id", appUserID));
+            return (int)ExecuteScalar(sql, SqlParts.Parameters(columns, values, "sales_production_id", salesProductionID, "app_user_id", appUserID));
         }
 
         public int InsertProductionProductAttribute(int? salesProductionID,
@@ -177,7 +164,7 @@ namespace BELTATRO.DAL
             string coatingOthers, int? paperTubeTypeID, string foilStandard, int? numberOfFoil,
             int appUserID)
         {
-            return WriteProductAttribute(salesProductionID, appUserID,
+            return Write(ProductAttributeSql, SqlParts.ProductAttribute, salesProductionID, appUserID,
                 material1TypeID, material1BacksheetTypeID, material1AdhesiveTypeID, material1VendorID, material1Width, material1Height,
                 material1NumberOfColors, material1MaterialWidth, material1ColorCMYK, material1Color1, material1Color2, material1Color3,
                 material1Color4, material1Color5, material1Color6, material1Color7, material1Color8, material1Color9, material1Color10,
@@ -199,7 +186,7 @@ namespace BELTATRO.DAL
             string coatingOthers, int? paperTubeTypeID, string foilStandard, int? numberOfFoil,
             int appUserID)
         {
-            WriteProductAttribute(salesProductionID, appUserID,
+            Write(ProductAttributeSql, SqlParts.ProductAttribute, salesProductionID, appUserID,
                 material1TypeID, material1BacksheetTypeID, material1AdhesiveTypeID, material1VendorID, material1Width, material1Height,
                 material1NumberOfColors, material1MaterialWidth, material1ColorCMYK, material1Color1, material1Color2, material1Color3,
                 material1Color4, material1Color5, material1Color6, material1Color7, material1Color8, material1Color9, material1Color10,
@@ -215,7 +202,7 @@ namespace BELTATRO.DAL
             string arrangement, string backsheetNumbering, int? engravingTypeID, int? printingResolutionID, int? dotDensityID,
             int appUserID)
         {
-            return WriteProcessAttribute(salesProductionID, appUserID,
+            return Write(ProcessAttributeSql, SqlParts.ProcessAttribute, salesProductionID, appUserID,
                 equipmentTypeID, cylinderPhi, cylinderSize1, cylinderSize2, cylinderSize3, scaleDownRate, spaceVertical, spaceHorizontal, rollTypeID,
                 cuttingTypeID, printWidth, sheetPerSet, arrangement, backsheetNumbering, engravingTypeID, printingResolutionID, dotDensityID);
         }
@@ -226,7 +213,7 @@ namespace BELTATRO.DAL
             string arrangement, string backsheetNumbering, int? engravingTypeID, int? printingResolutionID, int? dotDensityID,
             int appUserID)
         {
-            WriteProcessAttribute(salesProductionID, appUserID,
+            Write(ProcessAttributeSql, SqlParts.ProcessAttribute, salesProductionID, appUserID,
                 equipmentTypeID, cylinderPhi, cylinderSize1, cylinderSize2, cylinderSize3, scaleDownRate, spaceVertical, spaceHorizontal, rollTypeID,
                 cuttingTypeID, printWidth, sheetPerSet, arrangement, backsheetNumbering, engravingTypeID, printingResolutionID, dotDensityID);
         }

@@ -3,7 +3,7 @@ using System.Linq;
 
 namespace BELTATRO.DAL
 {
-    /// <summary>Column lists shared by several DAL classes, and the upsert that writes the attribute tables.</summary>
+    /// <summary>Column lists and paging shared by several DAL classes, and the upsert of a row by its keys.</summary>
     internal static class SqlParts
     {
         public const string Product = @"p.product_id, p.product_number, p.product_name, p.product_type1_id, p.product_type2_id, p.product_description,
@@ -12,6 +12,30 @@ namespace BELTATRO.DAL
             o.requested_delivery_date, o.delivered_date, o.invoiced_date, o.taxable, o.total_price, o.total_tax, o.created_date, o.modified_date";
         public const string Customer = "c.customer_id, c.customer_name, c.customer_description";
         public const string WoodPattern = "w.wood_pattern_id, w.wood_pattern_code, w.wood_pattern_description";
+        public const string AppUser = "u.app_user_id, u.user_account, u.name, u.email, u.employee_number, u.organizational_unit_id";
+        public const string QualityCheckList = @"l.quality_check_list_id, l.quality_check_list_name, l.quality_check_list_description,
+            l.created_date, l.modified_date, l.deleted_flag";
+        public const string QualityCheckPoint = @"p.quality_check_point_id, p.quality_check_point_name, p.quality_check_point_instruction, p.quality_result_type_id,
+            p.quality_value_type_id, p.tolerance_min, p.tolerance_max, p.created_date, p.modified_date, p.deleted_flag";
+        public const string QualityValue = "v.quality_value_id, v.quality_value_type_id, v.quality_value_name, v.is_passed";
+        public const string Vendors = "SELECT v.vendor_id, v.vendor_name, v.vendor_description FROM vendor v ORDER BY v.vendor_name, v.vendor_id;";
+
+        /// <summary>A page of the rows of filter (a FROM ... WHERE), then total_row_count (of total) and filtered_row_count.</summary>
+        public static string Page(string columns, string filter, string orderBy, string total)
+        {
+            return "SELECT " + columns + " " + filter + " ORDER BY " + orderBy + " LIMIT @rowCount OFFSET @offset;" + Counts(total, filter);
+        }
+
+        public static string Counts(string total, string filter)
+        {
+            return "SELECT (SELECT count(*)::int " + total + ") AS total_row_count, (SELECT count(*)::int " + filter + ") AS filtered_row_count;";
+        }
+
+        /// <summary>The pairs of more, then rowCount and offset of the page (1-based).</summary>
+        public static object[] PageParameters(uint pageNumber, uint pageRowCount, params object[] more)
+        {
+            return more.Concat(new object[] { "rowCount", (long)pageRowCount, "offset", ((long)pageNumber - 1) * pageRowCount }).ToArray();
+        }
 
         /// <summary>The product attribute columns in the order the services pass their values.</summary>
         public static readonly string[] ProductAttribute = Material(1).Concat(Material(2)).Concat(new[] { "partial_adhesive_standard", "coating_type_id",

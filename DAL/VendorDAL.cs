@@ -8,7 +8,7 @@ namespace BELTATRO.DAL
     {
         public DataTable GetVendors()
         {
-            return GetDataTable("SELECT v.vendor_id, v.vendor_name, v.vendor_description FROM vendor v ORDER BY v.vendor_name, v.vendor_id");
+            return GetDataTable(SqlParts.Vendors);
         }
     }
 }

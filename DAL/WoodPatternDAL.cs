@@ -8,11 +8,10 @@ namespace BELTATRO.DAL
     {
         public DataSet GetWoodPatternsBySearchText(string searchText, uint pageNumber, uint pageRowCount)
         {
-            const string match = "coalesce(w.wood_pattern_code, '') || ' ' || coalesce(w.wood_pattern_description, '') ILIKE '%' || coalesce(@searchText::text, '') || '%'";
-            return GetDataSet("SELECT " + SqlParts.WoodPattern + " FROM wood_pattern w WHERE " + match + @"
-                    ORDER BY w.wood_pattern_code, w.wood_pattern_id LIMIT @rowCount OFFSET @offset;
-                SELECT count(*)::int AS total_row_count, (count(*) FILTER (WHERE " + match + "))::int AS filtered_row_count FROM wood_pattern w;",
-                "searchText", searchText, "rowCount", (long)pageRowCount, "offset", ((long)pageNumber - 1) * pageRowCount);
+            const string filter = @"FROM wood_pattern w
+                WHERE coalesce(w.wood_pattern_code, '') || ' ' || coalesce(w.wood_pattern_description, '') ILIKE '%' || coalesce(@searchText::text, '') || '%'";
+            return GetDataSet(SqlParts.Page(SqlParts.WoodPattern, filter, "w.wood_pattern_code, w.wood_pattern_id", "FROM wood_pattern"),
+                SqlParts.PageParameters(pageNumber, pageRowCount, "searchText", searchText));
         }
     }
 }

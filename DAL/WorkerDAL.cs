@@ -7,7 +7,7 @@ namespace BELTATRO.DAL
     public class WorkerDAL : DataAccess, IWorkerDAL
     {
         private const string WorkerColumns = "w.worker_id, w.worker_name, w.worker_type_id, w.app_user_id, w.deleted_flag";
-        private const string UserColumns = "u.app_user_id, u.user_account, u.name, u.email, u.employee_number, u.organizational_unit_id, u.deleted_flag";
+        private const string UserColumns = SqlParts.AppUser + ", u.deleted_flag";
 
         /// <summary>Table 0: the workers that are not deleted (workerType: a code name, "" for all); table 1: their users.</summary>
         public DataSet GetWorkers(string searchText, string workerType)

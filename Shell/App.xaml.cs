@@ -33,8 +33,8 @@ namespace BELTATRO.Shell
             RegisterImplementations(container.Instance, typeof(Codes).Assembly);
             foreach (Type type in typeof(Codes).Assembly.GetTypes().Where(t => t.Namespace == typeof(Codes).Namespace && t.GetConstructor(new[] { typeof(ICodeService) }) != null))
                 container.Instance.RegisterSingleton(type);
-            container.RegisterDialogWindow<CustomDialogWindow>("CustomDialogWindow");
-            container.RegisterDialogWindow<InformDialogWindow>("InformDialogWindow");
+            container.Instance.RegisterType<Window, CustomDialogWindow>("CustomDialogWindow");
+            container.Instance.RegisterType<Window, InformDialogWindow>("InformDialogWindow");
             container.RegisterDialog<InformationDialog>();
             container.RegisterDialog<ConfirmationDialog>();
             container.RegisterDialog<UserListDialog>();
@@ -42,20 +42,20 @@ namespace BELTATRO.Shell
             container.RegisterDialog<CustomerLookupDialog>();
 
             // Sign-in is not part of this module: the account named in App.config is the login user.
-            AppUser loginUser = container.Resolve<IAppUserService>().GetAppUserByAccount(ConfigurationManager.AppSettings["LoginAccount"]);
+            AppUser loginUser = container.Instance.Resolve<IAppUserService>().GetAppUserByAccount(ConfigurationManager.AppSettings["LoginAccount"]);
             if (loginUser == null)
             {
                 MessageBox.Show("The login account of App.config is not an app user.");
                 Shutdown();
                 return;
             }
-            container.RegisterInstance<ILoginUser>(loginUser);
+            container.Instance.RegisterInstance<ILoginUser>(loginUser);
 
             var module = new ProductionModule();
             module.RegisterTypes(container);
             module.OnInitialized(container);
 
-            MainWindow = container.Resolve<MainWindow>();
+            MainWindow = container.Instance.Resolve<MainWindow>();
             MainWindow.Show();
         }
 

@@ -8,9 +8,7 @@ using BELTATRO.Core.Models;
 using BELTATRO.Core.Production.Models;
 using BELTATRO.Core.Services;
 using BELTATRO.DAL;
-using BELTATRO.DAL.Service;
 using BELTATRO.Module.Production.Services;
-using Npgsql;
 using Xunit;
 
 namespace BELTATRO.Module.Production.Tests
@@ -31,45 +29,27 @@ namespace BELTATRO.Module.Production.Tests
         private readonly ConformityService _service;
         private readonly string _number = TestDatabase.Unique("SO");
         private readonly int _customerID, _productA, _productB, _spA, _spB;
+        private uint _total, _filtered;
 
         public ConformityTests()
         {
             var cs = TestDatabase.CodeService;
-            var t1 = new ProductType1Codes(cs);
             var t2 = new ProductType2Codes(cs);
-            var uom = new UOMCodes(cs);
-            var salesOrderService = new SalesOrderService(new SalesOrderDAL(), t1, t2, uom);
-            _salesProductionService = new SalesProductionService(new SalesProductionDAL(), new ProductionOrderDAL(), new ProductDAL(), salesOrderService, uom, t1, t2,
-                new ProductionStatusCodes(cs), new MaterialTypeCodes(cs), new BackSheetTypeCodes(cs), new AdhesiveTypeCodes(cs), new CoatingTypeCodes(cs),
-                new IsPartialAdhesiveCodes(cs), new PaperTubeTypeCodes(cs), new FoilTypeCodes(cs), new EquipmentTypeCodes(cs), new RollTypeCodes(cs),
-                new CuttingTypeCodes(cs), new ProductionOrderStatusCodes(cs), new EngravingTypeCodes(cs), new PrintingResolutionCodes(cs), new DotDensityCodes(cs));
-            _service = new ConformityService(new ConformityDAL(), salesOrderService, _salesProductionService, new CustomerService(new CustomerDAL()), t2,
-                _occurrences, _defectiveTypes, _disposals, _reasons);
+            _salesProductionService = TestDatabase.SalesProductionService(new MaterialTypeCodes(cs), new ProductionOrderStatusCodes(cs), new EngravingTypeCodes(cs));
+            _service = new ConformityService(new ConformityDAL(), new SalesOrderService(new SalesOrderDAL(), new ProductType1Codes(cs), t2, new UOMCodes(cs)),
+                _salesProductionService, new CustomerService(new CustomerDAL()), t2, _occurrences, _defectiveTypes, _disposals, _reasons);
 
-            _customerID = Insert("INSERT INTO customer (customer_name) VALUES (@p0) RETURNING customer_id", TestDatabase.Unique("C"));
-            int order = Insert("INSERT INTO sales_order (sales_order_number, customer_id) VALUES (@p0, @p1) RETURNING sales_order_id", _number, _customerID);
+            SalesOrder order = TestDatabase.NewSalesOrder(_number, DateTime.Today);
+            _customerID = order.Customer.CustomerID;
             int Production(out int product, DateTime due)
             {
-                product = Insert("INSERT INTO product (product_number, product_name, product_type1_id, uom_id) VALUES (@p0, @p0, 0, 0) RETURNING product_id", TestDatabase.Unique("P"));
-                int line = Insert("INSERT INTO sales_line (sales_order_id, product_id) VALUES (@p0, @p1) RETURNING sales_line_id", order, product);
-                return Insert(@"INSERT INTO sales_production (sales_order_id, sales_line_id, product_id, due_date, production_status_id)
-                    VALUES (@p0, @p1, @p2, @p3, 0) RETURNING sales_production_id", order, line, product, due);
+                product = TestDatabase.NewProduct(TestDatabase.Unique("P")).ProductID;
+                int line = TestDatabase.Scalar("INSERT INTO sales_line (sales_order_id, product_id) VALUES (@o, @p) RETURNING sales_line_id", "o", order.SalesOrderID, "p", product);
+                return TestDatabase.Scalar(@"INSERT INTO sales_production (sales_order_id, sales_line_id, product_id, due_date, production_status_id)
+                    VALUES (@o, @l, @p, @d, 0) RETURNING sales_production_id", "o", order.SalesOrderID, "l", line, "p", product, "d", due);
             }
             _spA = Production(out _productA, Due);
             _spB = Production(out _productB, Due.AddDays(3));
-        }
-
-        /// <summary>Runs an INSERT ... RETURNING id with the values as @p0, @p1, ... (rows no service of the program writes).</summary>
-        internal static int Insert(string sql, params object[] values)
-        {
-            using (var connection = new NpgsqlConnection(DataAccess.ConnectionString))
-            using (var command = new NpgsqlCommand(sql, connection))
-            {
-                connection.Open();
-                for (int i = 0; i < values.Length; i++)
-                    command.Parameters.AddWithValue("p" + i, values[i]);
-                return (int)command.ExecuteScalar();
-            }
         }
 
         private int?[] Found(int productID, int customerID, string number, DateTime from, DateTime to) =>
@@ -90,9 +70,8 @@ namespace BELTATRO.Module.Production.Tests
         private ObservableCollection<Conformity> Records(uint page, uint rows, string number = null, string worker = null, CodeType defectiveType = null,
             bool? byDate = null, bool? byReason = null)
         {
-            uint total = 0, filtered = 0;
             return _service.GetConformityRecord(page, rows, DateTime.Today, DateTime.Today.AddDays(1), number, null, new Customer { CustomerID = _customerID }, null,
-                defectiveType, null, null, worker, byDate, null, null, null, null, null, byReason, null, ref total, ref filtered);
+                defectiveType, null, null, worker, byDate, null, null, null, null, null, byReason, null, ref _total, ref _filtered);
         }
 
         [Fact]
@@ -144,12 +123,9 @@ namespace BELTATRO.Module.Production.Tests
             sp.ConformityList.Add(Row(DateTime.Today.AddDays(2), "Scratch", "kim", "Scrap"));
             _service.InsertConformity(sp, User);
 
-            uint total = 0, filtered = 0;
-            var page1 = _service.GetConformityRecord(1, 2, DateTime.Today, DateTime.Today.AddDays(1), null, null, new Customer { CustomerID = _customerID }, null,
-                null, null, null, null, true, null, null, null, null, null, null, null, ref total, ref filtered);
-            Assert.Equal(new[] { 11, 10 }, page1.Select(c => c.ConformityDate.Hour));
-            Assert.Equal(3u, filtered);
-            Assert.True(total >= 4);
+            Assert.Equal(new[] { 11, 10 }, Records(1, 2, byDate: true).Select(c => c.ConformityDate.Hour));
+            Assert.Equal(3u, _filtered);
+            Assert.True(_total >= 4);
             Assert.Equal(new[] { 9 }, Records(2, 2, byDate: true).Select(c => c.ConformityDate.Hour));
             Assert.Equal(new[] { "Scratch", "Stain", "Width" }, Records(1, 10, byReason: false).Select(c => c.DefectiveReason.CodeName));
             Assert.Equal(new[] { 11, 9 }, Records(1, 10, worker: "ki", byDate: true).Select(c => c.ConformityDate.Hour));

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using BELTATRO.Core.Classes;
 using BELTATRO.Core.Codes;
 using BELTATRO.Core.Models;
 using BELTATRO.Core.Production.Models;
@@ -28,12 +27,10 @@ namespace BELTATRO.Module.Production.Tests
 
         private Code Status(string name) => _statuses.ListOfCodes.First(c => c.CodeName == name);
 
-        private Equipment Add(string code, string name, string status, bool deleted = false)
+        private Equipment Add(string code, string name, string status)
         {
             var equipment = new Equipment { EquipmentCode = code, EquipmentName = name, EquipmentStatus = Status(status) };
             equipment.EquipmentID = _service.InsertEquipment(equipment, Login);
-            if (deleted)
-                _service.DeleteEquipment(equipment.EquipmentID, Login);
             return equipment;
         }
 
@@ -41,29 +38,18 @@ namespace BELTATRO.Module.Production.Tests
             _service.GetEquipments(code, name, statusID, chkDelete).Select(e => e.EquipmentCode).ToArray();
 
         [Fact]
-        public void EquipmentIsFoundByPartOfItsCodeOrName()
+        public void EquipmentIsFoundByPartOfItsCodeOrNameAndByStatus()
         {
             string prefix = TestDatabase.Unique("E");
             string name = TestDatabase.Unique("press");
             Add(prefix + "1", name, "Running");
-            Add(prefix + "2", "lathe", "Running");
+            Add(prefix + "2", "lathe", "Stopped");
 
             Assert.Equal(new[] { prefix + "1", prefix + "2" }, Codes(prefix.ToLower(), null, null, false));
             Assert.Equal(new[] { prefix + "1" }, Codes("", name.Substring(2).ToUpper(), null, false));
-        }
-
-        [Fact]
-        public void TheStatusFilterAndTheDeletedFlagNarrowTheSearch()
-        {
-            string prefix = TestDatabase.Unique("S");
-            Add(prefix + "1", "running", "Running");
-            Add(prefix + "2", "stopped", "Stopped");
-            Add(prefix + "3", "deleted", "Stopped", deleted: true);
-
             Assert.Equal(new[] { prefix + "2" }, Codes(prefix, "", Status("Stopped").CodeID, false));
-            Assert.Equal(new[] { prefix + "2", prefix + "3" }, Codes(prefix, "", Status("Stopped").CodeID, true));
             // The picker's call: status 0 means every status.
-            Assert.Equal(new[] { prefix + "1", prefix + "2", prefix + "3" }, Codes(prefix, "", 0, true));
+            Assert.Equal(new[] { prefix + "1", prefix + "2" }, Codes(prefix, "", 0, false));
         }
 
         [Fact]
@@ -100,14 +86,15 @@ namespace BELTATRO.Module.Production.Tests
         }
 
         [Fact]
-        public void DeletedEquipmentIsFlaggedAndLeavesTheDefaultSearch()
+        public void DeletedEquipmentIsFlaggedAndFoundOnlyWhenDeletedOnesAreAskedFor()
         {
             string code = TestDatabase.Unique("D");
-            Equipment equipment = Add(code, "old", "Running");
+            Equipment equipment = Add(code, "old", "Stopped");
 
             _service.DeleteEquipment(equipment.EquipmentID, Login);
 
             Assert.Empty(Codes(code, "", null, false));
+            Assert.Equal(new[] { code }, Codes(code, "", Status("Stopped").CodeID, true));
             Assert.True(_service.GetEquipmentByID(equipment.EquipmentID).DeletedFlag);
         }
 
@@ -116,7 +103,7 @@ namespace BELTATRO.Module.Production.Tests
         {
             string prefix = TestDatabase.Unique("P");
             Equipment chosen = Add(prefix + "1", "chosen", "Running");
-            Add(prefix + "2", "other", "Stopped", deleted: true);
+            _service.DeleteEquipment(Add(prefix + "2", "other", "Stopped").EquipmentID, Login);
             var picker = new EquipmentListDialogViewModel(_service);
             IDialogResult result = null;
             picker.RequestClose += r => result = r;

@@ -1,4 +1,3 @@
-using BELTATRO.Core.Codes;
 using BELTATRO.Core.Services;
 using BELTATRO.DAL;
 using Xunit;
@@ -7,20 +6,15 @@ namespace BELTATRO.Module.Production.Tests
 {
     public class LoginUserTests
     {
-        private readonly AppUserService _service = new AppUserService(new AppUserDAL(), new OrganizationalUnits(TestDatabase.CodeService));
+        private readonly AppUserService _service = new AppUserService(new AppUserDAL());
 
         [Fact]
-        public void TheShellsAccountLoadsAsTheLoginUser()
+        public void TheShellsAccountLoadsAsTheLoginUserAndAnUnknownOneAsNone()
         {
             var user = _service.GetAppUserByAccount("admin");
 
             Assert.Equal("Administrator", user.Name);
             Assert.True(user.AppUserID > 0);
-        }
-
-        [Fact]
-        public void AnUnknownAccountLoadsNoUser()
-        {
             Assert.Null(_service.GetAppUserByAccount("nobody"));
         }
     }

@@ -6,11 +6,8 @@ using BELTATRO.Core.Distribution.Models;
 using BELTATRO.Core.Models;
 using BELTATRO.Core.Production.Models;
 using BELTATRO.Core.Services;
-using BELTATRO.DAL;
-using BELTATRO.DAL.Service;
 using BELTATRO.Module.Production.Services;
 using BELTATRO.Module.Production.ViewModels;
-using Npgsql;
 using Prism.Services.Dialogs;
 using Xunit;
 
@@ -20,30 +17,21 @@ namespace BELTATRO.Module.Production.Tests
     public class ManufacturingProcessTests
     {
         private static readonly CodeService Codes = TestDatabase.CodeService;
-        private readonly ManufacturingProcessService _service = new ManufacturingProcessService(new ManufacturingProcessDAL(),
-            new ProcessTypeCodes(Codes), new ProcessAttributeCodes(Codes), new ExtraAttributeValueTypeCodes(Codes), Codes);
+        private readonly ManufacturingProcessService _service = TestDatabase.ManufacturingProcessService;
         private readonly AppUser _user = new AppUser { AppUserID = 1 };
 
         // No service of the program writes extra attributes.
-        private static ExtraAttribute NewExtraAttribute()
+        private static ExtraAttribute NewExtraAttribute() => new ExtraAttribute { ExtraAttributeID = TestDatabase.Scalar(
+            "INSERT INTO extra_attribute (extra_attribute_name) VALUES (@n) RETURNING extra_attribute_id", "n", TestDatabase.Unique("ea")) };
+
+        private static ManufacturingProcessAttribute Attribute(ExtraAttribute ea, int sortOrder = 0)
         {
-            using (var connection = new NpgsqlConnection(DataAccess.ConnectionString))
-            using (var command = new NpgsqlCommand("INSERT INTO extra_attribute (extra_attribute_name) VALUES (@name) RETURNING extra_attribute_id", connection))
-            {
-                connection.Open();
-                command.Parameters.AddWithValue("name", TestDatabase.Unique("ea"));
-                return new ExtraAttribute { ExtraAttributeID = (int)command.ExecuteScalar() };
-            }
+            return new ManufacturingProcessAttribute { ExtraAttribute = ea, Action = ListAction.New, SortOrder = sortOrder };
         }
 
-        private static ManufacturingProcessAttribute Attribute(ExtraAttribute ea, ListAction action, int sortOrder = 0)
+        private static ManufacturingProcessQualityAttribute QualityAttribute(ExtraAttribute ea)
         {
-            return new ManufacturingProcessAttribute { ExtraAttribute = ea, Action = action, SortOrder = sortOrder };
-        }
-
-        private static ManufacturingProcessQualityAttribute QualityAttribute(ExtraAttribute ea, ListAction action)
-        {
-            return new ManufacturingProcessQualityAttribute { ExtraAttribute = ea, Action = action };
+            return new ManufacturingProcessQualityAttribute { ExtraAttribute = ea, Action = ListAction.New };
         }
 
         private ManufacturingProcess NewProcess(string name)
@@ -62,8 +50,8 @@ namespace BELTATRO.Module.Production.Tests
             var pa = NewExtraAttribute();
             var qa = NewExtraAttribute();
             var process = NewProcess(TestDatabase.Unique("mp"));
-            process.ProcessAttributeList.Add(Attribute(pa, ListAction.New, 2));
-            process.ProcessQualityAttributeList.Add(QualityAttribute(qa, ListAction.New));
+            process.ProcessAttributeList.Add(Attribute(pa, 2));
+            process.ProcessQualityAttributeList.Add(QualityAttribute(qa));
 
             int id = _service.AddManufacturingProcess(process, _user);
 
@@ -87,7 +75,7 @@ namespace BELTATRO.Module.Production.Tests
             string token = TestDatabase.Unique("mp");
             var ea = NewExtraAttribute();
             var first = NewProcess(token + "a");
-            first.ProcessAttributeList.Add(Attribute(ea, ListAction.New));
+            first.ProcessAttributeList.Add(Attribute(ea));
             _service.AddManufacturingProcess(first, _user);
             _service.AddManufacturingProcess(NewProcess(token + "b"), _user);
 
@@ -103,8 +91,8 @@ namespace BELTATRO.Module.Production.Tests
             var kept = NewExtraAttribute();
             var changed = NewExtraAttribute();
             var process = NewProcess(TestDatabase.Unique("mp"));
-            process.ProcessAttributeList.Add(Attribute(kept, ListAction.New, 1));
-            process.ProcessAttributeList.Add(Attribute(changed, ListAction.New, 2));
+            process.ProcessAttributeList.Add(Attribute(kept, 1));
+            process.ProcessAttributeList.Add(Attribute(changed, 2));
             int id = _service.AddManufacturingProcess(process, _user);
 
             var edited = _service.GetManufacturingProcessByID(id);
@@ -115,8 +103,8 @@ namespace BELTATRO.Module.Production.Tests
             changedRow.SortOrder = 9;
             changedRow.Action = ListAction.Update;
             var added = NewExtraAttribute();
-            edited.ProcessAttributeList.Add(Attribute(added, ListAction.New, 5));
-            edited.ProcessQualityAttributeList.Add(QualityAttribute(added, ListAction.New));
+            edited.ProcessAttributeList.Add(Attribute(added, 5));
+            edited.ProcessQualityAttributeList.Add(QualityAttribute(added));
             _service.UpdateManufacturingProcess(edited, _user);
 
             var stored = _service.GetManufacturingProcessByID(id);
@@ -132,9 +120,9 @@ namespace BELTATRO.Module.Production.Tests
             var kept = NewExtraAttribute();
             var removed = NewExtraAttribute();
             var process = NewProcess(TestDatabase.Unique("mp"));
-            process.ProcessAttributeList.Add(Attribute(kept, ListAction.New));
-            process.ProcessAttributeList.Add(Attribute(removed, ListAction.New));
-            process.ProcessQualityAttributeList.Add(QualityAttribute(removed, ListAction.New));
+            process.ProcessAttributeList.Add(Attribute(kept));
+            process.ProcessAttributeList.Add(Attribute(removed));
+            process.ProcessQualityAttributeList.Add(QualityAttribute(removed));
             int id = _service.AddManufacturingProcess(process, _user);
 
             var edited = _service.GetManufacturingProcessByID(id);
@@ -155,8 +143,8 @@ namespace BELTATRO.Module.Production.Tests
         {
             var ea = NewExtraAttribute();
             var process = NewProcess(TestDatabase.Unique("mp"));
-            process.ProcessAttributeList.Add(Attribute(ea, ListAction.New));
-            process.ProcessQualityAttributeList.Add(QualityAttribute(ea, ListAction.New));
+            process.ProcessAttributeList.Add(Attribute(ea));
+            process.ProcessQualityAttributeList.Add(QualityAttribute(ea));
             int id = _service.AddManufacturingProcess(process, _user);
 
             _service.DeleteManufacturingProcess(id, _user);

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.ObjectModel;
 using System.Data;
 using System.Linq;
@@ -9,9 +8,7 @@ using BELTATRO.Core.Models;
 using BELTATRO.Core.Production.Models;
 using BELTATRO.Core.Services;
 using BELTATRO.DAL;
-using BELTATRO.DAL.Service;
 using BELTATRO.Module.Production.Services;
-using Npgsql;
 using Xunit;
 
 namespace BELTATRO.Module.Production.Tests
@@ -24,34 +21,14 @@ namespace BELTATRO.Module.Production.Tests
     public class ProductManufacturingProcessTests
     {
         private static readonly CodeService Codes = TestDatabase.CodeService;
-        private readonly ProductManufacturingProcessService _service = new ProductManufacturingProcessService(new ProductManufacturingProcessDAL(),
-            new UOMCodes(Codes), new ProcessTypeCodes(Codes), new ProcessAttributeCodes(Codes), new ProductType1Codes(Codes), new ProductType2Codes(Codes),
-            new ProductionBOMTypeCodes(Codes), new UnitPeriodCodes(Codes), Codes, new QualityResultTypeCodes(Codes), new QualityValueTypes(Codes));
+        private readonly ProductManufacturingProcessService _service = TestDatabase.ProductManufacturingProcessService;
         private readonly AppUser _user = new AppUser { AppUserID = 1 };
-
-        // No service of the program writes products.
-        private static Product NewProduct(string number, string type2 = null)
-        {
-            using (var connection = new NpgsqlConnection(DataAccess.ConnectionString))
-            using (var command = new NpgsqlCommand(@"INSERT INTO product (product_number, product_name, product_type1_id, product_type2_id, uom_id)
-                SELECT @number, @number, (SELECT code_id FROM code WHERE code_name = 'Product'), (SELECT code_id FROM code WHERE code_name = @type2),
-                    (SELECT code_id FROM code WHERE code_name = 'EA') RETURNING product_id", connection))
-            {
-                connection.Open();
-                command.Parameters.AddWithValue("number", number);
-                command.Parameters.AddWithValue("type2", (object)type2 ?? DBNull.Value);
-                return new Product { ProductID = (int)command.ExecuteScalar(), ProductNumber = number };
-            }
-        }
 
         /// <summary>A new step (as NewCommand adds it) on a new process, with one attribute and one consumption row, all marked
         /// as initialized the way the dialog's SetInitialization marks them.</summary>
         private ProductManufacturingProcess NewStep(int order, bool last)
         {
-            var process = new ManufacturingProcess { ManufacturingProcessName = TestDatabase.Unique("mp"), ManufacturingProcessType = new ProcessTypeCodes(Codes).ListOfCodes.First() };
-            new ManufacturingProcessService(new ManufacturingProcessDAL(), new ProcessTypeCodes(Codes), new ProcessAttributeCodes(Codes),
-                new ExtraAttributeValueTypeCodes(Codes), Codes).AddManufacturingProcess(process, _user);
-            var step = new ProductManufacturingProcess { Action = ListAction.New, ManufacturingProcess = process, ProcessOrder = order, IsLastProcess = last };
+            var step = new ProductManufacturingProcess { Action = ListAction.New, ManufacturingProcess = TestDatabase.NewProcess(false), ProcessOrder = order, IsLastProcess = last };
             step.ProcessAttributeList.Add(new ProductManufacturingProcessAttribute
             {
                 Action = ListAction.New,
@@ -62,7 +39,7 @@ namespace BELTATRO.Module.Production.Tests
             {
                 Action = ListAction.New,
                 BOMType = new ProductionBOMTypeCodes(Codes).ListOfCodes.First(c => c.CodeName == "Inputs"),
-                Product = NewProduct(TestDatabase.Unique("m")),
+                Product = TestDatabase.NewProduct(TestDatabase.Unique("m")),
                 Qty = 1.5
             });
             step.IsInitialized = step.ProcessAttributeList[0].IsInitialized = step.ProductionBOMList[0].IsInitialized = true;
@@ -76,9 +53,8 @@ namespace BELTATRO.Module.Production.Tests
         [Fact]
         public void ARoutingIsStoredWithItsStepsAttributesConsumptionAndCheckList()
         {
-            var product = NewProduct(TestDatabase.Unique("p"));
-            var checkList = new QualityCheckList { QualityCheckListName = TestDatabase.Unique("cl") };
-            new QualityCheckListService(new QualityCheckListDAL(), new QualityResultTypeCodes(Codes), new QualityValueTypes(Codes)).AddQualityCheckList(checkList, _user);
+            var product = TestDatabase.NewProduct(TestDatabase.Unique("p"));
+            var checkList = TestDatabase.NewCheckList();
             var step = NewStep(1, true);
             step.UnitProductionQty = 2;
             step.UnitProductionUOM = new UnitPeriodCodes(Codes).ListOfCodes.First(c => c.CodeName == "Hour");
@@ -106,7 +82,7 @@ namespace BELTATRO.Module.Production.Tests
         [Fact]
         public void ASecondSaveUpdatesTheStoredRowsInsteadOfInsertingThemAgain()
         {
-            var product = NewProduct(TestDatabase.Unique("p"));
+            var product = TestDatabase.NewProduct(TestDatabase.Unique("p"));
             var step = NewStep(1, true);
             var list = new ObservableCollection<ProductManufacturingProcess> { step };
             _service.UpdateProductManufacturingProcesses(product, list, _user);
@@ -128,7 +104,7 @@ namespace BELTATRO.Module.Production.Tests
         [Fact]
         public void RemovedStepsAndRowsAreDeletedAndLeaveTheLists()
         {
-            var product = NewProduct(TestDatabase.Unique("p"));
+            var product = TestDatabase.NewProduct(TestDatabase.Unique("p"));
             var removed = NewStep(1, false);
             var kept = NewStep(2, true);
             var list = new ObservableCollection<ProductManufacturingProcess> { removed, kept };
@@ -154,9 +130,9 @@ namespace BELTATRO.Module.Production.Tests
         {
             var service = new ProductService(new ProductDAL(), new ProductType1Codes(Codes), new ProductType2Codes(Codes), new UOMCodes(Codes));
             string prefix = TestDatabase.Unique("ps");
-            NewProduct(prefix + "a");
-            NewProduct(prefix + "b", "RawMaterials");
-            NewProduct(prefix + "c");
+            TestDatabase.NewProduct(prefix + "a");
+            TestDatabase.NewProduct(prefix + "b", "RawMaterials");
+            TestDatabase.NewProduct(prefix + "c");
             uint total = 0, filtered = 0;
 
             var page = service.GetEntitesBySearchText(2, 2, prefix, null, ref total, ref filtered);

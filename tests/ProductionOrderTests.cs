@@ -9,9 +9,7 @@ using BELTATRO.Core.Models;
 using BELTATRO.Core.Production.Models;
 using BELTATRO.Core.Services;
 using BELTATRO.DAL;
-using BELTATRO.DAL.Service;
 using BELTATRO.Module.Production.Services;
-using Npgsql;
 using Xunit;
 
 namespace BELTATRO.Module.Production.Tests
@@ -35,57 +33,14 @@ namespace BELTATRO.Module.Production.Tests
 
         private ProductQualityCheckListService ProductCheckLists => new ProductQualityCheckListService(new ProductQualityCheckListDAL(), _checkTypes);
 
-        private static int Sql(string sql, params object[] parameters)
-        {
-            using (var connection = new NpgsqlConnection(DataAccess.ConnectionString))
-            using (var command = new NpgsqlCommand(sql, connection))
-            {
-                connection.Open();
-                for (int i = 0; i < parameters.Length; i += 2)
-                    command.Parameters.AddWithValue((string)parameters[i], parameters[i + 1]);
-                return (int)command.ExecuteScalar();
-            }
-        }
-
-        // No service of the program writes products.
-        private static Product NewProduct()
-        {
-            string number = TestDatabase.Unique("P");
-            return new Product
-            {
-                ProductNumber = number,
-                ProductID = Sql("INSERT INTO product (product_number, product_type1_id, uom_id) VALUES (@n, 0, 0) RETURNING product_id", "n", number)
-            };
-        }
-
-        private static ManufacturingProcess NewProcess(bool isQualityCheckRequired)
-        {
-            var process = new ManufacturingProcess
-            {
-                ManufacturingProcessName = TestDatabase.Unique("MP"),
-                ManufacturingProcessType = new ProcessTypeCodes(Codes).ListOfCodes.First(),
-                IsQualityCheckRequired = isQualityCheckRequired
-            };
-            new ManufacturingProcessService(new ManufacturingProcessDAL(), new ProcessTypeCodes(Codes), new ProcessAttributeCodes(Codes),
-                new ExtraAttributeValueTypeCodes(Codes), Codes).AddManufacturingProcess(process, new AppUser { AppUserID = 1 });
-            return process;
-        }
-
-        private QualityCheckList NewCheckList()
-        {
-            var list = new QualityCheckList { QualityCheckListName = TestDatabase.Unique("L") };
-            new QualityCheckListService(new QualityCheckListDAL(), new QualityResultTypeCodes(Codes), new QualityValueTypes(Codes)).AddQualityCheckList(list, _user);
-            return list;
-        }
+        private static Product NewProduct() => TestDatabase.NewProduct(TestDatabase.Unique("P"));
 
         /// <summary>The product's routing: one step per process, each with the check list.</summary>
-        private static void NewRouting(Product product, QualityCheckList list, params ManufacturingProcess[] processes)
+        private void NewRouting(Product product, QualityCheckList list, params ManufacturingProcess[] processes)
         {
             var steps = new ObservableCollection<ProductManufacturingProcess>(processes.Select((p, i) =>
                 new ProductManufacturingProcess { Action = ListAction.Insert, ManufacturingProcess = p, ProcessOrder = i + 1, QualityCheckList = list }));
-            new ProductManufacturingProcessService(new ProductManufacturingProcessDAL(), new UOMCodes(Codes), new ProcessTypeCodes(Codes), new ProcessAttributeCodes(Codes),
-                new ProductType1Codes(Codes), new ProductType2Codes(Codes), new ProductionBOMTypeCodes(Codes), new UnitPeriodCodes(Codes), Codes,
-                new QualityResultTypeCodes(Codes), new QualityValueTypes(Codes)).UpdateProductManufacturingProcesses(product, steps, new AppUser { AppUserID = 1 });
+            TestDatabase.ProductManufacturingProcessService.UpdateProductManufacturingProcesses(product, steps, _user);
         }
 
         private Code Status(string name) => _statuses.ListOfCodes.First(c => c.CodeName == name);
@@ -115,7 +70,7 @@ namespace BELTATRO.Module.Production.Tests
         public void AnOrderForAProductIsInsertedReadBackAndUpdated()
         {
             Product product = NewProduct();
-            ManufacturingProcess process = NewProcess(false);
+            ManufacturingProcess process = TestDatabase.NewProcess(false);
             ProductionOrder order = NewOrder(product, process, "New");
             Assert.True(order.ProductionOrderID > 0);
             Assert.Equal(ListAction.None, order.Action);
@@ -142,7 +97,7 @@ namespace BELTATRO.Module.Production.Tests
         public void ARequestsOrdersComeByProcessOrderWithoutDeletedOnes()
         {
             Product product = NewProduct();
-            ManufacturingProcess process = NewProcess(false);
+            ManufacturingProcess process = TestDatabase.NewProcess(false);
             int request = Math.Abs(Guid.NewGuid().GetHashCode());
             ProductionOrder second = NewOrder(product, process, "Created", true, request, 2);
             ProductionOrder first = NewOrder(product, process, "New", false, request, 1);
@@ -159,7 +114,7 @@ namespace BELTATRO.Module.Production.Tests
         public void PagesCountAllOrdersAndShowDeletedOnesOnlyWhenAsked()
         {
             Product product = NewProduct();
-            ManufacturingProcess process = NewProcess(false);
+            ManufacturingProcess process = TestDatabase.NewProcess(false);
             ProductionOrder kept = NewOrder(product, process, "New");
             ProductionOrder deleted = NewOrder(product, process, "New");
             _service.DeleteProductionOrder(deleted, _user);
@@ -180,9 +135,9 @@ namespace BELTATRO.Module.Production.Tests
         public void TheInProductionInspectionListsOrdersInProductionOfACheckedStepWithTheStepsList()
         {
             Product product = NewProduct();
-            ManufacturingProcess checkedProcess = NewProcess(true);
-            ManufacturingProcess uncheckedProcess = NewProcess(false);
-            QualityCheckList list = NewCheckList();
+            ManufacturingProcess checkedProcess = TestDatabase.NewProcess(true);
+            ManufacturingProcess uncheckedProcess = TestDatabase.NewProcess(false);
+            QualityCheckList list = TestDatabase.NewCheckList();
             NewRouting(product, list, checkedProcess, uncheckedProcess);
             ProductionOrder waiting = NewOrder(product, checkedProcess, "InProduction");
             ProductionOrder notStarted = NewOrder(product, checkedProcess, "New");
@@ -201,8 +156,8 @@ namespace BELTATRO.Module.Production.Tests
         public void TheProductionInspectionListsCompletedLastOrdersNotYetJudgedWithTheProductsList()
         {
             Product product = NewProduct();
-            ManufacturingProcess process = NewProcess(false);
-            QualityCheckList list = NewCheckList();
+            ManufacturingProcess process = TestDatabase.NewProcess(false);
+            QualityCheckList list = TestDatabase.NewCheckList();
             ProductCheckLists.SaveProductionQualityCheckList(new ProductQualityCheckList
             {
                 Product = product, QualityCheckType = _checkTypes.ListOfCodes.First(c => c.CodeName == "ProductionQI"), QualityCheckList = list
@@ -226,7 +181,7 @@ namespace BELTATRO.Module.Production.Tests
         public void AProductsCheckListIsInsertedThenUpdatedPerCheckType()
         {
             Product product = NewProduct();
-            QualityCheckList first = NewCheckList(), second = NewCheckList();
+            QualityCheckList first = TestDatabase.NewCheckList(), second = TestDatabase.NewCheckList();
             Assert.Null(ProductCheckLists.GetProductQualityCheckListByProduct(product, "ProductionQI"));
 
             var slot = new ProductQualityCheckList
@@ -254,8 +209,8 @@ namespace BELTATRO.Module.Production.Tests
             int order = Math.Abs(Guid.NewGuid().GetHashCode());
             const string insert = @"INSERT INTO file_attach (owner_id, owner_type, file_attach_type_id, file_name, extension)
                 VALUES (@o, 'ProductionOrder', @t, 'seam', '.png') RETURNING file_attach_id";
-            int id = Sql(insert, "o", order, "t", joint.CodeID);
-            Sql(insert, "o", order, "t", packing.CodeID);
+            int id = TestDatabase.Scalar(insert, "o", order, "t", joint.CodeID);
+            TestDatabase.Scalar(insert, "o", order, "t", packing.CodeID);
             string path = FileService.FilesFolder + "/" + id + "_seam.png";
             File.WriteAllBytes(path, new byte[] { 1, 2, 3 });
 

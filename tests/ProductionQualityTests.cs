@@ -48,7 +48,7 @@ namespace BELTATRO.Module.Production.Tests
             _values = listService.GetQualityValues(listID);
             _colour = _list.QualityCheckPoints.Single(p => p.QualityValueType != null);
             _width = _list.QualityCheckPoints.Single(p => p.QualityValueType == null);
-            _order = new ProductionOrder { Qty = 10, ProductionOrderID = ConformityTests.Insert(@"INSERT INTO production_order (sales_production_id, product_id,
+            _order = new ProductionOrder { Qty = 10, ProductionOrderID = TestDatabase.Scalar(@"INSERT INTO production_order (sales_production_id, product_id,
                 manufacturing_process_id, production_order_status_id, qty) VALUES (0, 0, 0, 0, 10) RETURNING production_order_id") };
             // The inventory and routing services are injected but never called by this service.
             _service = new ProductionQualityCheckResultService(new ProductionQualityCheckResultDAL(), new InventoryService(), null, _checkTypes, _resultTypes, _types, _results);

@@ -8,10 +8,8 @@ using BELTATRO.Core.Models;
 using BELTATRO.Core.Production.Models;
 using BELTATRO.Core.Services;
 using BELTATRO.DAL;
-using BELTATRO.DAL.Service;
 using BELTATRO.Module.Production.Services;
 using BELTATRO.Module.Production.ViewModels;
-using Npgsql;
 using Prism.Events;
 using Prism.Regions;
 using Prism.Services.Dialogs;
@@ -29,7 +27,7 @@ namespace BELTATRO.Module.Production.Tests
         private static readonly AppUser User = new AppUser { AppUserID = 1 };
         // The attribute code lists are seeded empty.
         private static readonly int MaterialID = NewCode("MaterialType"), OtherMaterialID = NewCode("MaterialType"), EngravingID = NewCode("EngravingType");
-        private static readonly ManufacturingProcess Process = NewProcess();
+        private static readonly ManufacturingProcess Process = TestDatabase.NewProcess(false);
 
         private readonly MaterialTypeCodes _materialTypes = new MaterialTypeCodes(Codes);
         private readonly EngravingTypeCodes _engravingTypes = new EngravingTypeCodes(Codes);
@@ -39,12 +37,7 @@ namespace BELTATRO.Module.Production.Tests
 
         public SalesProductionTests()
         {
-            _service = new SalesProductionService(new SalesProductionDAL(), new ProductionOrderDAL(), new ProductDAL(),
-                new SalesOrderService(new SalesOrderDAL(), new ProductType1Codes(Codes), new ProductType2Codes(Codes), new UOMCodes(Codes)),
-                new UOMCodes(Codes), new ProductType1Codes(Codes), new ProductType2Codes(Codes), new ProductionStatusCodes(Codes), _materialTypes,
-                new BackSheetTypeCodes(Codes), new AdhesiveTypeCodes(Codes), new CoatingTypeCodes(Codes), new IsPartialAdhesiveCodes(Codes),
-                new PaperTubeTypeCodes(Codes), new FoilTypeCodes(Codes), new EquipmentTypeCodes(Codes), new RollTypeCodes(Codes), new CuttingTypeCodes(Codes),
-                _statuses, _engravingTypes, new PrintingResolutionCodes(Codes), new DotDensityCodes(Codes));
+            _service = TestDatabase.SalesProductionService(_materialTypes, _statuses, _engravingTypes);
             _orders = new ProductionOrderService(new ProductionOrderDAL(), _statuses);
         }
 
@@ -53,48 +46,20 @@ namespace BELTATRO.Module.Production.Tests
             return Codes.AddCode(new Code { CodeType = Codes.GetCodeTypeByName(codeType), CodeName = TestDatabase.Unique("c") }, User);
         }
 
-        private static ManufacturingProcess NewProcess()
-        {
-            var process = new ManufacturingProcess { ManufacturingProcessName = TestDatabase.Unique("mp"), ManufacturingProcessType = new ProcessTypeCodes(Codes).ListOfCodes[0] };
-            new ManufacturingProcessService(new ManufacturingProcessDAL(), new ProcessTypeCodes(Codes), new ProcessAttributeCodes(Codes),
-                new ExtraAttributeValueTypeCodes(Codes), Codes).AddManufacturingProcess(process, User);
-            return process;
-        }
-
-        private static object Scalar(string sql, params object[] nameValues)
-        {
-            using (var connection = new NpgsqlConnection(DataAccess.ConnectionString))
-            using (var command = new NpgsqlCommand(sql, connection))
-            {
-                connection.Open();
-                for (int i = 0; i < nameValues.Length; i += 2)
-                    command.Parameters.AddWithValue((string)nameValues[i], nameValues[i + 1]);
-                return command.ExecuteScalar();
-            }
-        }
-
-        // No service of the program writes customers, sales orders, products or sales lines. The order and product carry the
-        // customer's name; the line returned is the first of the order's lines.
+        // No service of the program writes sales lines. The customer and product are named by the order's number; the line
+        // returned is the first of the order's lines.
         private static SalesLine NewLine(int lines = 1, DateTime? orderedDate = null)
         {
             string name = TestDatabase.Unique("so");
-            int id = (int)Scalar(@"WITH c AS (INSERT INTO customer (customer_name) VALUES (@n) RETURNING customer_id),
-                o AS (INSERT INTO sales_order (sales_order_number, customer_id, ordered_date) SELECT @n, customer_id, @d FROM c RETURNING sales_order_id),
-                p AS (INSERT INTO product (product_number, product_name, product_type1_id, uom_id)
-                    VALUES (@n, @n, (SELECT code_id FROM code WHERE code_name = 'Product'), (SELECT code_id FROM code WHERE code_name = 'EA')) RETURNING product_id)
-                INSERT INTO sales_line (sales_order_id, product_id, qty) SELECT o.sales_order_id, p.product_id, 10 FROM o, p, generate_series(1, @lines)
-                RETURNING sales_line_id", "n", name, "d", orderedDate ?? DateTime.Now, "lines", lines);
-            return new SalesLine
-            {
-                SalesLineID = id,
-                SalesOrder = new SalesOrder { SalesOrderID = (int)Scalar("SELECT sales_order_id FROM sales_line WHERE sales_line_id = @id", "id", id), SalesOrderNumber = name },
-                Item = new Product { ProductID = (int)Scalar("SELECT product_id FROM sales_line WHERE sales_line_id = @id", "id", id), ProductName = name }
-            };
+            SalesOrder order = TestDatabase.NewSalesOrder(name, orderedDate ?? DateTime.Now);
+            Product item = TestDatabase.NewProduct(name);
+            return new SalesLine { SalesOrder = order, Item = item, SalesLineID = TestDatabase.Scalar(@"INSERT INTO sales_line (sales_order_id, product_id, qty)
+                SELECT @o, @p, 10 FROM generate_series(1, @lines) RETURNING sales_line_id", "o", order.SalesOrderID, "p", item.ProductID, "lines", lines) };
         }
 
-        private ProductionOrder Order(int step, ListAction action = ListAction.Insert)
+        private ProductionOrder Order(int step)
         {
-            return new ProductionOrder { Action = action, ManufacturingProcess = Process, ProcessOrder = step, IsLastProcess = step == 2, Qty = 5,
+            return new ProductionOrder { Action = ListAction.Insert, ManufacturingProcess = Process, ProcessOrder = step, IsLastProcess = step == 2, Qty = 5,
                 ProductionOrderStatus = _statuses.ListOfCodes.First(c => c.CodeName == "New") };
         }
 
@@ -133,7 +98,7 @@ namespace BELTATRO.Module.Production.Tests
         {
             SalesLine line = NewLine(3, new DateTime(2999, 12, 31));
             uint total = 0, filtered = 0;
-            long before = (long)Scalar("SELECT count(*) FROM sales_line");
+            int before = TestDatabase.Scalar("SELECT count(*)::int FROM sales_line");
 
             var first = _service.GetSalesLineListByPage(1, 2, ref total, ref filtered);
             var second = _service.GetSalesLineListByPage(2, 2, ref total, ref filtered);
@@ -142,9 +107,9 @@ namespace BELTATRO.Module.Production.Tests
             Assert.All(first.Concat(second.Take(1)), l => Assert.Equal(line.SalesOrder.SalesOrderNumber, l.SalesOrder.SalesOrderNumber));
             Assert.DoesNotContain(second[0].SalesLineID, first.Select(l => l.SalesLineID));
             Assert.Equal(line.SalesOrder.SalesOrderNumber, first[0].SalesOrder.Customer.CustomerName);
-            Assert.Equal(line.Item.ProductName, first[0].Item.ProductName);
+            Assert.Equal(line.SalesOrder.SalesOrderNumber, first[0].Item.ProductName);
             Assert.Equal("EA", first[0].Item.UOM.CodeName);
-            Assert.InRange(total, (uint)before, (uint)(long)Scalar("SELECT count(*) FROM sales_line"));
+            Assert.InRange(total, (uint)before, (uint)TestDatabase.Scalar("SELECT count(*)::int FROM sales_line"));
             Assert.Equal(total, filtered);
         }
 
@@ -169,7 +134,7 @@ namespace BELTATRO.Module.Production.Tests
         {
             SalesLine line = NewLine();
             // No service of the program writes vendors.
-            int vendorID = (int)Scalar("INSERT INTO vendor (vendor_name) VALUES (@n) RETURNING vendor_id", "n", TestDatabase.Unique("v"));
+            int vendorID = TestDatabase.Scalar("INSERT INTO vendor (vendor_name) VALUES (@n) RETURNING vendor_id", "n", TestDatabase.Unique("v"));
             SalesProductionDialogViewModel dialog = Dialog(line);
             IDialogResult result = null;
             dialog.RequestClose += r => result = r;
@@ -192,22 +157,6 @@ namespace BELTATRO.Module.Production.Tests
         }
 
         [Fact]
-        public void ARequestReadByItsLineIsEditedAndSavedInPlace()
-        {
-            SalesLine line = NewLine();
-            Dialog(line).SaveCommand.Execute(null);
-            SalesProductionDialogViewModel dialog = Dialog(line, Stored(line));
-            dialog.Entity.QtyRequested = 9;
-            dialog.Entity.ProductionProductAttribute.Material1Type = Material(OtherMaterialID);
-
-            dialog.SaveCommand.Execute(null);
-
-            SalesProduction stored = Stored(line);
-            Assert.Equal(9, stored.QtyRequested);
-            Assert.Same(Material(OtherMaterialID), _service.GetProductionProductAttributeByProductID(stored, line.Item).Material1Type);
-        }
-
-        [Fact]
         public void TheDetailsPaneShowsARequestsOrdersAsSavedByTheirMarks()
         {
             SalesLine line = NewLine();
@@ -226,19 +175,23 @@ namespace BELTATRO.Module.Production.Tests
         }
 
         [Fact]
-        public void TheProductLevelAttributeIsRewrittenOnlyWhenAFieldDiffers()
+        public void AnEditIsSavedInPlaceAndRewritesTheProductLevelAttributeOnlyWhenAFieldDiffers()
         {
             SalesLine line = NewLine();
             Dialog(line).SaveCommand.Execute(null);
-            Func<object> modifiedBy = () => Scalar("SELECT modified_by FROM product_product_attribute WHERE sales_line_id = @id", "id", line.SalesLineID);
+            Func<int> modifiedBy = () => TestDatabase.Scalar("SELECT modified_by FROM product_product_attribute WHERE sales_line_id = @id", "id", line.SalesLineID);
 
             Dialog(line, Stored(line), new AppUser { AppUserID = 2 }).SaveCommand.Execute(null);
             Assert.Equal(1, modifiedBy());
 
             SalesProductionDialogViewModel dialog = Dialog(line, Stored(line), new AppUser { AppUserID = 3 });
-            dialog.Entity.ProductionProductAttribute.Material2Type = Material(MaterialID);
+            dialog.Entity.QtyRequested = 9;
+            dialog.Entity.ProductionProductAttribute.Material1Type = Material(OtherMaterialID);
             dialog.SaveCommand.Execute(null);
             Assert.Equal(3, modifiedBy());
+            SalesProduction stored = Stored(line);
+            Assert.Equal(9, stored.QtyRequested);
+            Assert.Same(Material(OtherMaterialID), _service.GetProductionProductAttributeByProductID(stored, line.Item).Material1Type);
 
             Dialog(line, Stored(line), new AppUser { AppUserID = 4 }).SaveCommand.Execute(null);
             Assert.Equal(3, modifiedBy());

@@ -7,7 +7,6 @@ using BELTATRO.Core.Production.Models;
 using BELTATRO.Core.Services;
 using BELTATRO.Core.ViewModels;
 using BELTATRO.DAL;
-using BELTATRO.DAL.Service;
 using BELTATRO.Module.Production.Services;
 using BELTATRO.Module.Production.ViewModels;
 using Npgsql;
@@ -38,18 +37,6 @@ namespace BELTATRO.Module.Production.Tests
             return worker;
         }
 
-        /// <summary>No service writes app users: a plain insert, as the login's user is seeded.</summary>
-        private static int InsertAppUser(string name)
-        {
-            using (var connection = new NpgsqlConnection(DataAccess.ConnectionString))
-            {
-                connection.Open();
-                var command = new NpgsqlCommand("INSERT INTO app_user (user_account, name) VALUES (@a, @a) RETURNING app_user_id", connection);
-                command.Parameters.AddWithValue("a", name);
-                return (int)command.ExecuteScalar();
-            }
-        }
-
         [Fact]
         public void WorkersAreFoundByPartOfTheirName()
         {
@@ -66,8 +53,10 @@ namespace BELTATRO.Module.Production.Tests
         public void AppUsersTickedInTheUserListComeBackAsIndividualsLinkedToTheirUserAndType()
         {
             string name = TestDatabase.Unique("U");
-            int linkedID = InsertAppUser(name + "Linked"), userID = InsertAppUser(name);
-            var dialog = new UserListDialogViewModel(new AppUserService(new AppUserDAL(), new OrganizationalUnits(TestDatabase.CodeService)));
+            // No service writes app users: plain inserts, as the login's user is seeded.
+            const string insert = "INSERT INTO app_user (user_account, name) VALUES (@a, @a) RETURNING app_user_id";
+            int linkedID = TestDatabase.Scalar(insert, "a", name + "Linked"), userID = TestDatabase.Scalar(insert, "a", name);
+            var dialog = new UserListDialogViewModel(new AppUserService(new AppUserDAL()));
             IDialogResult result = null;
             dialog.RequestClose += r => result = r;
             // As WorkerListViewModel.OnAddWorkers: the users of the Individual workers are the filters.
@@ -126,13 +115,7 @@ namespace BELTATRO.Module.Production.Tests
             Assert.Throws<PostgresException>(() => _service.AddWorker(worker, Login));
 
             Assert.Empty(_service.GetWorkers(name, "Organization"));
-            using (var connection = new NpgsqlConnection(DataAccess.ConnectionString))
-            {
-                connection.Open();
-                var command = new NpgsqlCommand("SELECT count(*)::int FROM map_worker_to_worker WHERE sub_worker_id = @id", connection);
-                command.Parameters.AddWithValue("id", member.WorkerID);
-                Assert.Equal(0, (int)command.ExecuteScalar());
-            }
+            Assert.Equal(0, TestDatabase.Scalar("SELECT count(*)::int FROM map_worker_to_worker WHERE sub_worker_id = @id", "id", member.WorkerID));
         }
 
         [Fact]

@@ -26,7 +26,6 @@ namespace BELTATRO.Core.Classes
     public static class CustomDialogServiceExtension
     {
         private static readonly Dictionary<string, WindowToken> _tokens = new Dictionary<string, WindowToken>();
-        private static readonly Dictionary<WindowToken, Window> _windows = new Dictionary<WindowToken, Window>();
 
         public static WindowToken ShowManaged(this IDialogService dialogService, string name, IDialogParameters parameters,
                                               Action<ManagedDialogResult> callback, string windowName)
@@ -36,22 +35,21 @@ namespace BELTATRO.Core.Classes
                 return token;
 
             token = new WindowToken();
-            Window window = ((DialogService)dialogService).CreateDialogWindow(name, parameters, r =>
+            token.Window = ((DialogService)dialogService).CreateDialogWindow(name, parameters, r =>
             {
                 _tokens.Remove(name);
-                _windows.Remove(token);
+                token.Window = null;
                 callback?.Invoke(new ManagedDialogResult(r.Result, r.Parameters as DialogParameters ?? new DialogParameters()));
             }, windowName);
             _tokens[name] = token;
-            _windows[token] = window;
-            window.Show();
+            token.Window.Show();
             return token;
         }
 
         public static void Activate(this IDialogService dialogService, WindowToken token)
         {
-            Window window;
-            if (token != null && _windows.TryGetValue(token, out window))
+            Window window = token?.Window;
+            if (window != null)
             {
                 if (window.WindowState == WindowState.Minimized)
                     window.WindowState = WindowState.Normal;

@@ -31,14 +31,12 @@ namespace BELTATRO.Core.Classes
         protected TService _service;
         protected IRegionManager _regionManager;
         protected ILoginUser _loginUser;
-        protected IEventAggregator _eventAggregator;
         private string _numberOfRows;
         private bool _isEditable;
         private bool _isRefresh;
 
         protected ListViewModelBase(IEventAggregator eventAggregator, TService service, IRegionManager regionManager, ILoginUser loginUser)
         {
-            _eventAggregator = eventAggregator;
             _service = service;
             _regionManager = regionManager;
             _loginUser = loginUser;

@@ -9,14 +9,6 @@ namespace BELTATRO.Core.Controls
 {
     public class PageChangedEventArgs : EventArgs
     {
-        public PageChangedEventArgs(uint oldPage, uint newPage)
-        {
-            OldPage = oldPage;
-            NewPage = newPage;
-        }
-
-        public uint OldPage { get; private set; }
-        public uint NewPage { get; private set; }
     }
 
     /// <summary>
@@ -34,8 +26,7 @@ namespace BELTATRO.Core.Controls
             "PageContract", typeof(IPageControlContract), typeof(PaggingControl),
             new PropertyMetadata(null, (d, e) => { if (((PaggingControl)d).IsLoaded) ((PaggingControl)d).Navigate(1); }));
 
-        public static readonly DependencyProperty PageSizeProperty = DependencyProperty.Register(
-            "PageSize", typeof(uint), typeof(PaggingControl), new PropertyMetadata(20u));
+        private const uint PageSize = 20;
 
         private readonly TextBlock _pageText = new TextBlock { VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(6, 0, 6, 0) };
         private uint _page = 1;
@@ -66,12 +57,6 @@ namespace BELTATRO.Core.Controls
             set { SetValue(PageContractProperty, value); }
         }
 
-        public uint PageSize
-        {
-            get { return (uint)GetValue(PageSizeProperty); }
-            set { SetValue(PageSizeProperty, value); }
-        }
-
         private Button NewButton(string text, Func<uint> page)
         {
             Button button = new Button { Content = text, MinWidth = 28, Margin = new Thickness(2) };
@@ -90,7 +75,7 @@ namespace BELTATRO.Core.Controls
             if (contract == null)
                 return;
             _shown = true;
-            PageChangedEventArgs args = new PageChangedEventArgs(_page, page);
+            PageChangedEventArgs args = new PageChangedEventArgs();
             PreviewPageChange?.Invoke(this, args);
 
             ICollection<object> records = contract.GetRecordsBy(page, PageSize, null);

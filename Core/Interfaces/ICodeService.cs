@@ -10,7 +10,7 @@ namespace BELTATRO.Core.Interfaces
         /// <summary>The top-level code type (category) of that name, or null.</summary>
         CodeType GetCodeTypeByName(string codeTypeName);
         ObservableCollection<CodeType> GetSubCodeTypes(int codeTypeID);
-        /// <summary>Refills the two lists with the category's sub code types and its codes that are not deleted.</summary>
+        /// <summary>Fills the two lists with the category's sub code types and its codes that are not deleted.</summary>
         void GetAllCodes(string codeTypeName, ObservableCollection<CodeType> codeTypes, ObservableCollection<Code> codes);
         /// <summary>The codes of the category that are not deleted and whose name contains searchText (null for all).</summary>
         ObservableCollection<Code> GetCodes(string codeTypeName, string searchText);

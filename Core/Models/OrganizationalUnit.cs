@@ -5,6 +5,5 @@ namespace BELTATRO.Core.Models
     public class OrganizationalUnit : ModelBase
     {
         public int OrganizationalUnitID { get; set; }
-        public string OrganizationalUnitName { get; set; }
     }
 }

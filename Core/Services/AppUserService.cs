@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Data;
 using System.Linq;
-using BELTATRO.Core.Codes;
 using BELTATRO.Core.Interfaces;
 using BELTATRO.Core.Models;
 
@@ -11,12 +10,10 @@ namespace BELTATRO.Core.Services
     public class AppUserService : IAppUserService
     {
         private readonly IAppUserDAL _appUserDAL;
-        private readonly OrganizationalUnits _organizationalUnits;
 
-        public AppUserService(IAppUserDAL appUserDAL, OrganizationalUnits organizationalUnits)
+        public AppUserService(IAppUserDAL appUserDAL)
         {
             _appUserDAL = appUserDAL;
-            _organizationalUnits = organizationalUnits;
         }
 
         public ObservableCollection<AppUser> GetAppUsers()
@@ -38,9 +35,7 @@ namespace BELTATRO.Core.Services
                     AppUserID = dr.Field<int>("app_user_id"),
                     UserAccount = dr.Field<string>("user_account"),
                     Name = dr.Field<string>("name"),
-                    Email = dr.Field<string>("email"),
-                    EmployeeNumber = dr.Field<string>("employee_number"),
-                    OrganizationalUnit = _organizationalUnits.ListOfOrganizationalUnits.FirstOrDefault(ou => ou.OrganizationalUnitID == dr.Field<int?>("organizational_unit_id"))
+                    EmployeeNumber = dr.Field<string>("employee_number")
                 };
             }
         }

@@ -58,8 +58,6 @@ namespace BELTATRO.Core.Services
         private void FillCodes(string codeTypeName, string searchText, ObservableCollection<CodeType> codeTypes, ObservableCollection<Code> codes)
         {
             DataSet ds = _codeDAL.GetCodes(codeTypeName, searchText);
-            codeTypes.Clear();
-            codes.Clear();
             foreach (DataRow dr in ds.Tables[0].Rows)
                 codeTypes.Add(ToCodeType(dr, "code_type_id", "code_type_name"));
             foreach (DataRow dr in ds.Tables[1].Rows)
@@ -169,11 +167,7 @@ namespace BELTATRO.Core.Services
             ObservableCollection<OrganizationalUnit> list = new ObservableCollection<OrganizationalUnit>();
             foreach (DataRow dr in _codeDAL.GetOrganizationalUnits().Rows)
             {
-                list.Add(new OrganizationalUnit
-                {
-                    OrganizationalUnitID = dr.Field<int>("organizational_unit_id"),
-                    OrganizationalUnitName = dr.Field<string>("organizational_unit_name")
-                });
+                list.Add(new OrganizationalUnit { OrganizationalUnitID = dr.Field<int>("organizational_unit_id") });
             }
             return list;
         }

@@ -23,7 +23,7 @@ namespace BELTATRO.Core.Services
             _uomCodes = uomCodes;
         }
 
-        /// <summary>A product row (with inventory_controlled) with its codes taken from the shared code lists.</summary>
+        /// <summary>A product row with its codes taken from the shared code lists.</summary>
         internal static Product ToProduct(DataRow dr, ProductType1Codes productType1Codes, ProductType2Codes productType2Codes, UOMCodes uomCodes)
         {
             return new Product
@@ -35,8 +35,7 @@ namespace BELTATRO.Core.Services
                 ProductType1 = productType1Codes.ListOfCodes.FirstOrDefault(c => c.CodeID == dr.Field<int>("product_type1_id")),
                 ProductType2 = productType2Codes.ListOfCodes.FirstOrDefault(c => c.CodeID == dr.Field<int?>("product_type2_id")),
                 UOM = uomCodes.ListOfCodes.FirstOrDefault(c => c.CodeID == dr.Field<int>("uom_id")),
-                UnitDecimalPoint = dr.Field<int>("unit_decimal_point"),
-                InventoryControlled = dr.Field<bool>("inventory_controlled")
+                UnitDecimalPoint = dr.Field<int>("unit_decimal_point")
             };
         }
 

@@ -34,16 +34,7 @@ namespace BELTATRO.Core.Services
                 SalesOrderID = dr.Field<int>("sales_order_id"),
                 SalesOrderNumber = dr.Field<string>("sales_order_number"),
                 Customer = ds.Tables[1].Rows.Cast<DataRow>().Select(CustomerService.ToCustomer).FirstOrDefault(),
-                CustomerOrderNumber = dr.Field<string>("customer_order_number"),
-                OrderedDate = dr.Field<DateTime>("ordered_date"),
-                RequestedDeliveryDate = dr.Field<DateTime?>("requested_delivery_date"),
-                DeliveredDate = dr.Field<DateTime?>("delivered_date"),
-                InvoicedDate = dr.Field<DateTime?>("invoiced_date"),
-                Taxable = dr.Field<bool>("taxable"),
-                TotalPrice = Convert.ToDouble(dr["total_price"]),
-                TotalTax = Convert.ToDouble(dr["total_tax"]),
-                CreatedDate = dr.Field<DateTime>("created_date"),
-                ModifiedDate = dr.Field<DateTime>("modified_date")
+                OrderedDate = dr.Field<DateTime>("ordered_date")
             };
             var products = ds.Tables[3].Rows.Cast<DataRow>().Select(p => ProductService.ToProduct(p, _productType1Codes, _productType2Codes, _uomCodes)).ToList();
             foreach (DataRow line in ds.Tables[2].Rows)

@@ -20,8 +20,7 @@ namespace BELTATRO.Core.Services
             return new ObservableCollection<Vendor>(_vendorDAL.GetVendors().Rows.Cast<DataRow>().Select(dr => new Vendor
             {
                 VendorID = dr.Field<int>("vendor_id"),
-                VendorName = dr.Field<string>("vendor_name"),
-                VendorDescription = dr.Field<string>("vendor_description")
+                VendorName = dr.Field<string>("vendor_name")
             }));
         }
     }

@@ -30,7 +30,6 @@ CREATE TABLE code (
     code_name varchar(100) NOT NULL,
     deleted_flag boolean NOT NULL DEFAULT false,
     created_by integer,
-    created_date timestamp NOT NULL DEFAULT now(),
     modified_by integer,
     modified_date timestamp NOT NULL DEFAULT now()
 );
@@ -49,10 +48,8 @@ CREATE TABLE quality_value_type (
     quality_value_type_id serial PRIMARY KEY,
     quality_value_type_name varchar(100) NOT NULL,
     quality_value_type_description varchar(200) NOT NULL DEFAULT '',
-    created_by integer,
-    created_date timestamp NOT NULL DEFAULT now()
+    created_by integer
 );
-INSERT INTO organizational_unit (organizational_unit_name) VALUES ('Production');
 INSERT INTO code_type (code_type_name) VALUES ('UOM'), ('ProductType1'), ('ProductType2'), ('ProductionStatus'),
     ('ProductionOrderStatus'), ('MaterialType'), ('BacksheetType'), ('AdhesiveType'), ('CoatingType'),
     ('IsPartialAdhesive'), ('PaperTubeType'), ('FoilType'), ('EquipmentType'), ('RollType'), ('CuttingType'),
@@ -67,31 +64,19 @@ SELECT v.name, p.code_type_id FROM (VALUES (1, 'UOM', 'Length'), (2, 'UOM', 'Wei
 JOIN code_type p ON p.code_type_name = v.parent AND p.parent_code_type_id IS NULL ORDER BY v.n;
 INSERT INTO code (code_type_id, sub_code_type_id, code_name)
 SELECT t.code_type_id, s.code_type_id, v.name FROM (VALUES
-    (1, 'UOM', 'Length', 'm'), (2, 'UOM', 'Length', 'mm'), (3, 'UOM', 'Weight', 'kg'), (4, 'UOM', 'Quantity', 'EA'),
-    (5, 'ProductType1', NULL, 'Product'), (6, 'ProductType1', NULL, 'Material'),
-    (7, 'ProductType2', NULL, 'SubsidiaryMaterials'), (8, 'ProductType2', NULL, 'RawMaterials'),
-    (9, 'ProductionStatus', NULL, 'New'), (10, 'ProductionStatus', NULL, 'InProduction'), (11, 'ProductionStatus', NULL, 'Completed'),
-    (12, 'ProductionOrderStatus', NULL, 'New'), (13, 'ProductionOrderStatus', NULL, 'Created'),
-    (14, 'ProductionOrderStatus', NULL, 'InProduction'), (15, 'ProductionOrderStatus', NULL, 'Completed'),
-    (16, 'ProcessType', NULL, 'Printing'), (17, 'ProcessType', NULL, 'Coating'), (18, 'ProcessType', NULL, 'Cutting'),
-    (19, 'EquipmentStatus', NULL, 'Running'), (20, 'EquipmentStatus', NULL, 'Stopped'),
-    (21, 'WorkerType', NULL, 'Individual'), (22, 'WorkerType', NULL, 'Organization'),
-    (23, 'OccurrenceType', NULL, 'Customer'), (24, 'OccurrenceType', NULL, 'InProcess'),
-    (25, 'DefectiveReason', 'Appearance', 'Scratch'), (26, 'DefectiveReason', 'Appearance', 'Stain'),
-    (27, 'DefectiveReason', 'Dimension', 'Width'),
-    (28, 'DisposalRecord', NULL, 'Rework'), (29, 'DisposalRecord', NULL, 'Scrap'),
-    (30, 'ProcessAttribute', 'Color', 'White'), (31, 'ProcessAttribute', 'Color', 'Black'),
-    (32, 'ProcessAttribute', 'Thickness', 'Thin'), (33, 'ProcessAttribute', 'Thickness', 'Thick'),
-    (34, 'ExtraAttributeValueType', NULL, 'Text'), (35, 'ExtraAttributeValueType', NULL, 'Number'),
-    (36, 'ExtraAttributeValueType', NULL, 'CheckBox'),
-    (37, 'ProductionBOMType', NULL, 'Inputs'), (38, 'ProductionBOMType', NULL, 'Outputs'),
-    (39, 'UnitPeriod', NULL, 'Hour'), (40, 'UnitPeriod', NULL, 'Day'),
-    (41, 'QualityResultType', NULL, 'SelectOne'), (42, 'QualityResultType', NULL, 'InputNumeric'),
-    (43, 'QualityCheckType', NULL, 'InProductionQI'), (44, 'QualityCheckType', NULL, 'ProductionQI'),
-    (45, 'QualityCheckType', NULL, 'ReceivingQI'),
-    (46, 'QualityResult', NULL, 'Passed'), (47, 'QualityResult', NULL, 'Failed'),
-    (48, 'Culture', NULL, 'ko-KR'), (49, 'Culture', NULL, 'en-US'), (50, 'Culture', NULL, 'ja-JP'),
-    (51, 'FileAttachType', NULL, 'Joint'), (52, 'FileAttachType', NULL, 'Packing')) v(n, category, sub, name)
+    (1, 'UOM', 'Length', 'm'), (2, 'UOM', 'Weight', 'kg'), (3, 'UOM', 'Quantity', 'EA'), (4, 'ProductType1', NULL, 'Product'),
+    (5, 'ProductType2', NULL, 'SubsidiaryMaterials'), (6, 'ProductType2', NULL, 'RawMaterials'), (7, 'ProductionOrderStatus', NULL, 'New'),
+    (8, 'ProductionOrderStatus', NULL, 'Created'), (9, 'ProductionOrderStatus', NULL, 'InProduction'),
+    (10, 'ProductionOrderStatus', NULL, 'Completed'), (11, 'ProcessType', NULL, 'Printing'), (12, 'EquipmentStatus', NULL, 'Running'),
+    (13, 'EquipmentStatus', NULL, 'Stopped'), (14, 'WorkerType', NULL, 'Individual'), (15, 'WorkerType', NULL, 'Organization'),
+    (16, 'OccurrenceType', NULL, 'Customer'), (17, 'DefectiveReason', 'Appearance', 'Scratch'),
+    (18, 'DefectiveReason', 'Appearance', 'Stain'), (19, 'DefectiveReason', 'Dimension', 'Width'), (20, 'DisposalRecord', NULL, 'Rework'),
+    (21, 'DisposalRecord', NULL, 'Scrap'), (22, 'ProcessAttribute', 'Color', 'White'), (23, 'ProductionBOMType', NULL, 'Inputs'),
+    (24, 'UnitPeriod', NULL, 'Hour'), (25, 'QualityResultType', NULL, 'SelectOne'), (26, 'QualityResultType', NULL, 'InputNumeric'),
+    (27, 'QualityCheckType', NULL, 'InProductionQI'), (28, 'QualityCheckType', NULL, 'ProductionQI'),
+    (29, 'QualityCheckType', NULL, 'ReceivingQI'), (30, 'QualityResult', NULL, 'Passed'), (31, 'QualityResult', NULL, 'Failed'),
+    (32, 'Culture', NULL, 'ko-KR'), (33, 'Culture', NULL, 'en-US'), (34, 'Culture', NULL, 'ja-JP'), (35, 'FileAttachType', NULL, 'Joint'),
+    (36, 'FileAttachType', NULL, 'Packing')) v(n, category, sub, name)
 JOIN code_type t ON t.code_type_name = v.category AND t.parent_code_type_id IS NULL
 LEFT JOIN code_type s ON s.code_type_name = v.sub AND s.parent_code_type_id IS NOT NULL ORDER BY v.n;
 
@@ -103,7 +88,6 @@ CREATE TABLE worker (
     app_user_id integer,
     deleted_flag boolean NOT NULL DEFAULT false,
     created_by integer,
-    created_date timestamp NOT NULL DEFAULT now(),
     modified_by integer,
     modified_date timestamp NOT NULL DEFAULT now()
 );
@@ -130,7 +114,6 @@ CREATE TABLE equipment (
     equipment_status_id integer NOT NULL,
     deleted_flag boolean NOT NULL DEFAULT false,
     created_by integer,
-    created_date timestamp NOT NULL DEFAULT now(),
     modified_by integer,
     modified_date timestamp NOT NULL DEFAULT now()
 );
@@ -161,18 +144,13 @@ CREATE TABLE extra_attribute (
     decimal_position integer,
     checkbox_default_value boolean NOT NULL DEFAULT false
 );
-INSERT INTO extra_attribute (extra_attribute_name, extra_attribute_description, extra_attribute_value_type_id)
-SELECT v.name, v.description, c.code_id FROM (VALUES (1, 'Speed', 'Line speed', 'Number'), (2, 'Temperature', 'Drying temperature', 'Number'),
-    (3, 'Inspection', 'Checked by the operator', 'CheckBox'), (4, 'Remark', 'Note for the operator', 'Text')) v(n, name, description, value_type)
-JOIN code c ON c.code_name = v.value_type JOIN code_type t ON t.code_type_id = c.code_type_id AND t.code_type_name = 'ExtraAttributeValueType'
-ORDER BY v.n;
+INSERT INTO extra_attribute (extra_attribute_name, extra_attribute_description) VALUES ('Speed', 'Line speed');
 CREATE TABLE manufacturing_process_attribute (
     manufacturing_process_attribute_id serial PRIMARY KEY,
     manufacturing_process_id integer NOT NULL,
     extra_attribute_id integer NOT NULL,
     sort_order integer NOT NULL DEFAULT 0,
     created_by integer,
-    created_date timestamp NOT NULL DEFAULT now(),
     modified_by integer,
     modified_date timestamp NOT NULL DEFAULT now()
 );
@@ -182,7 +160,6 @@ CREATE TABLE manufacturing_process_quality_attribute (
     extra_attribute_id integer NOT NULL,
     sort_order integer NOT NULL DEFAULT 0,
     created_by integer,
-    created_date timestamp NOT NULL DEFAULT now(),
     modified_by integer,
     modified_date timestamp NOT NULL DEFAULT now()
 );
@@ -231,7 +208,6 @@ CREATE TABLE quality_value (
     is_passed boolean NOT NULL DEFAULT false,
     deleted_flag boolean NOT NULL DEFAULT false,
     created_by integer,
-    created_date timestamp NOT NULL DEFAULT now(),
     modified_by integer,
     modified_date timestamp NOT NULL DEFAULT now()
 );
@@ -267,7 +243,6 @@ CREATE TABLE product_manufacturing_process (
     special_notes text,
     quality_check_list_id integer,
     created_by integer,
-    created_date timestamp NOT NULL DEFAULT now(),
     modified_by integer,
     modified_date timestamp NOT NULL DEFAULT now(),
     UNIQUE (product_id, manufacturing_process_id)
@@ -279,7 +254,6 @@ CREATE TABLE product_manufacturing_process_attribute (
     process_attribute_value_id integer,
     process_attribute_text_value text,
     created_by integer,
-    created_date timestamp NOT NULL DEFAULT now(),
     modified_by integer,
     modified_date timestamp NOT NULL DEFAULT now(),
     UNIQUE (product_manufacturing_process_id, sub_code_type_id)
@@ -291,7 +265,6 @@ CREATE TABLE production_bom_consumption (
     product_id integer NOT NULL,
     qty double precision NOT NULL,
     created_by integer,
-    created_date timestamp NOT NULL DEFAULT now(),
     modified_by integer,
     modified_date timestamp NOT NULL DEFAULT now()
 );
@@ -301,7 +274,6 @@ CREATE TABLE product_quality_check_list (
     quality_check_type_id integer NOT NULL,
     quality_check_list_id integer NOT NULL,
     created_by integer,
-    created_date timestamp NOT NULL DEFAULT now(),
     modified_by integer,
     modified_date timestamp NOT NULL DEFAULT now(),
     PRIMARY KEY (product_id, quality_check_type_id)
@@ -371,7 +343,6 @@ CREATE TABLE production_product_attribute (
     coating_type_id integer, coating_others varchar(200), partial_adhesive_standard varchar(200), paper_tube_type_id integer,
     foil_standard varchar(200), number_of_foil integer,
     created_by integer,
-    created_date timestamp NOT NULL DEFAULT now(),
     modified_by integer,
     modified_date timestamp NOT NULL DEFAULT now()
 );
@@ -383,7 +354,6 @@ CREATE TABLE production_process_attribute (
     space_horizontal double precision, roll_type_id integer, cutting_type_id integer, sheet_per_set integer, arrangement varchar(200),
     backsheet_numbering varchar(200), engraving_type_id integer, printing_resolution_id integer, dot_density_id integer,
     created_by integer,
-    created_date timestamp NOT NULL DEFAULT now(),
     modified_by integer,
     modified_date timestamp NOT NULL DEFAULT now()
 );
@@ -431,7 +401,6 @@ CREATE TABLE production_order (
     wood_pattern_id integer,
     deleted_flag boolean NOT NULL DEFAULT false,
     created_by integer,
-    created_date timestamp NOT NULL DEFAULT now(),
     modified_by integer,
     modified_date timestamp NOT NULL DEFAULT now()
 );
@@ -451,7 +420,6 @@ CREATE TABLE production_quality_check_result (
     sampling_qty numeric NOT NULL,
     passed_qty numeric,
     created_by integer,
-    created_date timestamp NOT NULL DEFAULT now(),
     modified_by integer,
     modified_date timestamp NOT NULL DEFAULT now()
 );
@@ -485,7 +453,6 @@ CREATE TABLE conformity (
     disposal_record_id integer,
     worker_name varchar(100),
     created_by integer,
-    created_date timestamp NOT NULL DEFAULT now(),
     modified_by integer,
     modified_date timestamp NOT NULL DEFAULT now()
 );
@@ -499,7 +466,5 @@ CREATE TABLE file_attach (
     owner_type varchar(50) NOT NULL,
     file_attach_type_id integer NOT NULL,
     file_name varchar(200) NOT NULL,
-    extension varchar(20) NOT NULL,
-    created_by integer,
-    created_date timestamp NOT NULL DEFAULT now()
+    extension varchar(20) NOT NULL
 );

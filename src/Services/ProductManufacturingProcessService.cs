@@ -69,8 +69,8 @@ namespace BELTATRO.Module.Production.Services
 
             ObservableCollection<QualityCheckList> qualityCheckListCollection = new ObservableCollection<QualityCheckList>();
 
-            // The DataSet tables are read by position: 0 steps, 1 processes, 3 step attributes, 4
-            // consumption rows, 5 consumed products, 6 check lists, 7 check points. Lookup tables are read before the
+            // The DataSet tables are read by position: 0 steps, 1 processes, 3 step attributes, 4 consumption rows, 5
+            // consumed products, 6 check lists, 7 check points. Lookup tables are read before the
             // rows that point into them, so each Find has a list to match against.
             DataSet ds = _productManufacturingProcessDAL.GetProductManufacturingProcesses(product.ProductID);
 

@@ -54,8 +54,7 @@ namespace BELTATRO.Module.Production.Services
             {
                 ProductID = dr.Field<int>("product_id"),
                 ProductNumber = dr.Field<string>("product_number"),
-                ProductName = dr.Field<string>("product_name"),
-                ProductDescription = dr.Field<string>("product_description")
+                ProductName = dr.Field<string>("product_name")
             }).FirstOrDefault();
             return ToProductionOrders(ds).FirstOrDefault();
         }
@@ -104,14 +103,11 @@ namespace BELTATRO.Module.Production.Services
             List<ManufacturingProcess> processes = ds.Tables[1].AsEnumerable().Select(dr => new ManufacturingProcess
             {
                 ManufacturingProcessID = dr.Field<int>("manufacturing_process_id"),
-                ManufacturingProcessName = dr.Field<string>("manufacturing_process_name"),
-                IsQualityCheckRequired = dr.Field<bool>("is_quality_check_required"),
-                IsOpticalInspectionAvailable = dr.Field<bool>("is_optical_inspection_available")
+                ManufacturingProcessName = dr.Field<string>("manufacturing_process_name")
             }).ToList();
             List<Equipment> equipments = ds.Tables[2].AsEnumerable().Select(dr => new Equipment
             {
                 EquipmentID = dr.Field<int>("equipment_id"),
-                EquipmentCode = dr.Field<string>("equipment_code"),
                 EquipmentName = dr.Field<string>("equipment_name")
             }).ToList();
             List<Worker> workers = ds.Tables[3].AsEnumerable().Select(dr => new Worker
@@ -122,8 +118,7 @@ namespace BELTATRO.Module.Production.Services
             List<WoodPattern> woodPatterns = ds.Tables[4].AsEnumerable().Select(dr => new WoodPattern
             {
                 WoodPatternID = dr.Field<int>("wood_pattern_id"),
-                WoodPatternCode = dr.Field<string>("wood_pattern_code"),
-                WoodPatternDescription = dr.Field<string>("wood_pattern_description")
+                WoodPatternCode = dr.Field<string>("wood_pattern_code")
             }).ToList();
             List<QualityCheckList> checkLists = ds.Tables[5].AsEnumerable().Select(dr => new QualityCheckList
             {

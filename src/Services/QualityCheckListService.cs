@@ -3,7 +3,6 @@ using BELTATRO.Core.Codes;
 using BELTATRO.Core.Interfaces;
 using BELTATRO.Core.Production.Interfaces;
 using BELTATRO.Core.Production.Models;
-using System;
 using System.Collections.ObjectModel;
 using System.Data;
 using System.Transactions;
@@ -34,8 +33,6 @@ namespace BELTATRO.Module.Production.Services
                 QualityCheckListID = dr.Field<int>("quality_check_list_id"),
                 QualityCheckListName = dr.Field<string>("quality_check_list_name"),
                 QualityCheckListDescription = dr.Field<string>("quality_check_list_description"),
-                CreatedDate = dr.Field<DateTime>("created_date"),
-                ModifiedDate = dr.Field<DateTime>("modified_date"),
                 DeletedFlag = dr.Field<bool>("deleted_flag")
             };
         }

@@ -3,7 +3,6 @@ using BELTATRO.Core.Codes;
 using BELTATRO.Core.Interfaces;
 using BELTATRO.Core.Production.Interfaces;
 using BELTATRO.Core.Production.Models;
-using System;
 using System.Collections.ObjectModel;
 using System.Data;
 using System.Linq;
@@ -41,8 +40,6 @@ namespace BELTATRO.Module.Production.Services
                 QualityValueType = qualityValueTypes.ListOfQualityValueTypes.FirstOrDefault(t => t.QualityValueTypeID == dr.Field<int>("quality_value_type_id")),
                 ToleranceMin = dr.Field<double?>("tolerance_min"),
                 ToleranceMax = dr.Field<double?>("tolerance_max"),
-                CreatedDate = dr.Field<DateTime>("created_date"),
-                ModifiedDate = dr.Field<DateTime>("modified_date"),
                 DeletedFlag = dr.Field<bool>("deleted_flag")
             };
         }

@@ -28,7 +28,7 @@ namespace BELTATRO.Module.Production.ViewModels
 
         public override void OnDialogOpened(IDialogParameters parameters)
         {
-            _filters = parameters.ContainsKey("Filters") ? parameters.GetValue<List<ExtraAttribute>>("Filters") : null;
+            _filters = parameters.GetValue<List<ExtraAttribute>>("Filters");
         }
 
         protected sealed override void OnLoad()

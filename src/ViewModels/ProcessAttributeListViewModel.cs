@@ -62,23 +62,19 @@ namespace BELTATRO.Module.Production.ViewModels
 
         /// <summary>
         /// Sends a command to the details view; a code to show goes with its ID and sub code type,
-        /// no code (Show) with EntityCount 0.
+        /// no code with EntityCount 0 and SelectedSubCodeType (the sub code type of a New).
         /// </summary>
         private void Navigate(string command, System.Action<NavigationResult> callback, Code code)
         {
-            NavigationParameters parameters = new NavigationParameters
+            _regionManager.RequestNavigate("ProcessAttributeDetails", "ProcessAttributeDetails", callback, new NavigationParameters
             {
                 { "Command", command },
                 { "CodeType", _codeType },
+                { "SubCodeType", code == null ? _selectedSubCodeType : code.SubCodeType },
+                { "CodeID", code == null ? 0 : code.CodeID },
                 { "EntityCount", code == null ? 0 : 1 },
                 { "HashCode", RuntimeHelpers.GetHashCode(this) }
-            };
-            if (code != null)
-            {
-                parameters.Add("CodeID", code.CodeID);
-                parameters.Add("SubCodeType", code.SubCodeType);
-            }
-            _regionManager.RequestNavigate("ProcessAttributeDetails", "ProcessAttributeDetails", callback, parameters);
+            });
         }
 
         protected sealed override void OnSelectionChanged()
@@ -92,14 +88,7 @@ namespace BELTATRO.Module.Production.ViewModels
 
         protected sealed override void OnNew()
         {
-            NavigationParameters parameters = new NavigationParameters
-            {
-                { "Command", "New" },
-                { "CodeType", _codeType },
-                { "SubCodeType", _selectedSubCodeType },
-                { "HashCode", RuntimeHelpers.GetHashCode(this) }
-            };
-            _regionManager.RequestNavigate("ProcessAttributeDetails", "ProcessAttributeDetails", newNavigationCallback, parameters);
+            Navigate("New", newNavigationCallback, null);
         }
 
         protected sealed override void OnEdit()

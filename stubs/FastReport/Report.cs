@@ -1,5 +1,5 @@
 // Stand-in for the FastReport renderer, which no registry here serves: only the members the program
-// calls. A report renders no content; its export writes the pages as blank images.
+// calls. A report renders no content; its export writes one blank page.
 using System.IO;
 using FastReport.Export;
 
@@ -9,9 +9,8 @@ namespace FastReport
     {
         public void Export(ExportBase export, string fileName)
         {
-            // Nothing here prepares pages, so the export holds one blank page.
             using (var stream = File.Create(fileName))
-                export.Write(stream, 1);
+                export.Write(stream);
         }
     }
 }
@@ -20,7 +19,7 @@ namespace FastReport.Export
 {
     public abstract class ExportBase
     {
-        internal abstract void Write(Stream stream, int pageCount);
+        internal abstract void Write(Stream stream);
     }
 }
 
@@ -28,12 +27,7 @@ namespace FastReport.Export.Image
 {
     public enum ImageExportFormat
     {
-        Bmp,
-        Png,
-        Jpeg,
-        Gif,
-        Tiff,
-        Metafile
+        Tiff
     }
 
     public class ImageExport : ExportBase
@@ -44,36 +38,31 @@ namespace FastReport.Export.Image
 
         public bool SeparateFiles { get; set; }
 
-        /// <summary>Writes every page as a blank 8-bit grey page of one multi-page TIFF file.</summary>
-        internal override void Write(Stream stream, int pageCount)
+        /// <summary>Writes a blank 8-bit grey page as a TIFF file.</summary>
+        internal override void Write(Stream stream)
         {
             var writer = new BinaryWriter(stream);
             writer.Write(new byte[] { (byte)'I', (byte)'I', 42, 0 });
             writer.Write(8u);
-            var pixels = new byte[Width * Height];
-            for (int i = 0; i < pixels.Length; i++)
-                pixels[i] = 0xFF;
             var tags = new (ushort Tag, uint Value)[]
             {
                 (256, Width), (257, Height), (258, 8), (259, 1), (262, 1),
-                (273, 0), (277, 1), (278, Height), (279, (uint)pixels.Length)
+                (273, 8 + 2 + 9 * 12 + 4), // the pixels follow the header and this directory of 9 tags
+                (277, 1), (278, Height), (279, Width * Height)
             };
-            for (int page = 0; page < pageCount; page++)
+            writer.Write((ushort)tags.Length);
+            foreach (var (tag, value) in tags)
             {
-                uint ifdSize = 2 + (uint)tags.Length * 12 + 4;
-                uint dataOffset = (uint)stream.Position + ifdSize;
-                uint next = page + 1 < pageCount ? dataOffset + (uint)pixels.Length : 0;
-                writer.Write((ushort)tags.Length);
-                foreach (var (tag, value) in tags)
-                {
-                    writer.Write(tag);
-                    writer.Write((ushort)4); // LONG
-                    writer.Write(1u);
-                    writer.Write(tag == 273 ? dataOffset : value);
-                }
-                writer.Write(next);
-                writer.Write(pixels);
+                writer.Write(tag);
+                writer.Write((ushort)4); // LONG
+                writer.Write(1u);
+                writer.Write(value);
             }
+            writer.Write(0u);
+            var pixels = new byte[Width * Height];
+            for (int i = 0; i < pixels.Length; i++)
+                pixels[i] = 0xFF;
+            writer.Write(pixels);
             writer.Flush();
         }
     }

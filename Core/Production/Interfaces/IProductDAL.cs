@@ -8,7 +8,7 @@ namespace BELTATRO.Core.Production.Interfaces
     /// </summary>
     public interface IProductDAL
     {
-        /// <summary>Table 0: one page of products (with inventory_controlled); 1: total_row_count, filtered_row_count.</summary>
+        /// <summary>Table 0: one page of products; 1: total_row_count, filtered_row_count.</summary>
         DataSet GetProductsBySearchText(uint pageNumber, uint pageRowCount, string searchText, string productType2Code);
         int InsertProductProductAttribute(int productID, int salesLineID,
             int? material1TypeID, int? material1BacksheetTypeID, int? material1AdhesiveTypeID, int? material1VendorID, double? material1Width,

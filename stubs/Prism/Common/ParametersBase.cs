@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Prism.Common
 {
-    public abstract class ParametersBase : IEnumerable<KeyValuePair<string, object>>
+    public abstract class ParametersBase : IEnumerable
     {
         private readonly List<KeyValuePair<string, object>> _entries = new List<KeyValuePair<string, object>>();
 
@@ -28,8 +28,7 @@ namespace Prism.Common
             return default(T);
         }
 
-        public IEnumerator<KeyValuePair<string, object>> GetEnumerator() => _entries.GetEnumerator();
-
+        // For the collection initializers ({ { "key", value } }).
         IEnumerator IEnumerable.GetEnumerator() => _entries.GetEnumerator();
     }
 }

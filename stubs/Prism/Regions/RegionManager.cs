@@ -11,7 +11,7 @@ namespace Prism.Regions
 {
     public interface IRegionManager
     {
-        IRegionManager RegisterViewWithRegion(string regionName, Type viewType);
+        void RegisterViewWithRegion(string regionName, Type viewType);
 
         void RequestNavigate(string regionName, string target, Action<NavigationResult> navigationCallback, NavigationParameters navigationParameters);
 
@@ -110,14 +110,13 @@ namespace Prism.Regions
         }
 
         // The view is created now; views of the same type left by an earlier screen are dropped.
-        public IRegionManager RegisterViewWithRegion(string regionName, Type viewType)
+        public void RegisterViewWithRegion(string regionName, Type viewType)
         {
             Region region = GetRegion(regionName);
             object view = ContainerLocator.Container.Resolve(viewType);
             region.Views.RemoveAll(v => v.GetType() == viewType);
             region.Views.Add(view);
             region.Activate(view);
-            return this;
         }
 
         public void RequestNavigate(string regionName, string target, NavigationParameters navigationParameters)

@@ -1,7 +1,6 @@
 // Stand-in for Prism (not served here): the container, handing on to the Unity package.
-// Creating it registers itself (IContainerProvider, IContainerRegistry), the single IEventAggregator, IRegionManager
-// and IDialogService, and sets ContainerLocator.Container.
-using System.Windows;
+// Creating it registers itself as IContainerProvider, the single IEventAggregator, IRegionManager and IDialogService,
+// and sets ContainerLocator.Container.
 using Prism.Events;
 using Prism.Ioc;
 using Prism.Regions;
@@ -16,7 +15,6 @@ namespace Prism.Unity
         {
             Instance = new UnityContainer();
             Instance.RegisterInstance<IContainerProvider>(this);
-            Instance.RegisterInstance<IContainerRegistry>(this);
             Instance.RegisterSingleton<IEventAggregator, EventAggregator>();
             Instance.RegisterSingleton<IRegionManager, RegionManager>();
             Instance.RegisterSingleton<IDialogService, DialogService>();
@@ -29,36 +27,19 @@ namespace Prism.Unity
 
         public object Resolve(System.Type type, string name) => Instance.Resolve(type, name);
 
-        public T Resolve<T>() => Instance.Resolve<T>();
-
-        public IContainerRegistry Register<TFrom, TTo>() where TTo : TFrom
+        public void Register<TFrom, TTo>() where TTo : TFrom
         {
             Instance.RegisterType<TFrom, TTo>();
-            return this;
         }
 
-        public IContainerRegistry RegisterInstance<T>(T instance)
-        {
-            Instance.RegisterInstance<T>(instance);
-            return this;
-        }
-
-        public IContainerRegistry RegisterForNavigation<TView>()
+        public void RegisterForNavigation<TView>()
         {
             Instance.RegisterType<object, TView>(typeof(TView).Name);
-            return this;
         }
 
-        public IContainerRegistry RegisterDialog<TView>()
+        public void RegisterDialog<TView>()
         {
             Instance.RegisterType<object, TView>(typeof(TView).Name);
-            return this;
-        }
-
-        public IContainerRegistry RegisterDialogWindow<TWindow>(string name) where TWindow : Window
-        {
-            Instance.RegisterType<Window, TWindow>(name);
-            return this;
         }
     }
 }

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Data;
 using Prism.Ioc;
-using Prism.Mvvm;
 
 namespace Prism.Services.Dialogs
 {
@@ -35,10 +34,6 @@ namespace Prism.Services.Dialogs
         {
             IContainerProvider container = ContainerLocator.Container;
             FrameworkElement view = (FrameworkElement)container.Resolve(typeof(object), name);
-            if (view.DataContext == null)
-            {
-                ViewModelLocator.SetAutoWireViewModel(view, true);
-            }
             IDialogAware viewModel = (IDialogAware)view.DataContext;
             Window window = windowName == null
                 ? new Window { SizeToContent = SizeToContent.WidthAndHeight, WindowStartupLocation = WindowStartupLocation.CenterOwner }
