@@ -76,7 +76,7 @@ namespace BELTATRO.DAL
                 LEFT JOIN code_type dt ON dt.code_type_id = c.defective_type_id
                 LEFT JOIN code dr ON dr.code_id = c.defective_reason_id
                 LEFT JOIN code dp ON dp.code_id = c.disposal_record_id
-                WHERE c.conformity_date BETWEEN @fromDate AND @toDate
+                WHERE c.conformity_date >= @fromDate::date AND c.conformity_date < @toDate::date + 1
                 AND (coalesce(@salesOrderNumber::text, '') = '' OR so.sales_order_number ILIKE '%' || @salesOrderNumber::text || '%')
                 AND (@occurrenceTypeID::int IS NULL OR c.occurrence_type_id = @occurrenceTypeID::int)
                 AND (@customerID::int IS NULL OR c.customer_id = @customerID::int)

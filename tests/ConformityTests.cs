@@ -70,7 +70,7 @@ namespace BELTATRO.Module.Production.Tests
         private ObservableCollection<Conformity> Records(uint page, uint rows, string number = null, string worker = null, CodeType defectiveType = null,
             bool? byDate = null, bool? byReason = null)
         {
-            return _service.GetConformityRecord(page, rows, DateTime.Today, DateTime.Today.AddDays(1), number, null, new Customer { CustomerID = _customerID }, null,
+            return _service.GetConformityRecord(page, rows, DateTime.Today, DateTime.Today, number, null, new Customer { CustomerID = _customerID }, null,
                 defectiveType, null, null, worker, byDate, null, null, null, null, null, byReason, null, ref _total, ref _filtered);
         }
 

@@ -94,6 +94,7 @@ namespace BELTATRO.Module.Production.Tests
         {
             var value = Values.GetQualityValueByID(NewValue(NewType(), "good", "kept", "changed", "dropped", "untouched").QualityValueID);
             var t = value.QualityValueTranslationList;
+            value.IsInitialized = true; // as the details pane does: the edit marks the value Update
             value.QualityValueName = "better";
             value.IsPassed = false;
             t[1].Translation = "updated";
@@ -112,6 +113,7 @@ namespace BELTATRO.Module.Production.Tests
             Assert.Same(Culture("ja-JP"), stored.QualityValueTranslationList[1].Culture);
             Assert.Equal(4, value.QualityValueTranslationList.Count);
             Assert.All(value.QualityValueTranslationList, x => Assert.Equal(ListAction.None, x.Action));
+            Assert.Equal(ListAction.None, value.Action);
         }
 
         [Fact]

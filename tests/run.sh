@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Runs the test suite against a private PostgreSQL cluster: installs PostgreSQL from Debian's packages
 # when it is missing, starts a cluster on a free port under a temp folder, creates the database from
-# DAL/Database/schema.sql, exports BELTATRO_DB, runs dotnet test on the solution and stops the cluster.
+# DAL/Database/schema.sql and data.sql, exports BELTATRO_DB, runs dotnet test on the solution and stops the cluster.
 set -euo pipefail
 top=$(cd "$(dirname "$0")/.." && pwd)
 bin=$(ls -d /usr/lib/postgresql/*/bin 2>/dev/null | sort -V | tail -n 1 || true)
@@ -17,6 +17,7 @@ as_pg "$bin/initdb" -D "$data/db" -U postgres --auth=trust -E UTF8 >/dev/null
 as_pg "$bin/pg_ctl" -D "$data/db" -o "-p $port -k $data -c listen_addresses=127.0.0.1" -l "$data/log" -w start >/dev/null
 trap 'as_pg "$bin/pg_ctl" -D "$data/db" -m fast stop >/dev/null; rm -rf "$data"' EXIT
 psql -q -h 127.0.0.1 -p "$port" -U postgres -c 'CREATE DATABASE beltatro'
-psql -q -v ON_ERROR_STOP=1 -h 127.0.0.1 -p "$port" -U postgres -d beltatro -f "$top/DAL/Database/schema.sql" >/dev/null
+psql -q -v ON_ERROR_STOP=1 -h 127.0.0.1 -p "$port" -U postgres -d beltatro -f "$top/DAL/Database/schema.sql" \
+    -f "$top/DAL/Database/data.sql" >/dev/null
 export BELTATRO_DB="Host=127.0.0.1;Port=$port;Username=postgres;Database=beltatro"
 dotnet test "$top/BELTATRO.slnx" "$@"

@@ -18,7 +18,7 @@ namespace BELTATRO.Core.Classes
         protected ListBoxViewModelBase(IEventAggregator eventAggregator, TService service, IRegionManager regionManager, ILoginUser loginUser)
             : base(eventAggregator, service, regionManager, loginUser)
         {
-            EditCommand = new DelegateCommand(OnEdit);
+            EditCommand = new DelegateCommand(() => { _previousEntity = _selectedEntity; OnEdit(); });
             SaveCommand = new DelegateCommand(OnSave);
             CancelCommand = new DelegateCommand(OnCancel);
             PropertyChanged += OnSearchTextChanged;
@@ -60,6 +60,8 @@ namespace BELTATRO.Core.Classes
         }
 
         /// <summary>
+        /// Edit keeps the selection as _previousEntity before OnEdit, as a New does here, so that
+        /// Cancel shows it again.
         /// A New the details view accepts starts edit mode; the current selection is kept as
         /// _previousEntity so that Cancel can show it again.
         /// </summary>

@@ -97,6 +97,7 @@ namespace BELTATRO.Module.Production.Services
                 SaveTranslations(qualityValue);
                 ts.Complete();
             }
+            qualityValue.Action = ListAction.None;
         }
 
         /// <summary>Writes the translations by their Action; then deleted rows leave the list and the rest are None.</summary>

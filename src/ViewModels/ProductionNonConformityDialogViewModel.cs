@@ -175,7 +175,9 @@ namespace BELTATRO.Module.Production.ViewModels
                             _qualityResultTypeCodes = _qualityResultTypeCodes,
                             _qualityResultCodes = _qualityResultCodes,
                             QualityCheckPoint = qcp,
-                            QualityValue = qv
+                            QualityValue = qv,
+                            QualityValues = new ObservableCollection<QualityValue>(
+                                qualityValues.Where(v => v.QualityValueType.QualityValueTypeID == qcp.QualityValueType?.QualityValueTypeID))
                         });
                     }
                 }
@@ -195,11 +197,11 @@ namespace BELTATRO.Module.Production.ViewModels
                 try
                 {
                     // SamplingQty becomes the largest per-check-point sum of Qty over rows that
-                    // have a Result. For example, point A has rows of 3 and 2 and point B a row of
+                    // have a Result and are not marked Delete. For example, point A has rows of 3 and 2 and point B a row of
                     // 4, which gives max(5, 4) = 5. The empty catch swallows any exception, for
                     // example from Max when no row has a Result yet, and SamplingQty then keeps
                     // its previous value.
-                    SelectedEntity.SamplingQty = SelectedEntity.ProductionQualityCheckResultDetailsList.Where(d => d.Result != null).GroupBy(d1 => d1.QualityCheckPoint).Select(grouping => grouping.Sum(d2 => d2.Qty)).Max(n => n);
+                    SelectedEntity.SamplingQty = SelectedEntity.ProductionQualityCheckResultDetailsList.Where(d => d.Result != null && d.Action != ListAction.Delete).GroupBy(d1 => d1.QualityCheckPoint).Select(grouping => grouping.Sum(d2 => d2.Qty)).Max(n => n);
 
                 }
                 catch
@@ -425,6 +427,8 @@ namespace BELTATRO.Module.Production.ViewModels
             // refreshes it, so rows just marked Delete disappear from the grid.
             ProductionQualityCheckResultDetailsCollection = CollectionViewSource.GetDefaultView(SelectedEntity.ProductionQualityCheckResultDetailsList);
             ProductionQualityCheckResultDetailsCollection.Filter = Filter;
+            OnDetailsPropertyChanged(this, new PropertyChangedEventArgs("Qty"));
+            OnQtyChanged(this, null);
         }
 
         private void GetQualityCheckResultDetails()
@@ -483,12 +487,12 @@ namespace BELTATRO.Module.Production.ViewModels
             foreach (ProductionQualityCheckResultDetails pqcrd in SelectedEntity.ProductionQualityCheckResultDetailsList)
             {
                 double qty = pqcrd.Qty;
-                if (pqcrd.Qty > 0 && pqcrd.QualityValue != null && !pqcrd.QualityValue.IsPassed)
+                if (pqcrd.Qty > 0 && pqcrd.Action != ListAction.Delete && pqcrd.QualityValue != null && !pqcrd.QualityValue.IsPassed)
                 { 
                     d += pqcrd.Qty;
                 }
             }
-            // PassedQty is the order quantity minus the positive Qty of rows whose value failed.
+            // PassedQty is the order quantity minus the positive Qty of rows, not marked Delete, whose value failed.
             // For example, an order of 100 with failing rows of 3 and 2 gives 95. Rows without a
             // QualityValue are not counted, and OnAddQualityCheckResultDetails sets only
             // QualityValues on its rows.

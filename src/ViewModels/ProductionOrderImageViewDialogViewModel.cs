@@ -224,6 +224,14 @@ namespace BELTATRO.Module.Production.ViewModels
             OnLoad();
         }
 
+        /// <summary>Opens the photo shown in ImageViewDialog, which reads it under "FileAttach".</summary>
+        public void OnViewFile()
+        {
+            IDialogParameters parameters = new DialogParameters();
+            parameters.Add("FileAttach", SelectedFile);
+            _dialogService.ShowDialog("ImageViewDialog", parameters, r => { });
+        }
+
         public virtual void RaiseRequestClose(IDialogResult dialogResult)
         {
             RequestClose?.Invoke(dialogResult);

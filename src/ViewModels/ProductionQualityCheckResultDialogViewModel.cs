@@ -214,16 +214,16 @@ namespace BELTATRO.Module.Production.ViewModels
                 try
                 {
                     // Sampling is the largest per-checkpoint sum of Qty over lines that have a
-                    // Result. Passed is the smallest per-checkpoint sum minus that checkpoint's
+                    // Result and are not marked Delete. Passed is the smallest per-checkpoint sum minus that checkpoint's
                     // "Failed" Qty. Example: checkpoint A has lines of 2 (Passed) and 3 (Failed),
                     // and B has 4 (Passed). SamplingQty = max(5, 4) = 5 and PassedQty = min(5 - 3,
                     // 4) = 2.
                     SelectedEntity.SamplingQty = SelectedEntity.ProductionQualityCheckResultDetailsList
-                    .Where(d => d.Result != null).GroupBy(d1 => d1.QualityCheckPoint)
+                    .Where(d => d.Result != null && d.Action != ListAction.Delete).GroupBy(d1 => d1.QualityCheckPoint)
                     .Select(grouping => grouping.Sum(d2 => d2.Qty)).Max(n => n);
                 
                     SelectedEntity.PassedQty = SelectedEntity.ProductionQualityCheckResultDetailsList
-                        .Where(d => d.Result != null).GroupBy(d1 => d1.QualityCheckPoint)
+                        .Where(d => d.Result != null && d.Action != ListAction.Delete).GroupBy(d1 => d1.QualityCheckPoint)
                         .Select(grouping => (grouping.Sum(d2 => d2.Qty) - 
                                              grouping.Where(d3 => d3.Result.CodeName.Equals("Failed")).Sum(d4 => d4.Qty))).Min(n => n);
 
@@ -514,6 +514,7 @@ namespace BELTATRO.Module.Production.ViewModels
             // reruns it, so a line just marked Delete disappears.
             ProductionQualityCheckResultDetailsCollection = CollectionViewSource.GetDefaultView(SelectedEntity.ProductionQualityCheckResultDetailsList);
             ProductionQualityCheckResultDetailsCollection.Filter = Filter;
+            OnDetailsPropertyChanged(this, new PropertyChangedEventArgs("Qty"));
         }
 
         private void GetQualityCheckResultDetails()
