@@ -18,6 +18,7 @@ namespace BELTATRO.Core.Classes
         protected ListBoxViewModelBase(IEventAggregator eventAggregator, TService service, IRegionManager regionManager, ILoginUser loginUser)
             : base(eventAggregator, service, regionManager, loginUser)
         {
+            // Edit keeps the selection as _previousEntity, as an accepted New does, so that Cancel shows it again.
             EditCommand = new DelegateCommand(() => { _previousEntity = _selectedEntity; OnEdit(); });
             SaveCommand = new DelegateCommand(OnSave);
             CancelCommand = new DelegateCommand(OnCancel);
@@ -60,8 +61,6 @@ namespace BELTATRO.Core.Classes
         }
 
         /// <summary>
-        /// Edit keeps the selection as _previousEntity before OnEdit, as a New does here, so that
-        /// Cancel shows it again.
         /// A New the details view accepts starts edit mode; the current selection is kept as
         /// _previousEntity so that Cancel can show it again.
         /// </summary>
