@@ -124,8 +124,11 @@ namespace BELTATRO.Module.Production.Tests
             Assert.Equal(ListAction.None, inspection.Action);
             Assert.All(inspection.ProductionQualityCheckResultDetailsList, l => Assert.Equal(ListAction.None, l.Action));
 
-            // Reloaded as on selection; the failed extra line is deleted and another one added, the header is left as it is.
+            // Reloaded as on a second "Show details" of a shown inspection: that is no edit of it.
+            inspection.IsInitialized = true;
             inspection.ProductionQualityCheckResultDetailsList = _service.GetProductionQualityCheckResultDetailsList(id, _values);
+            Assert.Equal(ListAction.None, inspection.Action);
+            // The failed extra line is deleted and another one added, the header is left as it is.
             var deleted = inspection.ProductionQualityCheckResultDetailsList.Single(l => l.QualityValue?.IsPassed == false);
             deleted.Action = ListAction.Delete;
             var added = Line(_colour, 4, true);
@@ -140,10 +143,13 @@ namespace BELTATRO.Module.Production.Tests
         }
 
         [Fact]
-        public void AFailingLineWriteRollsBackTheHeaderAndKeepsTheMarks()
+        public void ALineWithoutAResultFailsValidationAndItsWriteRollsBackTheHeaderAndKeepsTheMarks()
         {
             var inspection = NewInspection(DateTime.Now, 3);
             inspection.ProductionQualityCheckResultDetailsList[1].Result = null;
+            // The dialogs' Save stops at the line left without a result; the service itself does not check it.
+            Assert.True(inspection.ProductionQualityCheckResultDetailsList[1].ValidateProperties());
+            Assert.False(inspection.ProductionQualityCheckResultDetailsList[0].ValidateProperties());
 
             Assert.Throws<NullReferenceException>(() => Save(inspection));
 

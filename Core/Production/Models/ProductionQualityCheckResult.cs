@@ -23,6 +23,7 @@ namespace BELTATRO.Core.Production.Models
         public DateTime QualityCheckDate { get => _qualityCheckDate; set => SetProperty(ref _qualityCheckDate, value); }
         public double SamplingQty { get => _samplingQty; set => SetProperty(ref _samplingQty, value); }
         public double PassedQty { get => _passedQty; set => SetProperty(ref _passedQty, value); }
-        public ObservableCollection<ProductionQualityCheckResultDetails> ProductionQualityCheckResultDetailsList { get => _productionQualityCheckResultDetailsList; set => SetProperty(ref _productionQualityCheckResultDetailsList, value); }
+        /// <summary>Replacing the lines (a reload on "Show details") raises no change, so it does not mark the inspection Update.</summary>
+        public ObservableCollection<ProductionQualityCheckResultDetails> ProductionQualityCheckResultDetailsList { get => _productionQualityCheckResultDetailsList; set => _productionQualityCheckResultDetailsList = value; }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using BELTATRO.Core.Classes;
 using BELTATRO.Core.Codes;
@@ -26,6 +27,7 @@ namespace BELTATRO.Core.Production.Models
         public double? Value { get => _value; set { if (SetProperty(ref _value, value)) SetResult(); } }
         public QualityValue QualityValue { get => _qualityValue; set { if (SetProperty(ref _qualityValue, value)) SetResult(); } }
         public ObservableCollection<QualityValue> QualityValues { get => _qualityValues; set => SetProperty(ref _qualityValues, value); }
+        [Required]
         public Code Result { get => _result; set => SetProperty(ref _result, value); }
         public bool IsOriginal { get => _isOriginal; set => SetProperty(ref _isOriginal, value); }
         public DateTime CreatedDate { get => _createdDate; set => SetProperty(ref _createdDate, value); }
