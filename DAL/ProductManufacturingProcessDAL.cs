@@ -74,7 +74,9 @@ namespace BELTATRO.DAL
             return GetDataSet(Steps("s.product_id = @id") + @"
                 SELECT " + Process + @" FROM manufacturing_process m WHERE NOT m.deleted_flag
                     OR m.manufacturing_process_id IN (SELECT s.manufacturing_process_id FROM product_manufacturing_process s WHERE s.product_id = @id)
-                    ORDER BY sort_order, m.manufacturing_process_name, m.manufacturing_process_id;",
+                    ORDER BY sort_order, m.manufacturing_process_name, m.manufacturing_process_id;
+                SELECT " + SqlParts.QualityCheckList + @" FROM quality_check_list l
+                    WHERE l.quality_check_list_id IN (SELECT s.quality_check_list_id FROM product_manufacturing_process s WHERE s.product_id = @id);",
                 "id", productID);
         }
 

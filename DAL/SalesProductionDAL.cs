@@ -120,13 +120,13 @@ namespace BELTATRO.DAL
                 "productID", productID, "customerID", customerID, "salesOrderNumber", salesOrderNumber, "fromDueDate", fromDueDate, "toDueDate", toDueDate);
         }
 
-        /// <summary>A null status stores the ProductionOrderStatus code New.</summary>
+        /// <summary>A null status stores the ProductionStatus code New.</summary>
         public int InsertSalesProduction(int salesOrderID, int salesLineID, int productID, double? qtyRequested, DateTime? dueDate, int? productionStatusID, int appUserID)
         {
             return (int)ExecuteScalar(@"INSERT INTO sales_production (sales_order_id, sales_line_id, product_id, qty_requested, due_date, production_status_id,
                     created_by, modified_by)
                 VALUES (@salesOrderID, @salesLineID, @productID, @qtyRequested, @dueDate, coalesce(@productionStatusID::int, (SELECT c.code_id FROM code c
-                    JOIN code_type t ON t.code_type_id = c.code_type_id WHERE t.code_type_name = 'ProductionOrderStatus' AND c.code_name = 'New')),
+                    JOIN code_type t ON t.code_type_id = c.code_type_id WHERE t.code_type_name = 'ProductionStatus' AND c.code_name = 'New')),
                     @appUserID, @appUserID)
                 RETURNING sales_production_id",
                 "salesOrderID", salesOrderID, "salesLineID", salesLineID, "productID", productID, "qtyRequested", qtyRequested, "dueDate", dueDate,

@@ -126,6 +126,35 @@ namespace BELTATRO.Module.Production.Tests
         }
 
         [Fact]
+        public void StepsLoadedForTickingKeepTheirProcessAndCheckListAndASavedRowIsNotWrittenAgain()
+        {
+            var product = TestDatabase.NewProduct(TestDatabase.Unique("p"));
+            var step = NewStep(1, true);
+            step.QualityCheckList = TestDatabase.NewCheckList();
+            _service.UpdateProductManufacturingProcesses(product, new ObservableCollection<ProductManufacturingProcess> { step }, _user);
+            Assert.Equal(step.ManufacturingProcess.ManufacturingProcessID,
+                Assert.Single(_service.GetProductManufacturingProcessByProductID(product.ProductID)).ManufacturingProcess.ManufacturingProcessID);
+
+            var steps = _service.GetYKProductManufacturingProcesses(product);
+            var stored = Assert.Single(steps);
+            var added = new ProductManufacturingProcess { Action = ListAction.Insert, IsSelected = true, ManufacturingProcess = TestDatabase.NewProcess(false), ProcessOrder = 2 };
+            steps.Add(added);
+            stored.IsSelected = true;
+            stored.SpecialNotes = "glue";
+            stored.Action = ListAction.Update;
+            _service.UpdateYKProductManufacturingProcesses(product, steps, _user);
+
+            var row = Stored(product).Tables[0].Rows[0];
+            Assert.Equal("glue", row.Field<string>("special_notes"));
+            Assert.Equal(step.QualityCheckList.QualityCheckListID, row.Field<int?>("quality_check_list_id"));
+            Assert.Equal(ListAction.None, added.Action);
+            // Marked Delete, then ticked again: kept.
+            stored.Action = ListAction.Delete;
+            _service.UpdateYKProductManufacturingProcesses(product, steps, _user);
+            Assert.Equal(ListAction.None, stored.Action);
+        }
+
+        [Fact]
         public void ProductSearchPagesTheMatchesAndCountsThem()
         {
             var service = new ProductService(new ProductDAL(), new ProductType1Codes(Codes), new ProductType2Codes(Codes), new UOMCodes(Codes));

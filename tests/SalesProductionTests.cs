@@ -117,13 +117,19 @@ namespace BELTATRO.Module.Production.Tests
         public void ALinesRequestsComeWithTheirStatusAndTheirOrders()
         {
             SalesLine line = NewLine();
-            _service.SaveSalesProduction(Request(line, Order(2), Order(1)), null, null, User);
+            // A request with neither attribute, stored or its own.
+            SalesProduction request = Request(line, Order(2), Order(1));
+            request.ProductionProductAttribute = null;
+            request.ProductionProcessAttribute = null;
+            _service.SaveSalesProduction(request, null, null, User);
 
             SalesProduction stored = Stored(line);
             var orders = _orders.GetProductionOrdersBySalesProduction(stored);
 
             Assert.Equal(5, stored.QtyRequested);
-            Assert.Equal("New", stored.ProductionStatus.CodeName);
+            Code requestNew = new ProductionStatusCodes(Codes).ListOfCodes.First(c => c.CodeName == "New");
+            Assert.Equal(requestNew.CodeID, stored.ProductionStatus.CodeID);
+            Assert.Equal(requestNew.CodeID, _service.GetSalesProductionByProductionOrderID(orders[0].ProductionOrderID).ProductionStatus.CodeID);
             Assert.Equal(new[] { 1, 2 }, orders.Select(o => o.ProcessOrder));
             Assert.Equal(Process.ManufacturingProcessName, orders[0].ManufacturingProcess.ManufacturingProcessName);
             Assert.Same(_statuses.ListOfCodes.First(c => c.CodeName == "New"), orders[1].ProductionOrderStatus);
@@ -195,6 +201,21 @@ namespace BELTATRO.Module.Production.Tests
 
             Dialog(line, Stored(line), new AppUser { AppUserID = 4 }).SaveCommand.Execute(null);
             Assert.Equal(3, modifiedBy());
+
+            // A colour stored empty (NULL, as a row written outside this module may hold it) is filled in.
+            TestDatabase.Scalar("UPDATE product_product_attribute SET material1_color1 = NULL WHERE sales_line_id = @id RETURNING 0", "id", line.SalesLineID);
+            dialog = Dialog(line, Stored(line), new AppUser { AppUserID = 5 });
+            dialog.Entity.ProductionProductAttribute.Material1Color1 = "red";
+            dialog.Entity.ProductionProductAttribute.Material2Type = Material(MaterialID);
+            dialog.SaveCommand.Execute(null);
+            Assert.Equal(5, modifiedBy());
+            Assert.Equal("red", _service.GetProductionProductAttributeByProductID(Stored(line), line.Item).Material1Color1);
+
+            // The same second material as another object of that code.
+            dialog = Dialog(line, Stored(line), new AppUser { AppUserID = 6 });
+            dialog.Entity.ProductionProductAttribute.Material2Type = new Code { CodeID = MaterialID };
+            dialog.SaveCommand.Execute(null);
+            Assert.Equal(5, modifiedBy());
         }
 
         [Fact]

@@ -12,7 +12,7 @@ SELECT t.code_type_id, v.name FROM (VALUES (1, 'MaterialType', 'Paper'), (2, 'Ma
     (15, 'EquipmentType', 'Printer'), (16, 'EquipmentType', 'Slitter'), (17, 'RollType', 'Inner'), (18, 'RollType', 'Outer'),
     (19, 'CuttingType', 'Sheet'), (20, 'CuttingType', 'Roll'), (21, 'EngravingType', 'Laser'), (22, 'EngravingType', 'Chemical'),
     (23, 'PrintingResolution', '150 lpi'), (24, 'PrintingResolution', '175 lpi'), (25, 'DotDensity', 'Low'), (26, 'DotDensity', 'High'),
-    (27, 'ProductionStatus', 'New'), (28, 'ProductionStatus', 'Completed')) v(n, category, name)
+    (28, 'ProductionStatus', 'Completed')) v(n, category, name)
 JOIN code_type t ON t.code_type_name = v.category AND t.parent_code_type_id IS NULL ORDER BY v.n;
 
 INSERT INTO customer (customer_name) VALUES ('Hanil Interior'), ('Daesung Furniture');

@@ -76,7 +76,7 @@ SELECT t.code_type_id, s.code_type_id, v.name FROM (VALUES
     (27, 'QualityCheckType', NULL, 'InProductionQI'), (28, 'QualityCheckType', NULL, 'ProductionQI'),
     (29, 'QualityCheckType', NULL, 'ReceivingQI'), (30, 'QualityResult', NULL, 'Passed'), (31, 'QualityResult', NULL, 'Failed'),
     (32, 'Culture', NULL, 'ko-KR'), (33, 'Culture', NULL, 'en-US'), (34, 'Culture', NULL, 'ja-JP'), (35, 'FileAttachType', NULL, 'Joint'),
-    (36, 'FileAttachType', NULL, 'Packing')) v(n, category, sub, name)
+    (36, 'FileAttachType', NULL, 'Packing'), (37, 'ProductionStatus', NULL, 'New')) v(n, category, sub, name)
 JOIN code_type t ON t.code_type_name = v.category AND t.parent_code_type_id IS NULL
 LEFT JOIN code_type s ON s.code_type_name = v.sub AND s.parent_code_type_id IS NOT NULL ORDER BY v.n;
 
@@ -313,7 +313,7 @@ CREATE TABLE vendor (
     vendor_name varchar(100),
     vendor_description text
 );
--- A production request (sales production) for a sales line. Its status is a ProductionOrderStatus code.
+-- A production request (sales production) for a sales line. Its status is a ProductionStatus code.
 CREATE TABLE sales_production (
     sales_production_id serial PRIMARY KEY,
     sales_order_id integer NOT NULL,

@@ -122,7 +122,7 @@ namespace BELTATRO.Module.Production.Services
                         DeletedFlag = dr.Field<Boolean>("deleted_flag")
                     };
                 }
-                if (ds.Tables.Count > 1)
+                if (result != null && ds.Tables.Count > 1)
                 {
                     if (ds.Tables[1].Rows.Count > 0)
                     {

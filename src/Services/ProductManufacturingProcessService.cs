@@ -516,11 +516,25 @@ namespace BELTATRO.Module.Production.Services
             List<ManufacturingProcess> manufacturingProcessList = new();
 
 
-            // Reads the same DataSet layout as GetProductManufacturingProcesses: 6 check lists, 7
-            // check points, 0 steps.
+            // Reads the same DataSet layout as GetProductManufacturingProcesses: 1 processes, 6 check
+            // lists, 7 check points, 0 steps.
             DataSet ds = _productManufacturingProcessDAL.GetProductManufacturingProcesses(productID);
 
-            DataTable dt = ds.Tables[6];
+            DataTable dt = ds.Tables[1];
+
+            foreach (DataRow row in dt.Rows)
+            {
+                manufacturingProcessList.Add(new ManufacturingProcess()
+                {
+                    ManufacturingProcessID = row.Field<int>("manufacturing_process_id"),
+                    ManufacturingProcessName = row.Field<string>("manufacturing_process_name"),
+                    ManufacturingProcessDescription = row.Field<string>("manufacturing_process_description"),
+                    ManufacturingProcessType = _processTypeCodes.ListOfCodes.ToList().Find(c => c.CodeID == row.Field<int?>("process_type_id")),
+                    ModifiedDate = row.Field<DateTime>("modified_date")
+                });
+            }
+
+            dt = ds.Tables[6];
 
 
             foreach (DataRow row in dt.Rows)
@@ -585,7 +599,7 @@ namespace BELTATRO.Module.Production.Services
             ObservableCollection<QualityCheckList> qualityCheckListCollection = new ObservableCollection<QualityCheckList>();
 
             // Table 1 of this DataSet also carries sort_order, which is read as a non-nullable
-            // int.
+            // int. Table 2 holds the steps' check lists.
             DataSet ds = _productManufacturingProcessDAL.GetYKProductManufacturingProcesses(product.ProductID);
 
             this._processAttributeCodeTypes = this._codeService.GetSubCodeTypes(_codeService.GetCodeTypeByName("ProcessAttribute").CodeTypeID);
@@ -605,6 +619,21 @@ namespace BELTATRO.Module.Production.Services
                     ManufacturingProcessType = _processTypeCodes.ListOfCodes.ToList().Find(c => c.CodeID == row.Field<int?>("process_type_id")),
                     SortOrder = row.Field<int>("sort_order"),
                     ModifiedDate = row.Field<DateTime>("modified_date")
+                });
+            }
+
+            dt = ds.Tables[2];
+
+            foreach (DataRow row in dt.Rows)
+            {
+                qualityCheckListCollection.Add(new QualityCheckList()
+                {
+                    QualityCheckListID = row.Field<int>("quality_check_list_id"),
+                    QualityCheckListName = row.Field<string>("quality_check_list_name"),
+                    QualityCheckListDescription = row.Field<string>("quality_check_list_description"),
+                    CreatedDate = row.Field<DateTime>("created_date"),
+                    ModifiedDate = row.Field<DateTime>("modified_date"),
+                    DeletedFlag = row.Field<bool>("deleted_flag")
                 });
             }
 
@@ -673,12 +702,15 @@ namespace BELTATRO.Module.Production.Services
             {
                 ProductManufacturingProcess productManufacturingProcess = productManufacturingProcessList[i];
 
-                // Rows marked Delete go back to Insert instead of leaving the list. If such a row
-                // is ticked and saved again, it is inserted as a new row, and the returned key
-                // replaces the old ID. Rows marked Insert or Update keep their mark after the
-                // save.
+                // Deleted rows go back to Insert instead of leaving the list. If such a row is
+                // ticked and saved again, it is inserted as a new row, and the returned key
+                // replaces the old ID. A row marked Delete but ticked again was kept, and an
+                // inserted row is stored now, so both become None. Rows marked Update keep their
+                // mark after the save.
                 if (productManufacturingProcess.Action == ListAction.Delete)
-                    productManufacturingProcess.Action = ListAction.Insert;
+                    productManufacturingProcess.Action = productManufacturingProcess.IsSelected ? ListAction.None : ListAction.Insert;
+                else if (productManufacturingProcess.Action == ListAction.Insert && productManufacturingProcess.IsSelected)
+                    productManufacturingProcess.Action = ListAction.None;
             }
         }
     }

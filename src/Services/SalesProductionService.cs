@@ -447,7 +447,7 @@ namespace BELTATRO.Module.Production.Services
                         DueDate = dr.Field<DateTime?>("due_date"),
                         QtyRequested = getDouble(dr["qty_requested"]),
                         QtyProduced = getDouble(dr["qty_produced"]),
-                        ProductionStatus = _productionOrderStatusCodes.ListOfCodes.ToList<Code>().Find(delegate(Code c) { return c.CodeID == dr.Field<int>("production_status_id"); }),
+                        ProductionStatus = _productionStatusCodes.ListOfCodes.ToList<Code>().Find(delegate(Code c) { return c.CodeID == dr.Field<int>("production_status_id"); }),
                         CreatedDate = dr.Field<DateTime>("created_date"),
                     }
                     );
@@ -796,19 +796,19 @@ namespace BELTATRO.Module.Production.Services
                         productProductAttribute.Material1NumberOfColors == salesProduction.ProductionProductAttribute.Material1NumberOfColors &&
                         productProductAttribute.Material1MaterialWidth == salesProduction.ProductionProductAttribute.Material1MaterialWidth &&
                         productProductAttribute.Material1ColorCMYK == salesProduction.ProductionProductAttribute.Material1ColorCMYK &&
-                        (productProductAttribute.Material1Color1 == null && salesProduction.ProductionProductAttribute.Material1Color1 == null || productProductAttribute.Material1Color1.Equals(salesProduction.ProductionProductAttribute.Material1Color1)) &&
-                        (productProductAttribute.Material1Color2 == null && salesProduction.ProductionProductAttribute.Material1Color2 == null || productProductAttribute.Material1Color2.Equals(salesProduction.ProductionProductAttribute.Material1Color2)) &&
-                        (productProductAttribute.Material1Color3 == null && salesProduction.ProductionProductAttribute.Material1Color3 == null || productProductAttribute.Material1Color3.Equals(salesProduction.ProductionProductAttribute.Material1Color3)) &&
-                        (productProductAttribute.Material1Color4 == null && salesProduction.ProductionProductAttribute.Material1Color4 == null || productProductAttribute.Material1Color4.Equals(salesProduction.ProductionProductAttribute.Material1Color4)) &&
-                        (productProductAttribute.Material1Color5 == null && salesProduction.ProductionProductAttribute.Material1Color5 == null || productProductAttribute.Material1Color5.Equals(salesProduction.ProductionProductAttribute.Material1Color5)) &&
-                        (productProductAttribute.Material1Color6 == null && salesProduction.ProductionProductAttribute.Material1Color6 == null || productProductAttribute.Material1Color6.Equals(salesProduction.ProductionProductAttribute.Material1Color6)) &&
-                        (productProductAttribute.Material1Color7 == null && salesProduction.ProductionProductAttribute.Material1Color7 == null || productProductAttribute.Material1Color7.Equals(salesProduction.ProductionProductAttribute.Material1Color7)) &&
-                        (productProductAttribute.Material1Color8 == null && salesProduction.ProductionProductAttribute.Material1Color8 == null || productProductAttribute.Material1Color8.Equals(salesProduction.ProductionProductAttribute.Material1Color8)) &&
-                        (productProductAttribute.Material1Color9 == null && salesProduction.ProductionProductAttribute.Material1Color9 == null || productProductAttribute.Material1Color9.Equals(salesProduction.ProductionProductAttribute.Material1Color9)) &&
-                        (productProductAttribute.Material1Color10 == null && salesProduction.ProductionProductAttribute.Material1Color10 == null || productProductAttribute.Material1Color10.Equals(salesProduction.ProductionProductAttribute.Material1Color10)) &&
+                        (productProductAttribute.Material1Color1 == null && salesProduction.ProductionProductAttribute.Material1Color1 == null || string.Equals(productProductAttribute.Material1Color1, salesProduction.ProductionProductAttribute.Material1Color1)) &&
+                        (productProductAttribute.Material1Color2 == null && salesProduction.ProductionProductAttribute.Material1Color2 == null || string.Equals(productProductAttribute.Material1Color2, salesProduction.ProductionProductAttribute.Material1Color2)) &&
+                        (productProductAttribute.Material1Color3 == null && salesProduction.ProductionProductAttribute.Material1Color3 == null || string.Equals(productProductAttribute.Material1Color3, salesProduction.ProductionProductAttribute.Material1Color3)) &&
+                        (productProductAttribute.Material1Color4 == null && salesProduction.ProductionProductAttribute.Material1Color4 == null || string.Equals(productProductAttribute.Material1Color4, salesProduction.ProductionProductAttribute.Material1Color4)) &&
+                        (productProductAttribute.Material1Color5 == null && salesProduction.ProductionProductAttribute.Material1Color5 == null || string.Equals(productProductAttribute.Material1Color5, salesProduction.ProductionProductAttribute.Material1Color5)) &&
+                        (productProductAttribute.Material1Color6 == null && salesProduction.ProductionProductAttribute.Material1Color6 == null || string.Equals(productProductAttribute.Material1Color6, salesProduction.ProductionProductAttribute.Material1Color6)) &&
+                        (productProductAttribute.Material1Color7 == null && salesProduction.ProductionProductAttribute.Material1Color7 == null || string.Equals(productProductAttribute.Material1Color7, salesProduction.ProductionProductAttribute.Material1Color7)) &&
+                        (productProductAttribute.Material1Color8 == null && salesProduction.ProductionProductAttribute.Material1Color8 == null || string.Equals(productProductAttribute.Material1Color8, salesProduction.ProductionProductAttribute.Material1Color8)) &&
+                        (productProductAttribute.Material1Color9 == null && salesProduction.ProductionProductAttribute.Material1Color9 == null || string.Equals(productProductAttribute.Material1Color9, salesProduction.ProductionProductAttribute.Material1Color9)) &&
+                        (productProductAttribute.Material1Color10 == null && salesProduction.ProductionProductAttribute.Material1Color10 == null || string.Equals(productProductAttribute.Material1Color10, salesProduction.ProductionProductAttribute.Material1Color10)) &&
 
                         // Material 2
-                        productProductAttribute.Material2Type == salesProduction.ProductionProductAttribute.Material2Type &&
+                        productProductAttribute.Material2Type?.CodeID == salesProduction.ProductionProductAttribute.Material2Type?.CodeID &&
                         productProductAttribute.Material2BacksheetType?.CodeID == salesProduction.ProductionProductAttribute.Material2BacksheetType?.CodeID &&
                         productProductAttribute.Material2AdhesiveType?.CodeID == salesProduction.ProductionProductAttribute.Material2AdhesiveType?.CodeID &&
                         productProductAttribute.Material2Vendor?.VendorID == salesProduction.ProductionProductAttribute.Material2Vendor?.VendorID &&
@@ -817,25 +817,25 @@ namespace BELTATRO.Module.Production.Services
                         productProductAttribute.Material2NumberOfColors == salesProduction.ProductionProductAttribute.Material2NumberOfColors &&
                         productProductAttribute.Material2MaterialWidth == salesProduction.ProductionProductAttribute.Material2MaterialWidth &&
                         productProductAttribute.Material2ColorCMYK == salesProduction.ProductionProductAttribute.Material2ColorCMYK &&
-                        (productProductAttribute.Material2Color1 == null && salesProduction.ProductionProductAttribute.Material2Color1 == null || productProductAttribute.Material2Color1.Equals(salesProduction.ProductionProductAttribute.Material2Color1)) &&
-                        (productProductAttribute.Material2Color2 == null && salesProduction.ProductionProductAttribute.Material2Color2 == null || productProductAttribute.Material2Color2.Equals(salesProduction.ProductionProductAttribute.Material2Color2)) &&
-                        (productProductAttribute.Material2Color3 == null && salesProduction.ProductionProductAttribute.Material2Color3 == null || productProductAttribute.Material2Color3.Equals(salesProduction.ProductionProductAttribute.Material2Color3)) &&
-                        (productProductAttribute.Material2Color4 == null && salesProduction.ProductionProductAttribute.Material2Color4 == null || productProductAttribute.Material2Color4.Equals(salesProduction.ProductionProductAttribute.Material2Color4)) &&
-                        (productProductAttribute.Material2Color5 == null && salesProduction.ProductionProductAttribute.Material2Color5 == null || productProductAttribute.Material2Color5.Equals(salesProduction.ProductionProductAttribute.Material2Color5)) &&
-                        (productProductAttribute.Material2Color6 == null && salesProduction.ProductionProductAttribute.Material2Color6 == null || productProductAttribute.Material2Color6.Equals(salesProduction.ProductionProductAttribute.Material2Color6)) &&
-                        (productProductAttribute.Material2Color7 == null && salesProduction.ProductionProductAttribute.Material2Color7 == null || productProductAttribute.Material2Color7.Equals(salesProduction.ProductionProductAttribute.Material2Color7)) &&
-                        (productProductAttribute.Material2Color8 == null && salesProduction.ProductionProductAttribute.Material2Color8 == null || productProductAttribute.Material2Color8.Equals(salesProduction.ProductionProductAttribute.Material2Color8)) &&
-                        (productProductAttribute.Material2Color9 == null && salesProduction.ProductionProductAttribute.Material2Color9 == null || productProductAttribute.Material2Color9.Equals(salesProduction.ProductionProductAttribute.Material2Color9)) &&
-                        (productProductAttribute.Material2Color10 == null && salesProduction.ProductionProductAttribute.Material2Color10 == null || productProductAttribute.Material2Color10.Equals(salesProduction.ProductionProductAttribute.Material2Color10)) &&
+                        (productProductAttribute.Material2Color1 == null && salesProduction.ProductionProductAttribute.Material2Color1 == null || string.Equals(productProductAttribute.Material2Color1, salesProduction.ProductionProductAttribute.Material2Color1)) &&
+                        (productProductAttribute.Material2Color2 == null && salesProduction.ProductionProductAttribute.Material2Color2 == null || string.Equals(productProductAttribute.Material2Color2, salesProduction.ProductionProductAttribute.Material2Color2)) &&
+                        (productProductAttribute.Material2Color3 == null && salesProduction.ProductionProductAttribute.Material2Color3 == null || string.Equals(productProductAttribute.Material2Color3, salesProduction.ProductionProductAttribute.Material2Color3)) &&
+                        (productProductAttribute.Material2Color4 == null && salesProduction.ProductionProductAttribute.Material2Color4 == null || string.Equals(productProductAttribute.Material2Color4, salesProduction.ProductionProductAttribute.Material2Color4)) &&
+                        (productProductAttribute.Material2Color5 == null && salesProduction.ProductionProductAttribute.Material2Color5 == null || string.Equals(productProductAttribute.Material2Color5, salesProduction.ProductionProductAttribute.Material2Color5)) &&
+                        (productProductAttribute.Material2Color6 == null && salesProduction.ProductionProductAttribute.Material2Color6 == null || string.Equals(productProductAttribute.Material2Color6, salesProduction.ProductionProductAttribute.Material2Color6)) &&
+                        (productProductAttribute.Material2Color7 == null && salesProduction.ProductionProductAttribute.Material2Color7 == null || string.Equals(productProductAttribute.Material2Color7, salesProduction.ProductionProductAttribute.Material2Color7)) &&
+                        (productProductAttribute.Material2Color8 == null && salesProduction.ProductionProductAttribute.Material2Color8 == null || string.Equals(productProductAttribute.Material2Color8, salesProduction.ProductionProductAttribute.Material2Color8)) &&
+                        (productProductAttribute.Material2Color9 == null && salesProduction.ProductionProductAttribute.Material2Color9 == null || string.Equals(productProductAttribute.Material2Color9, salesProduction.ProductionProductAttribute.Material2Color9)) &&
+                        (productProductAttribute.Material2Color10 == null && salesProduction.ProductionProductAttribute.Material2Color10 == null || string.Equals(productProductAttribute.Material2Color10, salesProduction.ProductionProductAttribute.Material2Color10)) &&
 
                         (productProductAttribute.PartialAdhesiveStandard == null && salesProduction.ProductionProductAttribute.PartialAdhesiveStandard == null ||
-                        productProductAttribute.PartialAdhesiveStandard.Equals(salesProduction.ProductionProductAttribute.PartialAdhesiveStandard)) &&
+                        string.Equals(productProductAttribute.PartialAdhesiveStandard, salesProduction.ProductionProductAttribute.PartialAdhesiveStandard)) &&
                         productProductAttribute.CoatingType?.CodeID == salesProduction.ProductionProductAttribute.CoatingType?.CodeID &&
                         (productProductAttribute.CoatingOthers == null && salesProduction.ProductionProductAttribute.CoatingOthers == null ||
-                        productProductAttribute.CoatingOthers.Equals(salesProduction.ProductionProductAttribute.CoatingOthers)) &&
+                        string.Equals(productProductAttribute.CoatingOthers, salesProduction.ProductionProductAttribute.CoatingOthers)) &&
                         productProductAttribute.PaperTubeType?.CodeID == salesProduction.ProductionProductAttribute.PaperTubeType?.CodeID &&
                         (productProductAttribute.FoilStandard == null && salesProduction.ProductionProductAttribute.FoilStandard == null ||
-                        productProductAttribute.FoilStandard.Equals(salesProduction.ProductionProductAttribute.FoilStandard)) &&
+                        string.Equals(productProductAttribute.FoilStandard, salesProduction.ProductionProductAttribute.FoilStandard)) &&
                         productProductAttribute.NumberOfFoil == salesProduction.ProductionProductAttribute.NumberOfFoil
                         )
                     {
@@ -1288,11 +1288,10 @@ namespace BELTATRO.Module.Production.Services
                     }
                 }
 
-                if (productProductAttribute == null) 
+                if (productProductAttribute == null && salesProduction.ProductionProductAttribute != null)
                 {
                     // The product-level attribute is rebuilt from the request's attribute and the
-                    // id inserted above. ProductionProductAttribute is dereferenced here without a
-                    // check, so it must be set whenever no product-level attribute was passed in.
+                    // id inserted above, when the request has one.
                     productProductAttribute = new ProductProductAttribute()
                     {
                         ProductProductAttributeID = productProductAttributeID,
@@ -1346,10 +1345,9 @@ namespace BELTATRO.Module.Production.Services
                         NumberOfFoil = salesProduction.ProductionProductAttribute.NumberOfFoil,
                     };
                 }
-                if (productProcessAttribute == null)
+                if (productProcessAttribute == null && salesProduction.ProductionProcessAttribute != null)
                 {
-                    // Same rebuild for the process attribute. ProductionProcessAttribute must be
-                    // set whenever no process attribute was passed in.
+                    // Same rebuild for the process attribute.
                     productProcessAttribute = new ProductProcessAttribute()
                     {
                         ProductProcessAttributeID = productProcessAttributeID,
@@ -1740,7 +1738,7 @@ namespace BELTATRO.Module.Production.Services
                     DueDate = dr.Field<DateTime?>("due_date"),
                     QtyRequested = getDouble(dr["qty_requested"]),
                     QtyProduced = getDouble(dr["qty_produced"]),
-                    ProductionStatus = _productionOrderStatusCodes.ListOfCodes.ToList<Code>().Find(delegate (Code c) { return c.CodeID == dr.Field<int>("production_status_id"); }),
+                    ProductionStatus = _productionStatusCodes.ListOfCodes.ToList<Code>().Find(delegate (Code c) { return c.CodeID == dr.Field<int>("production_status_id"); }),
                     CreatedDate = dr.Field<DateTime>("created_date"),
                     ProductionProductAttribute = productionProductAttribute,
                     ProductionProcessAttribute = productionProcessAttribute,

@@ -13,7 +13,7 @@ namespace BELTATRO.Core.Production.Interfaces
         DataSet GetProductManufacturingProcessByID(int productManufacturingProcessID);
         /// <summary>The consumption rows of all the product's steps: product_id, inventory_controlled, qty.</summary>
         DataTable GetProductionBOMConsumptionByProductID(int productID);
-        /// <summary>Table 0: the product's steps; 1: every manufacturing process not deleted plus those the steps use, with sort_order.</summary>
+        /// <summary>Table 0: the product's steps; 1: every manufacturing process not deleted plus those the steps use, with sort_order; 2: the steps' check lists.</summary>
         DataSet GetYKProductManufacturingProcesses(int productID);
         /// <summary>Returns the id of the product's step for the process (its values rewritten) when one exists, else of the new step.</summary>
         int InsertProductManufacturingProcess(int manufacturingProcessID, int productID, double? unitProductionQty, int? unitProductionUOMID, bool isLastProcess,
