@@ -327,10 +327,13 @@ namespace BELTATRO.Module.Production.ViewModels
 
                     SetInitialization();
 
-                    // The default view is used here, not a new CollectionViewSource; it gets the
-                    // Delete filter so that rows still marked Delete stay hidden.
-                    ProcessAttributeCollection = CollectionViewSource.GetDefaultView(Entity.ProcessAttributeList);
+                    // Rebuilt with the Delete filter and the SortOrder sort, as on Show.
+                    ProcessAttributeCollection = new CollectionViewSource
+                    {
+                        Source = Entity.ProcessAttributeList
+                    }.View;
                     ProcessAttributeCollection.Filter = new Predicate<object>(Filter);
+                    ProcessAttributeCollection.SortDescriptions.Add(new SortDescription("SortOrder", ListSortDirection.Ascending));
                     OnPropertyChanged(new PropertyChangedEventArgs("DetailList"));        //화면에 나타난 Attribute code들도 Refresh
 
                 }
@@ -372,12 +375,13 @@ namespace BELTATRO.Module.Production.ViewModels
                     }
                 }
                 // The view is rebuilt with the Delete filter so rows marked Delete disappear from
-                // the grid at once; no sort is added here.
+                // the grid at once, and keeps the SortOrder sort.
                 ProcessAttributeCollection = new CollectionViewSource
                 {
                     Source = Entity.ProcessAttributeList
                 }.View;
                 ProcessAttributeCollection.Filter = new Predicate<object>(Filter);
+                ProcessAttributeCollection.SortDescriptions.Add(new SortDescription("SortOrder", ListSortDirection.Ascending));
             }
         }
 
@@ -429,8 +433,12 @@ namespace BELTATRO.Module.Production.ViewModels
 
                     SetInitialization();
 
-                    ProcessQualityAttributeCollection = CollectionViewSource.GetDefaultView(Entity.ProcessQualityAttributeList);
+                    ProcessQualityAttributeCollection = new CollectionViewSource
+                    {
+                        Source = Entity.ProcessQualityAttributeList
+                    }.View;
                     ProcessQualityAttributeCollection.Filter = new Predicate<object>(QAFilter);
+                    ProcessQualityAttributeCollection.SortDescriptions.Add(new SortDescription("SortOrder", ListSortDirection.Ascending));
                     OnPropertyChanged(new PropertyChangedEventArgs("DetailList"));        //화면에 나타난 Attribute code들도 Refresh
 
                 }
@@ -473,6 +481,7 @@ namespace BELTATRO.Module.Production.ViewModels
                     Source = Entity.ProcessQualityAttributeList
                 }.View;
                 ProcessQualityAttributeCollection.Filter = new Predicate<object>(QAFilter);
+                ProcessQualityAttributeCollection.SortDescriptions.Add(new SortDescription("SortOrder", ListSortDirection.Ascending));
             }
         }
 

@@ -33,8 +33,9 @@ namespace BELTATRO.Module.Production.ViewModels
                 {
                     // Processes already chosen by the caller get Action -1, a value outside the
                     // named ListAction members, which the view uses to grey them out. A mark set
-                    // on an earlier open is not cleared here.
+                    // on an earlier open is cleared when the process is no longer in the filter.
                     if (_filterList.Any(f => f.ManufacturingProcessID == Entity.ManufacturingProcessID)) Entity.Action = (ListAction)(-1);
+                    else if (Entity.Action == (ListAction)(-1)) Entity.Action = ListAction.None;
                 }
             }
         }

@@ -106,7 +106,7 @@ namespace BELTATRO.Module.Production.ViewModels
                 // Change state to delete from unchanged for the case delete exit data to avoid violate unique key constraint
                 foreach (CodeTranslation curr in _entity.CodeTranslationList)
                 {
-                    if (curr.IsSelected && curr.Action == ListAction.Unchanged)
+                    if (curr.IsSelected && (curr.Action == ListAction.Unchanged || curr.Action == ListAction.Update))
                     {
                         curr.Action = ListAction.Delete;
                         // Deselected so the hidden row is not counted by the selection check or

@@ -417,12 +417,12 @@ namespace BELTATRO.Module.Production.ViewModels
                         var f = false;
                         foreach (var item in ((ProductManufacturingProcess)pmp).ProcessAttributeList)
                         {
-                            // Matches on CodeTypeID. A condition that is picked again is revived
-                            // as Update instead of being duplicated.
+                            // Matches on CodeTypeID. A stored condition that is picked again is
+                            // revived as Update instead of being duplicated; an unsaved one stays New.
                             if (item.SubCodeType.CodeTypeID == codeType.CodeTypeID)
                             {
                                 f = true;
-                                item.Action = ListAction.Update;
+                                if (item.Action != ListAction.New) item.Action = ListAction.Update;
                             }
                         }
                         if (f == false)
@@ -446,6 +446,7 @@ namespace BELTATRO.Module.Production.ViewModels
                     {
                         Source = (pmp as ProductManufacturingProcess).ProcessAttributeList
                     }.View;
+                    ((ProductManufacturingProcess)pmp).ProcessAttributeCollection.Filter = AttributeFilter;
                     OnPropertyChanged(new PropertyChangedEventArgs("DetailList"));
                 }
             });
@@ -517,14 +518,12 @@ namespace BELTATRO.Module.Production.ViewModels
                             if (item.Product.ProductID == productionBOM.Product.ProductID)
                             {
                                 f = true;
-                                // The same product was picked again with a different quantity or
-                                // BOM type. The values are copied onto the existing row and it is
-                                // flagged Notting instead of Update. For example, a quantity of 2
-                                // picked again as 3 becomes Notting with Qty 3, while picking it
-                                // again as 2 becomes Update.
+                                // The same product was picked again. A different quantity or BOM
+                                // type is copied onto the existing row. Either way the row is
+                                // flagged Update, as a row deleted after a grid edit keeps that edit.
                                 if (item.Qty != productionBOM.Qty || item.BOMType.CodeID != productionBOM.BOMType.CodeID)
                                 {
-                                    item.Action = ListAction.Notting; // Force to reload
+                                    item.Action = ListAction.Update;
                                     item.Qty = productionBOM.Qty;                                  
                                     item.BOMType = productionBOM.BOMType;
                                 }
@@ -546,6 +545,7 @@ namespace BELTATRO.Module.Production.ViewModels
                     {
                         Source = (pmp as ProductManufacturingProcess).ProductionBOMList
                     }.View;
+                    ((ProductManufacturingProcess)pmp).ProductionBOMCollection.Filter = BomFilter;
                     OnPropertyChanged(new PropertyChangedEventArgs("DetailList"));
                 }
             });

@@ -110,7 +110,13 @@ namespace BELTATRO.Module.Production.ViewModels
             for (int i = _bomConsumptionList.Count - 1; i >= 0; i--)
             {
                 if (_bomConsumptionList[i].IsSelected)
+                {
+                    // The product is no longer chosen: out of the filter list and unmarked on the page.
+                    int productID = _bomConsumptionList[i].Product.ProductID;
+                    _filterList.RemoveAll(f => f.ProductID == productID);
+                    foreach (var product in _entityList.Where(p => p.ProductID == productID)) product.Action = ListAction.None;
                     _bomConsumptionList.RemoveAt(i);
+                }
             }
         }
         public void OnConfirm()

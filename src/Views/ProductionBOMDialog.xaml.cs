@@ -41,6 +41,8 @@ namespace BELTATRO.Module.Production.Views
             if (this.window != null)
             {
                 this.window.Deactivated += WindowOnDeactivated;
+                // A closing window is deactivated too; it must not be hidden or closed again then.
+                this.window.Closing += (s, a) => { if (!a.Cancel) this.window.Deactivated -= WindowOnDeactivated; };
             }
         }
 
