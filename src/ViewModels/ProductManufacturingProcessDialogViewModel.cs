@@ -520,7 +520,7 @@ namespace BELTATRO.Module.Production.ViewModels
                                 f = true;
                                 // The same product was picked again. A different quantity or BOM
                                 // type is copied onto the existing row. Either way the row is
-                                // flagged Update, as a row deleted after a grid edit keeps that edit.
+                                // flagged Update, since a deleted row may still hold a grid edit.
                                 if (item.Qty != productionBOM.Qty || item.BOMType.CodeID != productionBOM.BOMType.CodeID)
                                 {
                                     item.Action = ListAction.Update;
