@@ -463,6 +463,7 @@ namespace BELTATRO.Module.Production.ViewModels
         {
             // The new line goes right after the selected one, copies its checkpoint and shares the
             // same QualityValues collection. IsOriginal is false so the line can be deleted again.
+            if (SelectedProductionQualityCheckResultDetails == null) return;
             var index = SelectedEntity.ProductionQualityCheckResultDetailsList.IndexOf(SelectedProductionQualityCheckResultDetails);
             SelectedEntity.ProductionQualityCheckResultDetailsList.Insert(index + 1,
                                                                     new ProductionQualityCheckResultDetails()
@@ -485,6 +486,7 @@ namespace BELTATRO.Module.Production.ViewModels
         {
             // Lines flagged IsOriginal can never be removed here. OnNew creates exactly one such
             // line per checkpoint.
+            if (SelectedProductionQualityCheckResultDetails == null) return;
             if (SelectedProductionQualityCheckResultDetails.IsOriginal) {
                 var parameters = new DialogParameters();
                 var message = (string)Application.Current.Resources["Information.CannotDeleteDatails"];
@@ -547,10 +549,15 @@ namespace BELTATRO.Module.Production.ViewModels
         private void OnSelectionChangedQualityCheckResult()
         {
             bool cancel = true;
-            // _isCancelled skips the prompt once, so that restoring the previous selection below
-            // does not ask again. Both header and line Actions count as unsaved changes, so
-            // previousEntity must already be set.
-            if (!_isCancelled && ((previousEntity.Action == ListAction.Insert || previousEntity.Action == ListAction.Update || 
+            // _isCancelled is set when restoring the previous selection below; that selection
+            // keeps its edited lines and is not reloaded. Both header and line Actions count as
+            // unsaved changes; with no previous entity there is nothing to lose.
+            if (_isCancelled)
+            {
+                _isCancelled = false;
+                if (SelectedEntity == previousEntity) return;
+            }
+            if (previousEntity != null && ((previousEntity.Action == ListAction.Insert || previousEntity.Action == ListAction.Update || 
                                    previousEntity.Action == ListAction.Delete || 
                                  previousEntity.ProductionQualityCheckResultDetailsList.Any(pqcrd => pqcrd.Action == ListAction.Insert || 
                                                                                                      pqcrd.Action == ListAction.Update || 
@@ -595,9 +602,7 @@ namespace BELTATRO.Module.Production.ViewModels
         private void GetProductionQualityCheckResultByProductionOrder()
         {
             EntityList = _service.GetProductionQualityCheckResultByProductionOrder(ProductionOrder, _qualityCheckTypeName);
-            // Nothing is only ever set to true here, never back to false.
-            if (EntityList == null || EntityList.Count == 0)
-                Nothing = true;            
+            Nothing = EntityList == null || EntityList.Count == 0;
         }
 
         protected override sealed void CloseDialog(string parameter)

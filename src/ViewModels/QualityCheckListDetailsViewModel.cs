@@ -191,11 +191,11 @@ namespace BELTATRO.Module.Production.ViewModels
 
             bExist = false;
           }
-          // Replacing the collection sorts it by name but drops the earlier view's delete filter,
-          // so Delete points show until OnDelete resets it.
+          // Replacing the collection sorts it by name; its new view gets the delete filter again.
           Entity.QualityCheckPoints = new System.Collections.ObjectModel.ObservableCollection<QualityCheckPoint>(
             Entity.QualityCheckPoints.OrderBy(q => q.QualityCheckPointName));
           QualityCheckPointCollection = CollectionViewSource.GetDefaultView(Entity.QualityCheckPoints);
+          QualityCheckPointCollection.Filter = new Predicate<object>(Filter);
 
           OnPropertyChanged(new PropertyChangedEventArgs("DetailList"));
         }

@@ -37,11 +37,11 @@ namespace BELTATRO.Module.Production.ViewModels
 
     protected sealed override void OnLoad()
     {
-      // Registers the details view and loads data only on the first load, while the list is still
-      // empty.
+      // Loads data while the list is still empty; the details view is registered only on the first
+      // load (no query has set NumberOfRows yet).
       if (_entityList.Count == 0)
       {
-        _regionManager.RegisterViewWithRegion("QualityCheckListDetails", typeof(QualityCheckListDetails));
+        if (NumberOfRows == null) _regionManager.RegisterViewWithRegion("QualityCheckListDetails", typeof(QualityCheckListDetails));
 
         GetEntitiesByName();
 
@@ -140,16 +140,17 @@ namespace BELTATRO.Module.Production.ViewModels
 
     protected sealed override void OnDelete()
     {
+      if (_selectedEntity == null) return;
       // confirmation
       bool result = true;
       IDialogParameters parameters = new DialogParameters();
       string message = string.Format((string)Application.Current.Resources["Question.DeletionConfirmation"], _selectedEntity.QualityCheckListName);
       parameters.Add("Message", message);
       // The confirmation callback runs before ShowDialog returns, so result is set before it is
-      // checked.
+      // checked. Only Yes deletes; closing the window gives None.
       _dialogService.ShowDialog("ConfirmationDialog", parameters, delegate (IDialogResult r)
       {
-        if (r.Result == ButtonResult.No) result = false;
+        if (r.Result != ButtonResult.Yes) result = false;
       });
       if (!result) return;
 

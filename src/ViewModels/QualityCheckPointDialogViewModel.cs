@@ -56,8 +56,8 @@ namespace BELTATRO.Module.Production.ViewModels
             bool result = true;
 
             var command = navigationContext.Parameters.GetValue<string>("Command");
-            // A missing "Command" parameter makes command null, and Equals then throws.
-            if (IsChanged && !command.Equals("Save"))
+            // A missing "Command" parameter makes command null, which counts as no Save.
+            if (IsChanged && !"Save".Equals(command))
             {
                 DialogParameters parameters = new();
                 parameters.Add("Message", (string)Application.Current.Resources["Question.ProceedEvenDataChanged"]); //"변경된 데이터가 있는데 진행 하시겠습니까?"
@@ -70,7 +70,7 @@ namespace BELTATRO.Module.Production.ViewModels
                             result = false;
                     });
             }
-            else if (command.Equals("Save"))
+            else if ("Save".Equals(command))
             {
                 // ValidateProperties returns true when errors exist, so the save navigation is
                 // refused.
@@ -228,6 +228,7 @@ namespace BELTATRO.Module.Production.ViewModels
                 var q = _entityService.GetQualityCheckPointByID(Entity.QualityCheckPointID);
                 Entity = q;
                 Entity.setEventHandler(_propertyChangedEventHandler);
+                Entity.setEventHandler(QualityResultTypePropertyChanged);
 
                 Nothing = false;
 

@@ -127,7 +127,7 @@ namespace BELTATRO.Module.Production.ViewModels
                 {
                     if (t.IsSelected == true)
                     {
-                        if (t.Action == ListAction.None)
+                        if (t.Action == ListAction.None || t.Action == ListAction.Update)
                         {
                             // Clearing the selection keeps the hidden row from being picked up
                             // again by a later delete.

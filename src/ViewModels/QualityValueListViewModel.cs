@@ -62,11 +62,12 @@ namespace BELTATRO.Module.Production.ViewModels
 
         protected sealed override void OnLoad()
         {
-            // Setup runs only on the first load, while the list is still empty, so the view is not
-            // registered twice.
+            // Setup runs while the list is still empty; the view is registered only on the first
+            // load (types not yet read), so it is not registered twice.
             if (_entityList.Count == 0)
             {
-                _regionManager.RegisterViewWithRegion(Constants.QualityValueDetails, typeof(QualityValueDetails));
+                if (_qualityValueTypes == null)
+                    _regionManager.RegisterViewWithRegion(Constants.QualityValueDetails, typeof(QualityValueDetails));
 
                 GetQualityValueTypes();
                 // With no types, SelectedQualityValueType stays null and GetEntitiesByName does
@@ -168,16 +169,18 @@ namespace BELTATRO.Module.Production.ViewModels
 
         protected sealed override void OnDelete()
         {
+            if (_selectedEntity == null)
+                return;
             bool isDelete = false;
             IDialogParameters p = new DialogParameters();
             // The value's name is inserted into the resource text as format argument {0}.
             string message = string.Format(Application.Current.Resources["Question.DeletionConfirmation"] as string, _selectedEntity.QualityValueName);
             p.Add(Constants.Message, message);
             // The dialog is expected to block, so isDelete is already set when it is checked
-            // below. Despite its name, true means the user declined.
+            // below. Despite its name, true means the user did not answer Yes.
             _dialogService.ShowDialog(Constants.ConfirmationDialog, p, r =>
             {
-                if (r.Result == ButtonResult.No)
+                if (r.Result != ButtonResult.Yes)
                     isDelete = true;
             }
             );
