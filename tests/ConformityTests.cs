@@ -9,6 +9,8 @@ using BELTATRO.Core.Production.Models;
 using BELTATRO.Core.Services;
 using BELTATRO.DAL;
 using BELTATRO.Module.Production.Services;
+using BELTATRO.Module.Production.ViewModels;
+using Prism.Services.Dialogs;
 using Xunit;
 
 namespace BELTATRO.Module.Production.Tests
@@ -135,6 +137,25 @@ namespace BELTATRO.Module.Production.Tests
             var records = Records(1, 10, byDate: false);
             Assert.Null(records[1].DisposalRecord);
             Assert.Same(_disposals.ListOfCodes.Single(c => c.CodeName == "Rework"), records[0].DisposalRecord);
+        }
+
+        [Fact]
+        public void StoredRowsAnsweredNoToRemovalKeepTheirActions()
+        {
+            var edited = new Conformity { ConformityID = 1, Action = ListAction.UpdatedEntity, IsSelected = true };
+            var unchanged = new Conformity { ConformityID = 2, Action = ListAction.NoAction, IsSelected = true };
+            var dialog = new ConformityDetailsDialogViewModel(_service, User, _occurrences, _defectiveTypes, _disposals, _reasons, null, new AnsweringNo(), null)
+                { Entity = new SalesProduction { ConformityList = { edited, unchanged } } };
+
+            dialog.RemoveRowCommand.Execute(null);
+
+            Assert.Equal(new[] { ListAction.UpdatedEntity, ListAction.NoAction }, new[] { edited.Action, unchanged.Action });
+        }
+
+        private class AnsweringNo : IDialogService
+        {
+            public void ShowDialog(string name, IDialogParameters parameters, Action<IDialogResult> callback) => callback(new DialogResult(ButtonResult.No));
+            public void ShowDialog(string name, IDialogParameters parameters, Action<IDialogResult> callback, string windowName) => callback(new DialogResult(ButtonResult.No));
         }
     }
 }

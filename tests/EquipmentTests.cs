@@ -121,5 +121,15 @@ namespace BELTATRO.Module.Production.Tests
             var selected = result.Parameters.GetValue<ObservableCollection<Equipment>>("SelectedEquipments").Where(e => e.EquipmentCode.StartsWith(prefix));
             Assert.Equal(new[] { chosen.EquipmentID }, selected.Select(e => e.EquipmentID));
         }
+
+        [Fact]
+        public void ThePickerOpenedWithoutAModeTicksSeveral()
+        {
+            var picker = new EquipmentListDialogViewModel(_service);
+
+            picker.OnDialogOpened(new DialogParameters());
+
+            Assert.True(picker.IsMultiSelect);
+        }
     }
 }

@@ -122,6 +122,8 @@ namespace BELTATRO.Module.Production.ViewModels
 		private void OnRemoveRow()
 		{
 			bool isDeleteOrUpdateMode = false;
+			// The flagged rows with their former actions, restored when the deletion is not confirmed.
+			var flagged = new System.Collections.Generic.Dictionary<Conformity, ListAction>();
 			if (Entity.ConformityList != null)
 			{
 				// Walks backwards so RemoveAt does not shift the indexes still to be visited.
@@ -137,6 +139,7 @@ namespace BELTATRO.Module.Production.ViewModels
 						}
 						else if (Entity.ConformityList[i].Action == ListAction.UpdatedEntity || Entity.ConformityList[i].Action == ListAction.NoAction)
 						{
+							flagged[Entity.ConformityList[i]] = Entity.ConformityList[i].Action;
 							Entity.ConformityList[i].Action = ListAction.Deleted;
 							isDeleteOrUpdateMode = true;
 						}
@@ -151,9 +154,13 @@ namespace BELTATRO.Module.Production.ViewModels
 				dp.Add("Message", "삭제하시겠습니까?");
 				_dialogService.ShowDialog("ConfirmationDialog", dp, r => 
 				{
-					// On No the rows stay flagged Deleted in the list, so a later save or delete
-					// still sees them.
-					if (r.Result == ButtonResult.No) return;
+					// Unless Yes, the rows get their former actions back, so a later save or delete
+					// keeps them.
+					if (r.Result != ButtonResult.Yes)
+					{
+						foreach (var f in flagged) f.Key.Action = f.Value;
+						return;
+					}
 					// The whole list goes to the service, which is left to pick out the rows
 					// flagged Deleted.
 					_service.DeleteConformity(Entity.ConformityList);
@@ -183,7 +190,7 @@ namespace BELTATRO.Module.Production.ViewModels
 			dp.Add("Message", "저장하시겠습니까?");
 			_dialogService.ShowDialog("ConfirmationDialog", dp, r =>
 			{
-				if (r.Result == ButtonResult.No) return;
+				if (r.Result != ButtonResult.Yes) return;
 				_service.InsertConformity(Entity, _loginUser);
 				dp = new DialogParameters();
 				dp.Add("Message", "저장하였습니다.");

@@ -534,7 +534,7 @@ public class ConformityRecordViewModel : ListViewModelBase<Conformity,IConformit
             _dialogService.ShowDialog("ProductLookupDialog", dialogParameters, r =>
             {
                 if (r.Result == ButtonResult.OK)
-                    SelectedEntity.SalesProduction.Product = r.Parameters.GetValue<Product>("SelectedProduct");
+                    Product = r.Parameters.GetValue<Product>("SelectedProduct");
             });
         }
     }
@@ -550,7 +550,9 @@ public class ConformityRecordViewModel : ListViewModelBase<Conformity,IConformit
         Customer = null;
         Product = null;
         DefectiveType = null;
+        DefectiveReason = null;
         DisposalRecord = null;
+        SalesOrderNumber = null;
         // WorkerName is reset to an empty string instead of null.
         WorkerName = "";
         SortConformityDate = null;

@@ -25,7 +25,7 @@ namespace BELTATRO.Module.Production.ViewModels
 
         public DelegateCommand<Object> SelectionChangedCommand { get; private set; }
         /// <summary>
-        /// Overwritten by the "Mode" dialog parameter in OnDialogOpened.
+        /// Overwritten by the "Mode" dialog parameter in OnDialogOpened when the caller passes one.
         /// </summary>
         private string _mode = "MultiSelect";
 
@@ -117,8 +117,8 @@ namespace BELTATRO.Module.Production.ViewModels
         {
             Message = parameters.GetValue<string>("message");
             _filterList = parameters.GetValue<List<Equipment>>("Filters");
-            // A missing "Mode" leaves _mode null, and the Equals call then throws.
-            _mode = parameters.GetValue<string>("Mode");
+            // A missing "Mode" keeps the default.
+            _mode = parameters.GetValue<string>("Mode") ?? _mode;
 
             if (_mode.Equals("SelectOne"))
                 IsMultiSelect = false;

@@ -221,17 +221,19 @@ namespace BELTATRO.Module.Production.ViewModels
 
         protected sealed override void OnDelete()
         {
+            // With an empty list nothing is selected and there is nothing to delete.
+            if (_selectedEntity == null) return;
             bool result = true;
             var parameters = new DialogParameters();
             // The confirmation names only the selected row, although every checked row is deleted
             // below.
             string message = string.Format((string)System.Windows.Application.Current.Resources["Question.DeletionConfirmation"], _selectedEntity.EquipmentName);
             parameters.Add("Message", message);
-            // The callback sets result before the method continues; only an explicit No cancels,
-            // any other result goes on with deletion.
+            // The callback sets result before the method continues; only Yes goes on with
+            // deletion, No or closing the dialog cancels.
             _dialogService.ShowDialog("ConfirmationDialog", parameters, (r) =>
             {
-                if (r.Result == ButtonResult.No) result = false;
+                if (r.Result != ButtonResult.Yes) result = false;
             });
 
             if (!result) return;

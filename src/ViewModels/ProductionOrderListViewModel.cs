@@ -152,9 +152,9 @@ namespace BELTATRO.Module.Production.ViewModels
 
                 parameters.Add("Message", message);
 
-                // Only an answer of No clears result. Any other dialog result lets the deletion go
-                // on.
-                _dialogService.ShowDialog("ConfirmationDialog", parameters, r => { if (r.Result == ButtonResult.No) result = false; });
+                // Only an answer of Yes lets the deletion go on; No or closing the dialog clears
+                // result.
+                _dialogService.ShowDialog("ConfirmationDialog", parameters, r => { if (r.Result != ButtonResult.Yes) result = false; });
 
                 if (result == false)
                 {

@@ -101,10 +101,10 @@ namespace BELTATRO.Module.Production.ViewModels
             {
                 var saveFileDialog1 = new SaveFileDialog();
 
-                saveFileDialog1.InitialDirectory = Environment.SpecialFolder.Desktop.ToString();
+                saveFileDialog1.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
                 saveFileDialog1.Title = "파일 저장 위치 지정";
-                saveFileDialog1.DefaultExt = "jpg";
-                saveFileDialog1.Filter = "Images Files(*.jpg; *.jpeg; *.gif; *.bmp; *.png)| *.jpg; *.jpeg; *.gif; *.bmp; *.png";
+                saveFileDialog1.DefaultExt = "tif";
+                saveFileDialog1.Filter = "Images Files(*.tif; *.tiff)| *.tif; *.tiff";
 
                 // ShowDialog returns a nullable bool, so only an explicit confirm exports;
                 // cancelling writes nothing.

@@ -54,11 +54,11 @@ namespace BELTATRO.Module.Production.ViewModels
         protected sealed override void OnLoad()
         {
             // The list is recreated first, so the block below runs on every load and both search
-            // dates are reset to now.
+            // dates are reset to today.
             EntityList = new ObservableCollection<FileRead>();
             if (_entityList.Count == 0)
             {
-                SearchDateFrom = DateTime.Now;
+                SearchDateFrom = DateTime.Today;
                 SearchDateTo = DateTime.Now;
                 bool check = ConnectNetworkDrive();
                 FolderDir();
@@ -79,11 +79,10 @@ namespace BELTATRO.Module.Production.ViewModels
 
                 foreach (System.IO.FileInfo fileInfo in dirInfo.GetFiles())
                 {
-                    // Only files written at or after SearchDateFrom with an extension of exactly
-                    // ".prn" are listed. Equals is case-sensitive, so ".PRN" is skipped.
-                    // SearchDateFrom keeps its time of day, so after a load at 10:00 a file
-                    // written at 09:00 that day is not listed.
-                    if ((fileInfo.LastWriteTime >= SearchDateFrom) && (System.IO.Path.GetExtension(fileInfo.FullName).Equals(".prn")))
+                    // Only files written from SearchDateFrom through the whole day of SearchDateTo
+                    // with an extension of exactly ".prn" are listed. Equals is case-sensitive, so
+                    // ".PRN" is skipped.
+                    if ((fileInfo.LastWriteTime >= SearchDateFrom) && (fileInfo.LastWriteTime < SearchDateTo.Date.AddDays(1)) && (System.IO.Path.GetExtension(fileInfo.FullName).Equals(".prn")))
                     {
                         file = new FileRead();
                         file.FileName = fileInfo.Name;
@@ -118,14 +117,9 @@ namespace BELTATRO.Module.Production.ViewModels
             string serverIP = @"\\" + ShareHost + @"\리핑";
             string username = "shareuser";
             string password = "<password>";
-            // Repeats the logon until TryConnectNetwork returns 0, which TryConnectResult counts
-            // as success.
-            while (true)
-            {
-                int FailureState = share1.TryConnectNetwork(serverIP, username, password);
-                if (TryConnectResult(FailureState))
-                    break;
-            }
+            // One logon attempt: when the share is unreachable or refuses it, the folder is not
+            // found below and the list stays empty.
+            share1.TryConnectNetwork(serverIP, username, password);
             IsLocal = false;
             return IsLocal;
         }

@@ -215,11 +215,12 @@ namespace BELTATRO.Module.Production.ViewModels
         { }
 
         /// <summary>
-        /// Toggling the deleted-orders checkbox re-queries with the same page number, which may now
-        /// exceed the filtered row count.
+        /// Toggling the deleted-orders checkbox re-queries from the first page, since the old page
+        /// number may exceed the new filtered row count.
         /// </summary>
         public void OnChecked(object sender, RoutedEventArgs e)
         {
+            _pageNumber = 1;
             GetEntitiesByFilter();
         }
     }

@@ -92,7 +92,7 @@ namespace BELTATRO.Module.Production.ViewModels
                 // final before continuationCallback is called.
                 this._dialogService.ShowDialog("ConfirmationDialog", parameters, r =>
                 {
-                    if (r.Result == ButtonResult.No)
+                    if (r.Result != ButtonResult.Yes)
                         result = false;
                 });
             }
@@ -259,10 +259,11 @@ namespace BELTATRO.Module.Production.ViewModels
                         isInDetailList = false;
                     }
                     // The list is replaced by a sorted copy, so the collection view has to be
-                    // recreated for the grid to see it.
+                    // recreated for the grid to see it, with the filter that hides deleted rows.
                     Entity.WorkerList = new ObservableCollection<Worker>(Entity.WorkerList.OrderBy(p => p.WorkerName));
 
                     WorkerCollection = CollectionViewSource.GetDefaultView(Entity.WorkerList);
+                    WorkerCollection.Filter = Filter;
 
                     // This raises a change notification named "DetailList", which is not a
                     // property declared in this class.

@@ -113,7 +113,7 @@ namespace BELTATRO.Module.Production.ViewModels
         protected sealed override void OnEdit()
         {
             // Individual은 편집 불가
-            if (_selectedEntity.WorkerType.CodeName.Equals("Individual"))
+            if (_selectedEntity != null && _selectedEntity.WorkerType.CodeName.Equals("Individual"))
             {
                 IDialogParameters informationDialogParameters = new DialogParameters();
                 string historyAddInformation = (string)Application.Current.Resources["Information.IndividualCannotEdit"];
@@ -187,6 +187,8 @@ namespace BELTATRO.Module.Production.ViewModels
 
         protected sealed override void OnDelete()
         {
+            // With an empty list nothing is selected and there is nothing to delete.
+            if (_selectedEntity == null) return;
             bool result = true;
             // Question dialog를 출력하고 삭제를 확인받음
             IDialogParameters questionDialogParameters = new DialogParameters();
@@ -197,7 +199,7 @@ namespace BELTATRO.Module.Production.ViewModels
             // return below works only because this dialog is shown modally and the callback runs
             // before the call returns.
             _dialogService.ShowDialog("ConfirmationDialog", questionDialogParameters, r => {
-                if (r.Result == ButtonResult.No)
+                if (r.Result != ButtonResult.Yes)
                     result = false;
             });
 
