@@ -121,7 +121,7 @@ namespace BELTATRO.Module.Production.ViewModels
                 // ShowDialog is modal, so result is already set when continuationCallback runs
                 // below.
                 _dialogService.ShowDialog("ConfirmationDialog", cdParams, r => {
-                    if (r.Result == ButtonResult.No)
+                    if (r.Result != ButtonResult.Yes)
                         result = false;
                 });
             }
@@ -259,7 +259,7 @@ namespace BELTATRO.Module.Production.ViewModels
                 IDialogParameters cdParams = new DialogParameters();
                 cdParams.Add("Message", (string)Application.Current.Resources["Question.ProceedEvenDataChanged"]);
                 _dialogService.ShowDialog("ConfirmationDialog", cdParams, r => {
-                    if (r.Result == ButtonResult.No)
+                    if (r.Result != ButtonResult.Yes)
                         result = false;
                 });
             }

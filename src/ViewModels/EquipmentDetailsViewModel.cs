@@ -102,7 +102,7 @@ namespace BELTATRO.Module.Production.ViewModels
                 IDialogParameters cdParams = new DialogParameters();
                 cdParams.Add("Message", (string)Application.Current.Resources["Question.ProceedEvenDataChanged"]);
                 _dialogService.ShowDialog("ConfirmationDialog", cdParams, r => {
-                    if (r.Result == ButtonResult.No)
+                    if (r.Result != ButtonResult.Yes)
                         result = false;
                 });
             }
@@ -290,7 +290,7 @@ namespace BELTATRO.Module.Production.ViewModels
                 IDialogParameters cdParams = new DialogParameters();
                 cdParams.Add("Message", (string)Application.Current.Resources["Question.ProceedEvenDataChanged"]);
                 _dialogService.ShowDialog("ConfirmationDialog", cdParams, r => {
-                    if (r.Result == ButtonResult.No)
+                    if (r.Result != ButtonResult.Yes)
                         result = false;
                 });
             }

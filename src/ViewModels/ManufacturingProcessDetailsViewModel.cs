@@ -539,7 +539,7 @@ namespace BELTATRO.Module.Production.ViewModels
                 // is modal and the callback runs before continuationCallback is called.
                 _dialogService.ShowDialog("ConfirmationDialog", para, r =>
                 {
-                    if (r.Result == ButtonResult.No) result = false;         //true면 request 승인(default)
+                    if (r.Result != ButtonResult.Yes) result = false;         //true면 request 승인(default)
                 });
             }
             else if (command.Equals("Save"))                                                                  //저장명령요청

@@ -163,6 +163,8 @@ namespace BELTATRO.Module.Production.ViewModels
         }
         protected sealed override void OnDelete()
         {
+            // With an empty list nothing is selected and there is nothing to delete.
+            if (_selectedEntity == null) return;
 
             // ShowDialog blocks until the dialog closes, so the callback has set result before it
             // is read below.
@@ -173,7 +175,7 @@ namespace BELTATRO.Module.Production.ViewModels
             confirmationParameters.Add("Message", message);
             _dialogService.ShowDialog("ConfirmationDialog", confirmationParameters, r =>
             {
-                if (r.Result == ButtonResult.No)
+                if (r.Result != ButtonResult.Yes)
                     result = false;
             });
 

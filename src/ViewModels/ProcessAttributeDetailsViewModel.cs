@@ -257,7 +257,7 @@ namespace BELTATRO.Module.Production.ViewModels
                 // runs.
                 _dialogService.ShowDialog("ConfirmationDialog", confirmationParameters, r =>
                 {
-                    if (r.Result == ButtonResult.No)
+                    if (r.Result != ButtonResult.Yes)
                         result = false;
                 });
             }

@@ -125,7 +125,7 @@ namespace BELTATRO.Module.Production.ViewModels
             confirmationParameters.Add("Message", message);
             _dialogService.ShowDialog("ConfirmationDialog", confirmationParameters, r =>
             {
-                if (r.Result == ButtonResult.No)
+                if (r.Result != ButtonResult.Yes)
                     result = false;
             });
             if (!result)

@@ -171,9 +171,9 @@ namespace BELTATRO.Module.Production.ViewModels
                 // ShowDialog being modal and running the callback before it returns.
                 _dialogService.ShowDialog("ConfirmationDialog", parameters, r =>
                 {
-                    // Only an explicit No aborts; any other result, including closing the
-                    // confirmation dialog, goes on to discard the edits.
-                    if (r.Result == ButtonResult.No)
+                    // Only an explicit Yes goes on to discard the edits; No or closing the
+                    // confirmation dialog aborts.
+                    if (r.Result != ButtonResult.Yes)
                         PerformAction = false; // Abort.
 
                 });

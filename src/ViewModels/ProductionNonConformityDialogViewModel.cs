@@ -333,7 +333,7 @@ namespace BELTATRO.Module.Production.ViewModels
                 // the next statement runs.
                 _dialogService.ShowDialog("ConfirmationDialog", parameters, r =>
                 {
-                    if (r.Result == ButtonResult.No)
+                    if (r.Result != ButtonResult.Yes)
                         result = false;
                 });
             }
@@ -471,7 +471,7 @@ namespace BELTATRO.Module.Production.ViewModels
                 parameters.Add("Message", (string)Application.Current.Resources["Question.ProceedEvenDataChanged"]);
                 _dialogService.ShowDialog("ConfirmationDialog", parameters, r =>
                 {
-                    if (r.Result == ButtonResult.No)
+                    if (r.Result != ButtonResult.Yes)
                         result = false;
                 });
             }

@@ -416,7 +416,7 @@ namespace BELTATRO.Module.Production.ViewModels
                 // this block runs.
                 _dialogService.ShowDialog("ConfirmationDialog", parameters, (r) =>
                 {
-                    if (r.Result == ButtonResult.No)
+                    if (r.Result != ButtonResult.Yes)
                         cancel = false;
                 });
             }
@@ -570,7 +570,7 @@ namespace BELTATRO.Module.Production.ViewModels
 
                 _dialogService.ShowDialog("ConfirmationDialog", parameters, (r) =>
                 {
-                    if (r.Result == ButtonResult.No)
+                    if (r.Result != ButtonResult.Yes)
                         cancel = false;
                 });
             } 

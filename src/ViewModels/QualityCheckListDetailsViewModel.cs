@@ -60,7 +60,7 @@ namespace BELTATRO.Module.Production.ViewModels
         // invoked below.
         _dialogService.ShowDialog("ConfirmationDialog", parameters, delegate (IDialogResult r)
         {
-          if (r.Result == ButtonResult.No) result = false;
+          if (r.Result != ButtonResult.Yes) result = false;
         });
       }
       else if (cmd.Equals("Save"))

@@ -117,6 +117,11 @@ namespace BELTATRO.Module.Production.ViewModels
 
             GetEntitesBySearchText();
 
+            // The new page's rows are marked against the filters as OnLoad marks the first page.
+            foreach (var q in _entityList)
+                if (_filterList != null && _filterList.Any(f => f.QualityCheckListID == q.QualityCheckListID))
+                    q.Action = ListAction.Undefined;
+
             var entityList = EntityList.ToList();
             return entityList.Cast<object>().ToList();
         }

@@ -66,7 +66,7 @@ namespace BELTATRO.Module.Production.ViewModels
                 // runs.
                 _dialogService.ShowDialog("ConfirmationDialog", parameters, r =>
                     {
-                        if (r.Result == ButtonResult.No)
+                        if (r.Result != ButtonResult.Yes)
                             result = false;
                     });
             }
@@ -205,10 +205,10 @@ namespace BELTATRO.Module.Production.ViewModels
                 DialogParameters pars = new();
                 pars.Add("Message", (string)Application.Current.Resources["Question.ProceedEvenDataChanged"]);//"변경된 데이터가 있는데 진행 하시겠습니까?"
 
-                // Modal; answering No sets result false and keeps the edits.
+                // Modal; any answer but Yes sets result false and keeps the edits.
                 _dialogService.ShowDialog("ConfirmationDialog", pars, r =>
                 {
-                    if (r.Result == ButtonResult.No)
+                    if (r.Result != ButtonResult.Yes)
                         result = false;
                 });
             }

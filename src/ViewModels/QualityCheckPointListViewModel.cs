@@ -132,11 +132,11 @@ namespace BELTATRO.Module.Production.ViewModels
 
             parameters.Add("Message", msg);
 
-            // Modal confirmation; answering No sets isDelete true, which here cancels the
+            // Modal confirmation; any answer but Yes sets isDelete true, which here cancels the
             // deletion.
             _dialogService.ShowDialog("ConfirmationDialog", parameters, r =>
             {
-                if (r.Result == ButtonResult.No)
+                if (r.Result != ButtonResult.Yes)
                     isDelete = true;
             });
 

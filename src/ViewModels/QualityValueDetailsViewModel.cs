@@ -283,7 +283,7 @@ namespace BELTATRO.Module.Production.ViewModels
 
                 _dialogService.ShowDialog(Constants.ConfirmationDialog, p, r =>
                 {
-                    if (r.Result == ButtonResult.No)
+                    if (r.Result != ButtonResult.Yes)
                         result = false;
                 }
                 );

@@ -41,11 +41,11 @@ namespace BELTATRO.Module.Production.ViewModels
 
         protected sealed override void OnLoad()
         {
-            // Runs only while the list is empty, so the region registration and first load are
-            // done once and not repeated on later loads.
+            // Runs only while the list is empty, so a filled list is not loaded again; the region
+            // registration is done on the first load only (no query has set NumberOfRows yet).
             if (_entityList.Count == 0)
             {
-                _regionManager.RegisterViewWithRegion("SalesProductionList", typeof(SalesProductionList));
+                if (NumberOfRows == null) _regionManager.RegisterViewWithRegion("SalesProductionList", typeof(SalesProductionList));
 
                 GetEntitiesByFilter();
 

@@ -220,7 +220,7 @@ namespace BELTATRO.Module.Production.ViewModels
 
                 _dialogService.ShowDialog("ConfirmationDialog", parameters, r =>
                 {
-                    if (r.Result == ButtonResult.No)
+                    if (r.Result != ButtonResult.Yes)
                         result = false;
                 });
             }

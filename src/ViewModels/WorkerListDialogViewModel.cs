@@ -126,8 +126,8 @@ namespace BELTATRO.Module.Production.ViewModels
             _filterList = parameters.GetValue<List<Worker>>("Filters");
 
             _workerType = parameters.GetValue<string>("WorkerType");
-            // "Mode" must be passed; a null value throws on Equals.
-            _mode = parameters.GetValue<string>("Mode");
+            // A missing "Mode" keeps the default.
+            _mode = parameters.GetValue<string>("Mode") ?? _mode;
             if (_mode.Equals("SelectOne"))
                 IsMultiSelect = false;
             else
