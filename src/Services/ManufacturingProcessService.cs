@@ -146,9 +146,9 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
                 };
             }
             dataTable = dataSet.Tables[1];
-            // The editor table is read only to fill mp. It relies on the first table having
-            // produced a process.
-            if (dataTable.Rows.Count >= 1) // Check if the dataset is not empty
+            // The editor table is read only to fill mp, so only when the first table produced a
+            // process.
+            if (mp != null && dataTable.Rows.Count >= 1) // Check if the dataset is not empty
             {
                 DataRow t = dataSet.Tables[1].Rows[0]; // Access the first row of the table
                 modifiedBy = new AppUser
