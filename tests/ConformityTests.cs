@@ -61,7 +61,7 @@ namespace BELTATRO.Module.Production.Tests
         private Conformity Row(DateTime date, string reason, string worker, string disposal)
         {
             Code reasonCode = _reasons.ListOfCodes.Single(c => c.CodeName == reason);
-            return new Conformity { Action = ListAction.AddedNew, ConformityDate = date, WorkerName = worker, Qty = 2, Price = 1.5, Result = "sorted out",
+            return new Conformity { Action = ListAction.Insert, ConformityDate = date, WorkerName = worker, Qty = 2, Price = 1.5, Result = "sorted out",
                 OccurrenceType = _occurrences.ListOfCodes.Single(c => c.CodeName == "Customer"), DefectiveReason = reasonCode,
                 DefectiveType = _defectiveTypes.ListOfCodeTypes.Single(t => t.CodeTypeID == reasonCode.SubCodeTypeID),
                 DisposalRecord = _disposals.ListOfCodes.SingleOrDefault(c => c.CodeName == disposal) };
@@ -104,8 +104,8 @@ namespace BELTATRO.Module.Production.Tests
 
             var edited = Row(DateTime.Today.AddHours(11), "Width", "park", "Scrap");
             edited.ConformityID = ids[0];
-            edited.Action = ListAction.UpdatedEntity;
-            var reloaded = new SalesProduction { SalesProductionID = _spA, ConformityList = { edited, new Conformity { ConformityID = ids[1], Action = ListAction.Deleted } } };
+            edited.Action = ListAction.Update;
+            var reloaded = new SalesProduction { SalesProductionID = _spA, ConformityList = { edited, new Conformity { ConformityID = ids[1], Action = ListAction.Delete } } };
             _service.InsertConformity(reloaded, User);
             _service.DeleteConformity(reloaded.ConformityList);
 
@@ -142,14 +142,14 @@ namespace BELTATRO.Module.Production.Tests
         [Fact]
         public void StoredRowsAnsweredNoToRemovalKeepTheirActions()
         {
-            var edited = new Conformity { ConformityID = 1, Action = ListAction.UpdatedEntity, IsSelected = true };
-            var unchanged = new Conformity { ConformityID = 2, Action = ListAction.NoAction, IsSelected = true };
+            var edited = new Conformity { ConformityID = 1, Action = ListAction.Update, IsSelected = true };
+            var unchanged = new Conformity { ConformityID = 2, Action = ListAction.None, IsSelected = true };
             var dialog = new ConformityDetailsDialogViewModel(_service, User, _occurrences, _defectiveTypes, _disposals, _reasons, null, new AnsweringNo(), null)
                 { Entity = new SalesProduction { ConformityList = { edited, unchanged } } };
 
             dialog.RemoveRowCommand.Execute(null);
 
-            Assert.Equal(new[] { ListAction.UpdatedEntity, ListAction.NoAction }, new[] { edited.Action, unchanged.Action });
+            Assert.Equal(new[] { ListAction.Update, ListAction.None }, new[] { edited.Action, unchanged.Action });
         }
 
         private class AnsweringNo : IDialogService

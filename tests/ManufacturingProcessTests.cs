@@ -26,12 +26,12 @@ namespace BELTATRO.Module.Production.Tests
 
         private static ManufacturingProcessAttribute Attribute(ExtraAttribute ea, int sortOrder = 0)
         {
-            return new ManufacturingProcessAttribute { ExtraAttribute = ea, Action = ListAction.New, SortOrder = sortOrder };
+            return new ManufacturingProcessAttribute { ExtraAttribute = ea, Action = ListAction.Insert, SortOrder = sortOrder };
         }
 
         private static ManufacturingProcessQualityAttribute QualityAttribute(ExtraAttribute ea)
         {
-            return new ManufacturingProcessQualityAttribute { ExtraAttribute = ea, Action = ListAction.New };
+            return new ManufacturingProcessQualityAttribute { ExtraAttribute = ea, Action = ListAction.Insert };
         }
 
         private ManufacturingProcess NewProcess(string name)
@@ -66,7 +66,7 @@ namespace BELTATRO.Module.Production.Tests
             // The new row IDs are handed back and the rows count as stored.
             Assert.Equal(id, process.ManufacturingProcessID);
             Assert.Equal(storedPa.ManufacturingProcessAttributeID, process.ProcessAttributeList[0].ManufacturingProcessAttributeID);
-            Assert.Equal(ListAction.Unchanged, process.ProcessQualityAttributeList[0].Action);
+            Assert.Equal(ListAction.None, process.ProcessQualityAttributeList[0].Action);
         }
 
         [Fact]

@@ -20,7 +20,7 @@ namespace BELTATRO.Module.Production.Tests
             CodeType category = _service.GetCodeTypeByName("ProcessAttribute");
             Code code = new Code { CodeName = name, CodeType = category, SubCodeType = _service.GetSubCodeTypes(category.CodeTypeID).First(t => t.CodeTypeName == "Thickness") };
             foreach (string culture in cultures)
-                code.CodeTranslationList.Add(new CodeTranslation { Action = ListAction.Create, Culture = culture, Translation = name + culture });
+                code.CodeTranslationList.Add(new CodeTranslation { Action = ListAction.Insert, Culture = culture, Translation = name + culture });
             code.CodeID = _service.AddCode(code, _user);
             return code;
         }
@@ -58,7 +58,7 @@ namespace BELTATRO.Module.Production.Tests
                 t.IsInitialized = true;
             code.CodeTranslationList[0].Action = ListAction.Delete;
             code.CodeTranslationList[1].Translation = "updated";
-            code.CodeTranslationList.Add(new CodeTranslation { Action = ListAction.Create, Culture = "en-US", Translation = "replaced" });
+            code.CodeTranslationList.Add(new CodeTranslation { Action = ListAction.Insert, Culture = "en-US", Translation = "replaced" });
 
             _service.UpdateCode(code, _user);
 

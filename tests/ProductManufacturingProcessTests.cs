@@ -28,16 +28,16 @@ namespace BELTATRO.Module.Production.Tests
         /// as initialized the way the dialog's SetInitialization marks them.</summary>
         private ProductManufacturingProcess NewStep(int order, bool last)
         {
-            var step = new ProductManufacturingProcess { Action = ListAction.New, ManufacturingProcess = TestDatabase.NewProcess(false), ProcessOrder = order, IsLastProcess = last };
+            var step = new ProductManufacturingProcess { Action = ListAction.Insert, ManufacturingProcess = TestDatabase.NewProcess(false), ProcessOrder = order, IsLastProcess = last };
             step.ProcessAttributeList.Add(new ProductManufacturingProcessAttribute
             {
-                Action = ListAction.New,
+                Action = ListAction.Insert,
                 SubCodeType = Codes.GetSubCodeTypes(Codes.GetCodeTypeByName("ProcessAttribute").CodeTypeID).First(t => t.CodeTypeName == "Color"),
                 ProcessAttributeValue = new ProcessAttributeCodes(Codes).ListOfCodes.First(c => c.CodeName == "White")
             });
             step.ProductionBOMList.Add(new ProductionBOMConsumption
             {
-                Action = ListAction.New,
+                Action = ListAction.Insert,
                 BOMType = new ProductionBOMTypeCodes(Codes).ListOfCodes.First(c => c.CodeName == "Inputs"),
                 Product = TestDatabase.NewProduct(TestDatabase.Unique("m")),
                 Qty = 1.5

@@ -35,7 +35,7 @@ namespace BELTATRO.Module.Production.Tests
         {
             var value = new QualityValue { QualityValueType = type, QualityValueName = name, IsPassed = true };
             foreach (string t in translations)
-                value.QualityValueTranslationList.Add(new QualityValueTranslation { Action = ListAction.New, Culture = Culture("en-US"), Translation = t });
+                value.QualityValueTranslationList.Add(new QualityValueTranslation { Action = ListAction.Insert, Culture = Culture("en-US"), Translation = t });
             Values.AddQualityValue(value, _user);
             return value;
         }
@@ -102,7 +102,7 @@ namespace BELTATRO.Module.Production.Tests
             t[1].Action = ListAction.Update;
             t[2].Action = ListAction.Delete;
             t[3].Translation = "not written"; // left None
-            t.Add(new QualityValueTranslation { Action = ListAction.New, Culture = Culture("ko-KR"), Translation = "added" });
+            t.Add(new QualityValueTranslation { Action = ListAction.Insert, Culture = Culture("ko-KR"), Translation = "added" });
 
             Values.UpdateQualityValue(value, _user);
 

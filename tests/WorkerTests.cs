@@ -32,7 +32,7 @@ namespace BELTATRO.Module.Production.Tests
         {
             var worker = new Worker { WorkerName = name, WorkerType = Type(type) };
             foreach (Worker m in members)
-                worker.WorkerList.Add(new Worker { WorkerID = m.WorkerID, WorkerName = m.WorkerName, Action = ListAction.Add });
+                worker.WorkerList.Add(new Worker { WorkerID = m.WorkerID, WorkerName = m.WorkerName, Action = ListAction.Insert });
             worker.WorkerID = _service.AddWorker(worker, Login);
             return worker;
         }

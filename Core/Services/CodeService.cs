@@ -121,7 +121,7 @@ namespace BELTATRO.Core.Services
         /// <summary>
         /// Deletes first, so a culture removed and added again does not hit the unique key of
         /// (code_id, culture); then updates and inserts. Afterwards deleted rows leave the list and
-        /// the rest are Unchanged, as is the code.
+        /// the rest are None, as is the code.
         /// </summary>
         private void SaveTranslations(Code code)
         {
@@ -130,16 +130,16 @@ namespace BELTATRO.Core.Services
                 _codeDAL.DeleteCodeTranslation(t.CodeTranslationID);
             foreach (CodeTranslation t in list.Where(t => t.Action == ListAction.Update))
                 _codeDAL.UpdateCodeTranslation(t.CodeTranslationID, t.Culture, t.Translation);
-            foreach (CodeTranslation t in list.Where(t => t.Action == ListAction.Create))
+            foreach (CodeTranslation t in list.Where(t => t.Action == ListAction.Insert))
                 t.CodeTranslationID = _codeDAL.InsertCodeTranslation(code.CodeID, t.Culture, t.Translation);
             foreach (CodeTranslation t in list)
             {
                 if (t.Action == ListAction.Delete)
                     code.CodeTranslationList.Remove(t);
                 else
-                    t.Action = ListAction.Unchanged;
+                    t.Action = ListAction.None;
             }
-            code.Action = ListAction.Unchanged;
+            code.Action = ListAction.None;
         }
 
         public void DeleteCode(Code code, ILoginUser loginUser)

@@ -133,7 +133,7 @@ namespace BELTATRO.Module.Production.Services
             {
                 foreach (Conformity conformity in salesProduction.ConformityList)
                 {
-                    if (conformity.Action == ListAction.Create)
+                    if (conformity.Action == ListAction.Insert)
                     {
                         conformity.Product = salesProduction.SalesLine.Item;
                         conformity.Customer = salesProduction.SalesOrder.Customer;
@@ -141,7 +141,7 @@ namespace BELTATRO.Module.Production.Services
 
                         _conformityDAL.InsertConformity(conformity, loginUser);
                     }
-                    else if (conformity.Action == ListAction.Modify)
+                    else if (conformity.Action == ListAction.Update)
                     {
                         conformity.SalesProduction = salesProduction;
                         _conformityDAL.UpdateConformity(conformity, loginUser);

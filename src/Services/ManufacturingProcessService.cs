@@ -210,7 +210,7 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
 
         /// <summary>
         /// Inserts the process header and then its child rows, all in one transaction. Child items
-        /// are written only when flagged NEW or DELETE. UPDATE and UNCHANGED items are skipped.
+        /// are written only when flagged Insert or Delete. Update and None items are skipped.
         /// </summary>
         public int AddManufacturingProcess(ManufacturingProcess entity, ILoginUser loginUser)
         {
@@ -238,7 +238,7 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
                 {
                     foreach (ManufacturingProcessAttribute t in entity.ProcessAttributeList) // Repeat the loop for each process attribute
                     {
-                        if (t.Action == ListAction.NEW)
+                        if (t.Action == ListAction.Insert)
                         {
                             var resultingManufacturingProcessAttributeID = _manufacturingProcessDAL.InsertManufacturingProcessAttribute(
                                 entity.ManufacturingProcessID,
@@ -250,7 +250,7 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
                             if (resultingManufacturingProcessAttributeID != 0)
                                 t.ManufacturingProcessAttributeID = resultingManufacturingProcessAttributeID;
                         }
-                        else if (t.Action == ListAction.DELETE)
+                        else if (t.Action == ListAction.Delete)
                         {
                             _manufacturingProcessDAL.DeleteManufacturingProcessAttribute(
                                 t.ManufacturingProcessAttributeID,
@@ -258,15 +258,15 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
                             );
                         }
                     }
-                    // second loop: Update Action to Unchanged for new and remove deleted items from the list since physically deleted
+                    // second loop: Update Action to None for new and remove deleted items from the list since physically deleted
                     for (int i = entity.ProcessAttributeList.Count - 1; i >= 0; i--) // Loop backwards so items can be removed
                     {
                         // This loop runs only after every DAL call above has returned. A call that
                         // throws therefore leaves every Action flag and list entry as it was.
                         var t = entity.ProcessAttributeList[i];
-                        if (t.Action == ListAction.NEW)
-                            t.Action = ListAction.UNCHANGED;
-                        else if (t.Action == ListAction.DELETE)
+                        if (t.Action == ListAction.Insert)
+                            t.Action = ListAction.None;
+                        else if (t.Action == ListAction.Delete)
                             entity.ProcessAttributeList.Remove(t);
                     }
                 }
@@ -277,7 +277,7 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
                 {
                     foreach (ManufacturingProcessQualityAttribute t in entity.ProcessQualityAttributeList) // Repeat the loop for each process quality attribute
                     {
-                        if (t.Action == ListAction.NEW)
+                        if (t.Action == ListAction.Insert)
                         {
                             var resultingManufacturingProcessQualityAttributeID = _manufacturingProcessDAL.InsertManufacturingProcessQualityAttribute(
                                 entity.ManufacturingProcessID,
@@ -288,7 +288,7 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
                             if (resultingManufacturingProcessQualityAttributeID != 0)
                                 t.ManufacturingProcessQualityAttributeID = resultingManufacturingProcessQualityAttributeID;
                         }
-                        else if (t.Action == ListAction.DELETE)
+                        else if (t.Action == ListAction.Delete)
                         {
                             _manufacturingProcessDAL.DeleteManufacturingProcessQualityAttribute(
                                 t.ManufacturingProcessQualityAttributeID,
@@ -296,13 +296,13 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
                             );
                         }
                     }
-                    // second loop: Update Action to Unchanged for new and remove deleted items from the list since physically deleted
+                    // second loop: Update Action to None for new and remove deleted items from the list since physically deleted
                     for (int i = entity.ProcessQualityAttributeList.Count - 1; i >= 0; i--) // Loop backwards so items can be removed
                     {
                         var t = entity.ProcessQualityAttributeList[i];
-                        if (t.Action == ListAction.NEW)
-                            t.Action = ListAction.UNCHANGED;
-                        else if (t.Action == ListAction.DELETE)
+                        if (t.Action == ListAction.Insert)
+                            t.Action = ListAction.None;
+                        else if (t.Action == ListAction.Delete)
                             entity.ProcessQualityAttributeList.Remove(t);
                     }
                 }
@@ -314,15 +314,15 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
         }
         /// <summary>
         /// Saves changes to an existing process in one transaction. Child items are handled by
-        /// their own Action: NEW is inserted, UPDATE is updated, DELETE is deleted.
+        /// their own Action: Insert is inserted, Update is updated, Delete is deleted.
         /// </summary>
         public void UpdateManufacturingProcess(ManufacturingProcess entity, ILoginUser loginUser)
         {
             using (TransactionScope ts = new TransactionScope()) // Create a transaction scope
             {
-                // The header row is written only when the process itself is flagged UPDATE. The
+                // The header row is written only when the process itself is flagged Update. The
                 // child lists are processed whatever the header's flag is.
-                if (entity.Action == ListAction.UPDATE)
+                if (entity.Action == ListAction.Update)
                     _manufacturingProcessDAL.UpdateManufacturingProcess(
                         entity.ManufacturingProcessID,
                         entity.ManufacturingProcessName,
@@ -338,7 +338,7 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
                 {
                     foreach (ManufacturingProcessAttribute t in entity.ProcessAttributeList) // Repeat the loop for each process attribute
                     {
-                        if (t.Action == ListAction.NEW)
+                        if (t.Action == ListAction.Insert)
                         {
                             var resultingManufacturingProcessAttributeID = _manufacturingProcessDAL.InsertManufacturingProcessAttribute(
                                 entity.ManufacturingProcessID,
@@ -349,7 +349,7 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
                             if (resultingManufacturingProcessAttributeID != 0)
                                 t.ManufacturingProcessAttributeID = resultingManufacturingProcessAttributeID;
                         }
-                        else if (t.Action == ListAction.UPDATE)
+                        else if (t.Action == ListAction.Update)
                         {
                             // The parent ID and the extra attribute are written again along with
                             // the sort order. Moving an item to another attribute therefore goes
@@ -362,7 +362,7 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
                                 loginUser.AppUserID
                             );
                         }
-                        else if (t.Action == ListAction.DELETE)
+                        else if (t.Action == ListAction.Delete)
                         {
                             _manufacturingProcessDAL.DeleteManufacturingProcessAttribute(
                                 t.ManufacturingProcessAttributeID,
@@ -370,25 +370,25 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
                             );
                         }
                     }
-                    // second loop: Update Action to Unchanged for new and remove deleted items from the list since physically deleted
+                    // second loop: Update Action to None for new and remove deleted items from the list since physically deleted
                     for (int i = entity.ProcessAttributeList.Count - 1; i >= 0; i--) // Loop backwards so items can be removed
                     {
                         var t = entity.ProcessAttributeList[i]; 
-                        // Only NEW items are reset to UNCHANGED. UPDATE items keep their flag
+                        // Only Insert items are reset to None. Update items keep their flag
                         // after the save.
-                        if (t.Action == ListAction.NEW)
-                            t.Action = ListAction.UNCHANGED;
-                        else if (t.Action == ListAction.DELETE)
+                        if (t.Action == ListAction.Insert)
+                            t.Action = ListAction.None;
+                        else if (t.Action == ListAction.Delete)
                             entity.ProcessAttributeList.Remove(t);
                     }
                 }
-                // A null or empty list skips both loops. Otherwise the same NEW/UPDATE/DELETE
+                // A null or empty list skips both loops. Otherwise the same Insert/Update/Delete
                 // handling applies.
                 if (entity.ProcessQualityAttributeList != null && entity.ProcessQualityAttributeList.Count > 0)
                 {
                     foreach (ManufacturingProcessQualityAttribute t in entity.ProcessQualityAttributeList) // Repeat the loop for each process quality attribute
                     {
-                        if (t.Action == ListAction.NEW)
+                        if (t.Action == ListAction.Insert)
                         {
                             var resultingManufacturingProcessQualityAttributeID = _manufacturingProcessDAL.InsertManufacturingProcessQualityAttribute(
                                 entity.ManufacturingProcessID,
@@ -399,7 +399,7 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
                             if (resultingManufacturingProcessQualityAttributeID != 0)
                                 t.ManufacturingProcessQualityAttributeID = resultingManufacturingProcessQualityAttributeID;
                         }
-                        else if (t.Action == ListAction.UPDATE)
+                        else if (t.Action == ListAction.Update)
                         {
                             // The parent ID, the extra attribute and the sort order are all
                             // written along with the row ID.
@@ -411,7 +411,7 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
                                 loginUser.AppUserID
                             );
                         }
-                        else if (t.Action == ListAction.DELETE)
+                        else if (t.Action == ListAction.Delete)
                         {
                             _manufacturingProcessDAL.DeleteManufacturingProcessQualityAttribute(
                                 t.ManufacturingProcessQualityAttributeID,
@@ -419,13 +419,13 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
                             );
                         }
                     }
-                    // second loop: Update Action to Unchanged for new and remove deleted items from the list since physically deleted
+                    // second loop: Update Action to None for new and remove deleted items from the list since physically deleted
                     for (int i = entity.ProcessQualityAttributeList.Count - 1; i >= 0; i--) // Loop backwards so items can be removed
                     {
                         var t = entity.ProcessQualityAttributeList[i];
-                        if (t.Action == ListAction.NEW)
-                            t.Action = ListAction.UNCHANGED;
-                        else if (t.Action == ListAction.DELETE)
+                        if (t.Action == ListAction.Insert)
+                            t.Action = ListAction.None;
+                        else if (t.Action == ListAction.Delete)
                             entity.ProcessQualityAttributeList.Remove(t);
                     }
                 }

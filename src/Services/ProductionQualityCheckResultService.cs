@@ -164,9 +164,9 @@ namespace BELTATRO.Module.Production.Services
                 // so the Action flags still describe the pending changes. Deleted details keep
                 // their mark, so the dialog then removes them from the list.
                 productionQualityCheckResult.ProductionQualityCheckResultID = id;
-                productionQualityCheckResult.Action = BELTATRO.Core.Classes.ListAction.Normal;
+                productionQualityCheckResult.Action = BELTATRO.Core.Classes.ListAction.None;
                 foreach (ProductionQualityCheckResultDetails productionQualityCheckResultDetails in productionQualityCheckResult.ProductionQualityCheckResultDetailsList.Where(d => d.Action != BELTATRO.Core.Classes.ListAction.Delete))
-                    productionQualityCheckResultDetails.Action = BELTATRO.Core.Classes.ListAction.Normal;
+                    productionQualityCheckResultDetails.Action = BELTATRO.Core.Classes.ListAction.None;
 
                 
                 // Complete only marks the scope for commit. The commit itself happens when the

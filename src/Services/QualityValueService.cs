@@ -105,7 +105,7 @@ namespace BELTATRO.Module.Production.Services
         {
             foreach (QualityValueTranslation t in qualityValue.QualityValueTranslationList)
             {
-                if (t.Action == ListAction.New)
+                if (t.Action == ListAction.Insert)
                     t.QualityValueTranslationID = _qualityValueDAL.InsertQualityValueTranslation(qualityValue.QualityValueID, t.Culture?.CodeID, t.Translation);
                 else if (t.Action == ListAction.Update)
                     _qualityValueDAL.UpdateQualityValueTranslation(t.QualityValueTranslationID, t.Culture?.CodeID, t.Translation);

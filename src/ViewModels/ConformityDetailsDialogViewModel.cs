@@ -20,7 +20,7 @@ namespace BELTATRO.Module.Production.ViewModels
 {
 	/// <summary>
 	/// Detail dialog for one production order's nonconformity rows; the entity is reloaded from the
-	/// service after every save or delete, so row actions restart at NoAction.
+	/// service after every save or delete, so row actions restart at None.
 	/// </summary>
 	public class ConformityDetailsDialogViewModel : DetailDialogViewModelBase<SalesProduction, IConformityService>
 	{
@@ -116,8 +116,8 @@ namespace BELTATRO.Module.Production.ViewModels
 		private void OnAddRow()
 		{
 			// New rows are stamped with the current time and the logged-in user's name, and marked
-			// AddedNew so save and remove can tell them apart.
-			Entity.ConformityList.Add(new Conformity() { ConformityDate = System.DateTime.Now, WorkerName = _loginUser.Name, Action = ListAction.AddedNew });
+			// Insert so save and remove can tell them apart.
+			Entity.ConformityList.Add(new Conformity() { ConformityDate = System.DateTime.Now, WorkerName = _loginUser.Name, Action = ListAction.Insert });
 		}
 		private void OnRemoveRow()
 		{
@@ -133,14 +133,14 @@ namespace BELTATRO.Module.Production.ViewModels
 					{
 						// Rows never saved are simply dropped; stored rows are only flagged
 						// Deleted and still need the service call.
-						if (Entity.ConformityList[i].Action == ListAction.AddedNew)
+						if (Entity.ConformityList[i].Action == ListAction.Insert)
 						{
 							Entity.ConformityList.RemoveAt(i);
 						}
-						else if (Entity.ConformityList[i].Action == ListAction.UpdatedEntity || Entity.ConformityList[i].Action == ListAction.NoAction)
+						else if (Entity.ConformityList[i].Action == ListAction.Update || Entity.ConformityList[i].Action == ListAction.None)
 						{
 							flagged[Entity.ConformityList[i]] = Entity.ConformityList[i].Action;
-							Entity.ConformityList[i].Action = ListAction.Deleted;
+							Entity.ConformityList[i].Action = ListAction.Delete;
 							isDeleteOrUpdateMode = true;
 						}
 					}
@@ -182,7 +182,7 @@ namespace BELTATRO.Module.Production.ViewModels
 
 		private void OnSave()
 		{
-			// Nothing to save unless at least one row is AddedNew or UpdatedEntity.
+			// Nothing to save unless at least one row is Insert or Update.
 			if (!ChkSave()) { return; }
 			// ChkValidate returns true when some row has errors, so true here stops the save.
 			if (ChkValidate()) { return; }
@@ -207,7 +207,7 @@ namespace BELTATRO.Module.Production.ViewModels
 		{
 			foreach (var item in Entity.ConformityList)
 			{
-				if (item.Action == ListAction.AddedNew || item.Action == ListAction.UpdatedEntity)
+				if (item.Action == ListAction.Insert || item.Action == ListAction.Update)
 				{
 					return true;
 				}
@@ -234,12 +234,12 @@ namespace BELTATRO.Module.Production.ViewModels
 
 		private void SetInitialization()
 		{
-			Entity.Action = ListAction.NoAction;
+			Entity.Action = ListAction.None;
 			Entity.IsInitialized = true;
 			// Iterates over a copy in case setting Action or IsInitialized changes the list.
 			foreach (var item in Entity.ConformityList.ToList())
 			{
-				item.Action = ListAction.NoAction;
+				item.Action = ListAction.None;
 				item.IsInitialized = true;
 			}
 		}

@@ -285,7 +285,7 @@ namespace BELTATRO.Module.Production.ViewModels
         {
             bool result = true;
 
-            if (IsChanged || (Entity != null && (Entity.Action == ListAction.Insert || Entity.Action == ListAction.Edit || Entity.Action == ListAction.Delete)))
+            if (IsChanged || (Entity != null && (Entity.Action == ListAction.Insert || Entity.Action == ListAction.Update || Entity.Action == ListAction.Delete)))
             {
                 IDialogParameters cdParams = new DialogParameters();
                 cdParams.Add("Message", (string)Application.Current.Resources["Question.ProceedEvenDataChanged"]);
@@ -331,7 +331,7 @@ namespace BELTATRO.Module.Production.ViewModels
         /// </summary>
         private void SetInitialization()
         {
-            Entity.Action = ListAction.Normal;
+            Entity.Action = ListAction.None;
             Entity.IsInitialized = true;
         }
 

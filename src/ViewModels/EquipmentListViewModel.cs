@@ -155,7 +155,7 @@ namespace BELTATRO.Module.Production.ViewModels
             DialogParameters  parameters = new DialogParameters ();
             parameters.Add("EquipmentID", _selectedEntity.EquipmentID);
             parameters.Add("HashCode", RuntimeHelpers.GetHashCode(this));
-            parameters.Add("mode", Mode.modify);
+            parameters.Add("mode", Mode.ShowSingleItem);
             // ShowManaged returns a token that Activate uses afterwards to bring this dialog
             // window forward.
             _token = _dialogService.ShowManaged("EquipmentDetailsDialog", parameters, (r) =>
@@ -199,7 +199,7 @@ namespace BELTATRO.Module.Production.ViewModels
         protected sealed override void OnNew()
         {
             DialogParameters  parameters = new DialogParameters ();
-            parameters.Add("mode", Mode.create);
+            parameters.Add("mode", Mode.New);
             parameters.Add("HashCode", RuntimeHelpers.GetHashCode(this));
             _token = _dialogService.ShowManaged("EquipmentDetailsDialog", parameters, (r) =>
             {

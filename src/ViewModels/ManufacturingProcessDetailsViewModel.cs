@@ -306,7 +306,7 @@ namespace BELTATRO.Module.Production.ViewModels
                     foreach (Core.Distribution.Models.ExtraAttribute ea in selectedExtraAttributeList)
                     {
                         bool isExist = false;
-                        // Every matching row is set to Normal, including one still in Create
+                        // Every matching row is set to None, including one still in Insert
                         // state. A re-picked new row then counts as stored, and a later delete
                         // would only mark it Delete instead of removing it.
                         foreach (ManufacturingProcessAttribute mpa in Entity.ProcessAttributeList)
@@ -314,12 +314,12 @@ namespace BELTATRO.Module.Production.ViewModels
                             if (mpa.ExtraAttribute.ExtraAttributeID == ea.ExtraAttributeID)
                             {
                                 isExist = true;
-                                mpa.Action = ListAction.Normal;     //원래 Delete였을 것이니 이를 Normal로 변경
+                                mpa.Action = ListAction.None;     //원래 Delete였을 것이니 이를 Normal로 변경
                             }
                         }
                         if (!isExist)
                         {
-                            ManufacturingProcessAttribute mpa = new ManufacturingProcessAttribute { Action = ListAction.Create, ExtraAttribute = ea };
+                            ManufacturingProcessAttribute mpa = new ManufacturingProcessAttribute { Action = ListAction.Insert, ExtraAttribute = ea };
                             Entity.ProcessAttributeList.Add(mpa);
                         }
                         isExist = false;
@@ -363,12 +363,12 @@ namespace BELTATRO.Module.Production.ViewModels
                     {
                         // Stored rows are only marked Delete so the service can delete them on
                         // save. Create rows were never stored, so they are simply dropped.
-                        if (pa.Action == ListAction.Normal || pa.Action == ListAction.Modify)
+                        if (pa.Action == ListAction.None || pa.Action == ListAction.Update)
                         {
                             pa.Action = ListAction.Delete;          //기존에 저장되어 있는 것은 Delete로 표시
                             pa.IsSelected = false;
                         }
-                        else if (pa.Action == ListAction.Create)    //신규인 것은 그냥 지움
+                        else if (pa.Action == ListAction.Insert)    //신규인 것은 그냥 지움
                         {
                             Entity.ProcessAttributeList.Remove(pa);
                         }
@@ -420,12 +420,12 @@ namespace BELTATRO.Module.Production.ViewModels
                             if (mpa.ExtraAttribute.ExtraAttributeID == ea.ExtraAttributeID)
                             {
                                 isExist = true;
-                                mpa.Action = ListAction.Normal;     //원래 Delete였을 것이니 이를 Normal로 변경
+                                mpa.Action = ListAction.None;     //원래 Delete였을 것이니 이를 Normal로 변경
                             }
                         }
                         if (!isExist)
                         {
-                            ManufacturingProcessQualityAttribute mpa = new ManufacturingProcessQualityAttribute { Action = ListAction.Create, ExtraAttribute = ea };
+                            ManufacturingProcessQualityAttribute mpa = new ManufacturingProcessQualityAttribute { Action = ListAction.Insert, ExtraAttribute = ea };
                             Entity.ProcessQualityAttributeList.Add(mpa);
                         }
                         isExist = false;
@@ -465,12 +465,12 @@ namespace BELTATRO.Module.Production.ViewModels
                     ManufacturingProcessQualityAttribute pa = Entity.ProcessQualityAttributeList[i];
                     if (pa.IsSelected)
                     {
-                        if (pa.Action == ListAction.Normal || pa.Action == ListAction.Modify)
+                        if (pa.Action == ListAction.None || pa.Action == ListAction.Update)
                         {
                             pa.Action = ListAction.Delete;
                             pa.IsSelected = false;
                         }
-                        else if (pa.Action == ListAction.Create)
+                        else if (pa.Action == ListAction.Insert)
                         {
                             Entity.ProcessQualityAttributeList.Remove(pa);
                         }
@@ -498,9 +498,9 @@ namespace BELTATRO.Module.Production.ViewModels
         /// </summary>
         private void InitializeAction()
         {
-            Entity.Action = ListAction.Normal;
-            Entity.ProcessAttributeList.ToList().ForEach(pa => pa.Action = ListAction.Normal);
-            Entity.ProcessQualityAttributeList.ToList().ForEach(pa => pa.Action = ListAction.Normal);
+            Entity.Action = ListAction.None;
+            Entity.ProcessAttributeList.ToList().ForEach(pa => pa.Action = ListAction.None);
+            Entity.ProcessQualityAttributeList.ToList().ForEach(pa => pa.Action = ListAction.None);
         }
 
         /// <summary>
@@ -526,9 +526,9 @@ namespace BELTATRO.Module.Production.ViewModels
             // Modify/Create/Delete on the entity or on any attribute row. A "Save" request skips
             // the question because the save itself handles the change.
             if ((IsChanged ||
-                _entity != null && (_entity.Action == ListAction.Modify || _entity.Action == ListAction.Create || _entity.Action == ListAction.Delete) ||
-                (_entity != null && _entity.ProcessAttributeList != null && _entity.ProcessAttributeList.Any(ct => ct.Action == ListAction.Modify || ct.Action == ListAction.Create || ct.Action == ListAction.Delete)) ||
-                (_entity != null && _entity.ProcessQualityAttributeList != null && _entity.ProcessQualityAttributeList.Any(ct => ct.Action == ListAction.Modify || ct.Action == ListAction.Create || ct.Action == ListAction.Delete)))
+                _entity != null && (_entity.Action == ListAction.Update || _entity.Action == ListAction.Insert || _entity.Action == ListAction.Delete) ||
+                (_entity != null && _entity.ProcessAttributeList != null && _entity.ProcessAttributeList.Any(ct => ct.Action == ListAction.Update || ct.Action == ListAction.Insert || ct.Action == ListAction.Delete)) ||
+                (_entity != null && _entity.ProcessQualityAttributeList != null && _entity.ProcessQualityAttributeList.Any(ct => ct.Action == ListAction.Update || ct.Action == ListAction.Insert || ct.Action == ListAction.Delete)))
                 && !command.Equals("Save"))                                                                //Save label이 아닐 때
             {
                 IDialogParameters para = new DialogParameters

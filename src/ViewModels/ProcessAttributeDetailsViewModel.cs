@@ -77,7 +77,7 @@ namespace BELTATRO.Module.Production.ViewModels
         protected sealed override void OnNew()
         {
             // New rows start as Create, so deleting them just removes them from the list.
-            _entity.CodeTranslationList.Add(new CodeTranslation { Action = ListAction.Create });
+            _entity.CodeTranslationList.Add(new CodeTranslation { Action = ListAction.Insert });
             this.CodeTranslationCollection = CollectionViewSource.GetDefaultView(_entity.CodeTranslationList);
         }
 
@@ -97,7 +97,7 @@ namespace BELTATRO.Module.Production.ViewModels
                 // Remove from collection when list action is create 
                 foreach (CodeTranslation curr in _entity.CodeTranslationList.ToList())
                 {
-                    if (curr.Action == ListAction.Create && curr.IsSelected)
+                    if (curr.Action == ListAction.Insert && curr.IsSelected)
                     {
                         _entity.CodeTranslationList.Remove(curr);
                     }
@@ -106,7 +106,7 @@ namespace BELTATRO.Module.Production.ViewModels
                 // Change state to delete from unchanged for the case delete exit data to avoid violate unique key constraint
                 foreach (CodeTranslation curr in _entity.CodeTranslationList)
                 {
-                    if (curr.IsSelected && (curr.Action == ListAction.Unchanged || curr.Action == ListAction.Update))
+                    if (curr.IsSelected && (curr.Action == ListAction.None || curr.Action == ListAction.Update))
                     {
                         curr.Action = ListAction.Delete;
                         // Deselected so the hidden row is not counted by the selection check or
@@ -127,13 +127,13 @@ namespace BELTATRO.Module.Production.ViewModels
 
         private void SetInitialization()
         {
-            // A freshly loaded code and its translations are marked Unchanged, so
+            // A freshly loaded code and its translations are marked None, so
             // ConfirmNavigationRequest does not treat them as pending edits.
-            _entity.Action = ListAction.Unchanged;
+            _entity.Action = ListAction.None;
             _entity.IsInitialized = true;
             foreach (CodeTranslation list in _entity.CodeTranslationList.ToList())
             {
-                list.Action = ListAction.Unchanged;
+                list.Action = ListAction.None;
                 list.IsInitialized = true;
             }
         }
@@ -245,8 +245,8 @@ namespace BELTATRO.Module.Production.ViewModels
             // Unsaved work means IsChanged, or any Create, Update or Delete action on the code or
             // its translations. Save is exempt because it is the step that keeps them.
             if ((IsChanged 
-                || (_entity != null && (_entity.Action == ListAction.Update || _entity.Action == ListAction.Create || _entity.Action == ListAction.Delete))
-                || (_entity != null && _entity.CodeTranslationList != null && _entity.CodeTranslationList.Any(ct => ct.Action == ListAction.Update || ct.Action == ListAction.Create || ct.Action == ListAction.Delete)))
+                || (_entity != null && (_entity.Action == ListAction.Update || _entity.Action == ListAction.Insert || _entity.Action == ListAction.Delete))
+                || (_entity != null && _entity.CodeTranslationList != null && _entity.CodeTranslationList.Any(ct => ct.Action == ListAction.Update || ct.Action == ListAction.Insert || ct.Action == ListAction.Delete)))
                 && !command.Equals("Save"))
             {
                 IDialogParameters confirmationParameters = new DialogParameters();

@@ -23,7 +23,7 @@ namespace BELTATRO.Module.Production.ViewModels
     /// Dialog view model that edits a product's manufacturing steps, the operating conditions and
     /// material consumption of each step, and the quality checklist assigned to each step. Nothing
     /// is written back until OnSave passes its checks; until then every row only carries an Action
-    /// flag (New, Update, Notting, Delete) that tells the service what to do with it.
+    /// flag (Insert, Update, None, Delete) that tells the service what to do with it.
     /// </summary>
     public class ProductManufacturingProcessDialogViewModel : SelfEnableDetailsViewModelBase<Product, IProductManufacturingProcessService>, IDialogAware
     {
@@ -159,8 +159,8 @@ namespace BELTATRO.Module.Production.ViewModels
         {
             bool PerformAction = true;
             // Asks for confirmation whenever anything is changed, or whenever the product itself
-            // is flagged Notting, New or Delete.
-            if (IsChanged || (Entity != null && (Entity.Action == ListAction.Notting || Entity.Action == ListAction.New || Entity.Action == ListAction.Delete)))
+            // is flagged None, Insert or Delete.
+            if (IsChanged || (Entity != null && (Entity.Action == ListAction.None || Entity.Action == ListAction.Insert || Entity.Action == ListAction.Delete)))
             {
                 // Set parameters
                 var parameters = new DialogParameters();
@@ -293,7 +293,7 @@ namespace BELTATRO.Module.Production.ViewModels
                         {
                             var productManufacturingProcess = new ProductManufacturingProcess()
                             {
-                                Action = ListAction.New,
+                                Action = ListAction.Insert,
                                 ManufacturingProcess = mp,
                                 ManufacturedProduct = Entity,
                             };
@@ -342,11 +342,11 @@ namespace BELTATRO.Module.Production.ViewModels
                 if (pmp.IsSelected)
                 {
 
-                    // Rows that already exist in storage (Update or Notting) are only flagged
+                    // Rows that already exist in storage (Update or None) are only flagged
                     // Delete, so the save can remove them. New rows were never saved, so they are
                     // simply dropped. Child rows get the same treatment, but only Update children
-                    // are flagged; Notting children keep their flag.
-                    if (pmp.Action == ListAction.Update || pmp.Action == ListAction.Notting)
+                    // are flagged; None children keep their flag.
+                    if (pmp.Action == ListAction.Update || pmp.Action == ListAction.None)
                     {
                         pmp.Action = ListAction.Delete;
                         // Clears the checkbox so that the hidden row is not picked up again by a
@@ -359,7 +359,7 @@ namespace BELTATRO.Module.Production.ViewModels
                             {
                                 pa.Action = ListAction.Delete;
                             }
-                            else if (pa.Action == ListAction.New)
+                            else if (pa.Action == ListAction.Insert)
                             {
                                 pmp.ProcessAttributeList.Remove(pa);
                             }
@@ -371,13 +371,13 @@ namespace BELTATRO.Module.Production.ViewModels
                             {
                                 pa.Action = ListAction.Delete;
                             }
-                            else if (pa.Action == ListAction.New)
+                            else if (pa.Action == ListAction.Insert)
                             {
                                 pmp.ProductionBOMList.Remove(pa);
                             }
                         }
                     }
-                    else if (pmp.Action == ListAction.New)
+                    else if (pmp.Action == ListAction.Insert)
                     {
                         ProductManufacturingProcessList.Remove(pmp);
                     }
@@ -422,14 +422,14 @@ namespace BELTATRO.Module.Production.ViewModels
                             if (item.SubCodeType.CodeTypeID == codeType.CodeTypeID)
                             {
                                 f = true;
-                                if (item.Action != ListAction.New) item.Action = ListAction.Update;
+                                if (item.Action != ListAction.Insert) item.Action = ListAction.Update;
                             }
                         }
                         if (f == false)
                         {
                             var productManufacturingProcessAttribute = new ProductManufacturingProcessAttribute()
                             {
-                                Action = ListAction.New,
+                                Action = ListAction.Insert,
                                 SubCodeType = codeType,
                                 ProcessAttributeValues = new CollectionViewSource()
                                 {
@@ -469,13 +469,13 @@ namespace BELTATRO.Module.Production.ViewModels
                 ProductManufacturingProcessAttribute pa = ((ProductManufacturingProcess)pmp).ProcessAttributeList[i];
                 if (pa.IsSelected)
                 {
-                    // Stored rows (Update or Notting) are flagged Delete; new rows are dropped.
-                    if (pa.Action == ListAction.Update || pa.Action == ListAction.Notting)
+                    // Stored rows (Update or None) are flagged Delete; new rows are dropped.
+                    if (pa.Action == ListAction.Update || pa.Action == ListAction.None)
                     {
                         pa.Action = ListAction.Delete;
                         pa.IsSelected = false;
                     }
-                    else if (pa.Action == ListAction.New)
+                    else if (pa.Action == ListAction.Insert)
                     {
                         ((ProductManufacturingProcess)pmp).ProcessAttributeList.Remove(pa);
                     }
@@ -535,7 +535,7 @@ namespace BELTATRO.Module.Production.ViewModels
                         {
                             // The row returned by the dialog is added itself, with no copy made,
                             // so the list now shares that object.
-                            productionBOM.Action = ListAction.New;                          
+                            productionBOM.Action = ListAction.Insert;                          
                             ((ProductManufacturingProcess)pmp).ProductionBOMList.Add(productionBOM);
                         }
                         f = false;
@@ -568,12 +568,12 @@ namespace BELTATRO.Module.Production.ViewModels
                 ProductionBOMConsumption pa = ((ProductManufacturingProcess)pmp).ProductionBOMList[i];
                 if (pa.IsSelected)
                 {
-                    if (pa.Action == ListAction.Update || pa.Action == ListAction.Notting)
+                    if (pa.Action == ListAction.Update || pa.Action == ListAction.None)
                     {
                         pa.Action = ListAction.Delete;
                         pa.IsSelected = false;
                     }
-                    else if (pa.Action == ListAction.New)
+                    else if (pa.Action == ListAction.Insert)
                     {
                         ((ProductManufacturingProcess)pmp).ProductionBOMList.Remove(pa);
                     }

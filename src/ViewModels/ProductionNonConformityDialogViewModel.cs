@@ -419,7 +419,7 @@ namespace BELTATRO.Module.Production.ViewModels
             {
                 SelectedEntity.ProductionQualityCheckResultDetailsList.Remove(SelectedProductionQualityCheckResultDetails);
             }
-            else if (SelectedProductionQualityCheckResultDetails.Action == ListAction.Normal)
+            else if (SelectedProductionQualityCheckResultDetails.Action == ListAction.None)
             {
 
                 SelectedProductionQualityCheckResultDetails.Action = ListAction.Delete;

@@ -501,13 +501,13 @@ namespace BELTATRO.Module.Production.ViewModels
                 return;
             }
             
-            // An unsaved Insert line is removed outright. A stored Unchanged line is only marked
+            // An unsaved Insert line is removed outright. A stored None line is only marked
             // Delete and hidden until save. A line in any other state is left as it is.
             if (SelectedProductionQualityCheckResultDetails.Action == ListAction.Insert)
             {
                 SelectedEntity.ProductionQualityCheckResultDetailsList.Remove(SelectedProductionQualityCheckResultDetails);
             }
-            else if (SelectedProductionQualityCheckResultDetails.Action == ListAction.Unchanged)
+            else if (SelectedProductionQualityCheckResultDetails.Action == ListAction.None)
             {
                 SelectedProductionQualityCheckResultDetails.Action = ListAction.Delete;
             }

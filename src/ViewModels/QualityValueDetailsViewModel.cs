@@ -85,7 +85,7 @@ namespace BELTATRO.Module.Production.ViewModels
         protected sealed override void OnNew()
         {
             var list = _entity.QualityValueTranslationList;
-            var item = new QualityValueTranslation { Action = ListAction.New };
+            var item = new QualityValueTranslation { Action = ListAction.Insert };
             list.Add(item);
 
             // The default view is fetched again so the grid binding sees the refreshed collection.
@@ -116,7 +116,7 @@ namespace BELTATRO.Module.Production.ViewModels
                 //delete items which have "new" action
                 foreach (QualityValueTranslation t in _entity.QualityValueTranslationList.ToList())
                 {
-                    if (t.Action == ListAction.New && t.IsSelected == true)
+                    if (t.Action == ListAction.Insert && t.IsSelected == true)
                     {
                         _entity.QualityValueTranslationList.Remove(t);
                     }
@@ -272,9 +272,9 @@ namespace BELTATRO.Module.Production.ViewModels
             // Pending work is either a property edit (IsChanged) or any New, Update or Delete
             // action on the entity or one of its translations.
             if ((IsChanged ||
-                (Entity != null && (Entity.Action == ListAction.Delete || Entity.Action == ListAction.New || Entity.Action == ListAction.Update)) ||
+                (Entity != null && (Entity.Action == ListAction.Delete || Entity.Action == ListAction.Insert || Entity.Action == ListAction.Update)) ||
                 (Entity != null && Entity.QualityValueTranslationList != null &&
-                    (Entity.QualityValueTranslationList.Any(ct => ct.Action == ListAction.New || ct.Action == ListAction.Update || ct.Action == ListAction.Delete) == true)
+                    (Entity.QualityValueTranslationList.Any(ct => ct.Action == ListAction.Insert || ct.Action == ListAction.Update || ct.Action == ListAction.Delete) == true)
                 )
               ) && !action.Equals("Save"))
             {

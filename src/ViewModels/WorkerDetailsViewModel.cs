@@ -253,7 +253,7 @@ namespace BELTATRO.Module.Production.ViewModels
                         }
                         if (!isInDetailList)
                         {
-                            w.Action = ListAction.Add;
+                            w.Action = ListAction.Insert;
                             Entity.WorkerList.Add(w);
                         }
                         isInDetailList = false;
@@ -300,7 +300,7 @@ namespace BELTATRO.Module.Production.ViewModels
                             worker.Action = ListAction.Delete;
                             worker.IsSelected = false;
                         }
-                        else if (worker.Action == ListAction.Add)
+                        else if (worker.Action == ListAction.Insert)
                         {
                             Entity.WorkerList.Remove(worker);
                         }
