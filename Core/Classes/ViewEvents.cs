@@ -34,8 +34,7 @@ namespace BELTATRO.Core.Classes
                 if (parts.Length != 2)
                     continue;
                 EventInfo eventInfo = element.GetType().GetEvent(parts[0].Trim());
-                string member = parts[1].Trim();
-                var relay = new Relay { Element = (FrameworkElement)element, Member = member };
+                var relay = new Relay { Element = (FrameworkElement)element, Member = parts[1].Trim() };
                 MethodInfo invoke = typeof(Relay).GetMethod(nameof(Relay.Invoke));
                 eventInfo.AddEventHandler(element, Delegate.CreateDelegate(eventInfo.EventHandlerType, relay, invoke));
             }

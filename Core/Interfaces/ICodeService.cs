@@ -18,7 +18,7 @@ namespace BELTATRO.Core.Interfaces
         Code GetCodeByID(int codeID);
         /// <summary>Inserts the code (CodeType must be set) and its translations; returns the new CodeID.</summary>
         int AddCode(Code code, ILoginUser loginUser);
-        /// <summary>Saves the code and applies its translations' Action: Delete, then Update, then Create.</summary>
+        /// <summary>Saves the code and applies its translations' Action: Delete, then Update, then Insert.</summary>
         void UpdateCode(Code code, ILoginUser loginUser);
         /// <summary>Marks the code deleted.</summary>
         void DeleteCode(Code code, ILoginUser loginUser);
