@@ -190,7 +190,7 @@ namespace BELTATRO.Module.Production.Services
                     {
                         SalesOrderID = dr.Field<int>("sales_order_id"),
                         SalesOrderNumber = dr.Field<string>("sales_order_number"),
-                        Customer = customerList.Find(delegate (Customer so) { return so.CustomerID == dr.Field<int>("customer_id"); }),
+                        Customer = customerList.Find(delegate (Customer customer) { return customer.CustomerID == dr.Field<int>("customer_id"); }),
                         CustomerOrderNumber = dr.Field<string>("customer_order_number"),
                         OrderedDate = dr.Field<DateTime>("ordered_date"),
                         RequestedDeliveryDate = dr.Field<DateTime?>("requested_delivery_date"),
@@ -220,7 +220,7 @@ namespace BELTATRO.Module.Production.Services
                     {
                         SalesLineID = dr.Field<int>("sales_line_id"),
                         SalesOrder = salesOrderList.Find(delegate (SalesOrder so) { return so.SalesOrderID == dr.Field<int>("sales_order_id"); }),
-                        Item = productList.Find(delegate (Product so) { return so.ProductID == dr.Field<int>("product_id"); }),
+                        Item = productList.Find(delegate (Product product) { return product.ProductID == dr.Field<int>("product_id"); }),
                         ExpectedShippingDate = dr.Field<DateTime?>("expected_shipping_date"),
                         Qty = (double)getDouble(dr["qty"]),
                         QtyRequestedForProduction = getDouble(dr["qty_requested"]),
@@ -334,7 +334,7 @@ namespace BELTATRO.Module.Production.Services
                     {
                         SalesOrderID = dr.Field<int>("sales_order_id"),
                         SalesOrderNumber = dr.Field<string>("sales_order_number"),
-                        Customer = customerList.Find(delegate (Customer so) { return so.CustomerID == dr.Field<int>("customer_id"); }),
+                        Customer = customerList.Find(delegate (Customer customer) { return customer.CustomerID == dr.Field<int>("customer_id"); }),
                         CustomerOrderNumber = dr.Field<string>("customer_order_number"),
                         OrderedDate = dr.Field<DateTime>("ordered_date"),
                         RequestedDeliveryDate = dr.Field<DateTime?>("requested_delivery_date"),
@@ -362,8 +362,8 @@ namespace BELTATRO.Module.Production.Services
                     {
                         SalesProductionID = dr.Field<int?>("sales_production_id"),
                         SalesOrder = salesOrderList.Find(delegate (SalesOrder so) { return so.SalesOrderID == dr.Field<int>("sales_order_id"); }),
-                        Customer = customerList.Find(delegate (Customer so) { return so.CustomerID == dr.Field<int>("customer_id"); }),
-                        Product = productList.Find(delegate (Product so) { return so.ProductID == dr.Field<int>("product_id"); }),
+                        Customer = customerList.Find(delegate (Customer customer) { return customer.CustomerID == dr.Field<int>("customer_id"); }),
+                        Product = productList.Find(delegate (Product product) { return product.ProductID == dr.Field<int>("product_id"); }),
                         DueDate = dr.Field<DateTime?>("due_date"),
                         QtyRequested = getDouble(dr["qty_requested"]),
                         QtyProduced = getDouble(dr["qty_produced"])
@@ -402,7 +402,6 @@ namespace BELTATRO.Module.Production.Services
             ObservableCollection<SalesProduction> salesProductionList = new ObservableCollection<SalesProduction>();
 
             List<SalesOrder> salesOrderList = new List<SalesOrder>();
-            List<Customer> customerList = new List<Customer>();
 
             DataSet ds = _salesProductionDAL.GetSalesProductionListBySalesLine(salesLine.SalesLineID);
 
@@ -702,7 +701,6 @@ namespace BELTATRO.Module.Production.Services
             // These stay 0 unless a product-level attribute is inserted in this call.
             int productProductAttributeID = 0;
             int productProcessAttributeID = 0;
-            int backupProductionProcessAttributeID = 0;
 
             using (var scope = new TransactionScope())
             {
@@ -845,8 +843,7 @@ namespace BELTATRO.Module.Production.Services
                     {
                         // When the stored attribute belongs to this same sales line, it is updated
                         // in place. Otherwise the call for a new sales production is used, so the
-                        // record of the other sales line is not overwritten directly. Its return
-                        // value is kept in backupProductionProcessAttributeID.
+                        // record of the other sales line is not overwritten directly.
                         if (productProductAttribute.SalesLineID == salesProduction.SalesLine.SalesLineID)
                         {
                             _productDAL.UpdateProductProductAttribute(productProductAttribute.ProductProductAttributeID, salesProduction.Product.ProductID, salesProduction.SalesLine.SalesLineID,
@@ -901,7 +898,7 @@ namespace BELTATRO.Module.Production.Services
                         }
                         else
                         {
-                            backupProductionProcessAttributeID = _productDAL.UpdateProductProductAttributeForNewSalesProduction(productProductAttribute.ProductProductAttributeID, salesProduction.Product.ProductID, salesProduction.SalesLine.SalesLineID,
+                            _productDAL.UpdateProductProductAttributeForNewSalesProduction(productProductAttribute.ProductProductAttributeID, salesProduction.Product.ProductID, salesProduction.SalesLine.SalesLineID,
                                         salesProduction.ProductionProductAttribute.Material1Type?.CodeID,
                                         salesProduction.ProductionProductAttribute.Material1BacksheetType?.CodeID,
                                         salesProduction.ProductionProductAttribute.Material1AdhesiveType?.CodeID,
@@ -1031,10 +1028,7 @@ namespace BELTATRO.Module.Production.Services
                         }
                         else
                         {
-                            // This overwrites the value stored by the product-attribute branch
-                            // above, so after both branches run it holds the process-attribute
-                            // result.
-                            backupProductionProcessAttributeID = _productDAL.UpdateProductProcessAttributeForNewSalesProduction(productProcessAttribute.ProductProcessAttributeID, salesProduction.Product.ProductID, salesProduction.SalesLine.SalesLineID,
+                            _productDAL.UpdateProductProcessAttributeForNewSalesProduction(productProcessAttribute.ProductProcessAttributeID, salesProduction.Product.ProductID, salesProduction.SalesLine.SalesLineID,
                                             salesProduction.ProductionProcessAttribute.EquipmentType?.CodeID,
                                             salesProduction.ProductionProcessAttribute.CylinderPhi,
                                             salesProduction.ProductionProcessAttribute.CylinderSize1,
