@@ -25,9 +25,9 @@ namespace BELTATRO.Module.Production.ViewModels
         private IDialogService _dialogService;
 
         private IContainerProvider _container;
-        public SalesOrderListForProductionViewModel(IContainerProvider container, IEventAggregator eventAggregator, ISalesProductionService productService
+        public SalesOrderListForProductionViewModel(IContainerProvider container, IEventAggregator eventAggregator, ISalesProductionService salesProductionService
                                         , IRegionManager regionManager, ILoginUser loginUser, IDialogService dialogService)
-                                        : base(eventAggregator, productService, regionManager, loginUser)
+                                        : base(eventAggregator, salesProductionService, regionManager, loginUser)
         {
             _container = container;
             _dialogService = dialogService;
@@ -119,9 +119,7 @@ namespace BELTATRO.Module.Production.ViewModels
 
             GetEntitiesByFilter();
 
-            List<SalesLine> _list = EntityList.ToList();
-
-            return _list.ToList<object>();
+            return EntityList.ToList<object>();
         }
     }
 }

@@ -57,12 +57,12 @@ namespace BELTATRO.Module.Production.ViewModels
                     if (Entity.ProductionOrderList == null)
                         Entity.ProductionOrderList = new ObservableCollection<ProductionOrder>();
 
-                    ProductionOrder _productionOrder = passBack.GetValue<ProductionOrder>("ProductionOrder");
+                    ProductionOrder returnedOrder = passBack.GetValue<ProductionOrder>("ProductionOrder");
                     for (int i = 0; i < Entity.ProductionOrderList.Count; i++)
                     {
-                        if (Entity.ProductionOrderList[i].ProductionOrderID == _productionOrder.ProductionOrderID)
+                        if (Entity.ProductionOrderList[i].ProductionOrderID == returnedOrder.ProductionOrderID)
                         {
-                            Entity.ProductionOrderList[i] = _productionOrder;
+                            Entity.ProductionOrderList[i] = returnedOrder;
                         }
                     }
                 }
@@ -81,9 +81,9 @@ namespace BELTATRO.Module.Production.ViewModels
         {
             bool result = true;
 
-            string _command = navigationContext.Parameters.GetValue<string>("Command");
+            string command = navigationContext.Parameters.GetValue<string>("Command");
 
-            if (IsChanged && !_command.Equals("Save"))
+            if (IsChanged && !command.Equals("Save"))
             {
                 DialogParameters parameters = new DialogParameters();
                 parameters.Add("Message", (string)Application.Current.Resources["Question.ProceedEvenDataChanged"]);
@@ -94,7 +94,7 @@ namespace BELTATRO.Module.Production.ViewModels
                         result = false;
                 });
             }
-            else if (_command.Equals("Save"))
+            else if (command.Equals("Save"))
             {
                 if (_entity.ValidateProperties())
                 {
@@ -110,7 +110,7 @@ namespace BELTATRO.Module.Production.ViewModels
         public void OnNavigatedTo(NavigationContext navigationContext)
         {
             string command = navigationContext.Parameters.GetValue<string>("Command");
-            int hashcode = navigationContext.Parameters.GetValue<int>("HashCode");
+            navigationContext.Parameters.GetValue<int>("HashCode");
 
             IsReadOnly = false;
 

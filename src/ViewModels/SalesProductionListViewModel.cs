@@ -58,9 +58,9 @@ namespace BELTATRO.Module.Production.ViewModels
         /// </summary>
         private bool ProductionOrderFilter(object productionOrder)
         {
-            ProductionOrder _ph = productionOrder as ProductionOrder;
+            ProductionOrder order = productionOrder as ProductionOrder;
 
-            if (_ph.Action == ListAction.Delete || _ph.ProductionOrderID == 0)
+            if (order.Action == ListAction.Delete || order.ProductionOrderID == 0)
                 return false;
             else
                 return true;
@@ -156,16 +156,15 @@ namespace BELTATRO.Module.Production.ViewModels
         /// </summary>
         private void OnProductionOrderSelected(object parameter)
         {
-            ProductionOrder _productionOrder = (ProductionOrder) parameter;
+            ProductionOrder productionOrder = (ProductionOrder) parameter;
             DialogParameters parameters = new DialogParameters();            
 
-            if (_productionOrder == null) return;
+            if (productionOrder == null) return;
             
             // CodeName is compared by exact, case-sensitive text.
-            if (_productionOrder.ProductionOrderStatus.CodeName.Equals("New") || _productionOrder.ProductionOrderStatus.CodeName.Equals("Created"))
+            if (productionOrder.ProductionOrderStatus.CodeName.Equals("New") || productionOrder.ProductionOrderStatus.CodeName.Equals("Created"))
             {
-                string message = (string)Application.Current.Resources["Information.ProductionOrderNotOrdered"];
-                parameters.Add("Message", message);
+                parameters.Add("Message", (string)Application.Current.Resources["Information.ProductionOrderNotOrdered"]);
 
                 _dialogService.ShowDialog("InformationDialog", parameters, r =>  { } );
 
@@ -188,12 +187,12 @@ namespace BELTATRO.Module.Production.ViewModels
                         if (_selectedSalesProduction.ProductionOrderList == null)
                             _selectedSalesProduction.ProductionOrderList = new ObservableCollection<ProductionOrder>();
 
-                        ProductionOrder _productionOrder = passBack.GetValue<ProductionOrder>("ProductionOrder");
+                        ProductionOrder returnedOrder = passBack.GetValue<ProductionOrder>("ProductionOrder");
                         for (int i = 0; i < _selectedSalesProduction.ProductionOrderList.Count; i++)
                         {
-                            if (_selectedSalesProduction.ProductionOrderList[i].ProductionOrderID == _productionOrder.ProductionOrderID)
+                            if (_selectedSalesProduction.ProductionOrderList[i].ProductionOrderID == returnedOrder.ProductionOrderID)
                             {
-                                _selectedSalesProduction.ProductionOrderList[i] = _productionOrder;
+                                _selectedSalesProduction.ProductionOrderList[i] = returnedOrder;
                             }
                         }
                     }
@@ -261,17 +260,17 @@ namespace BELTATRO.Module.Production.ViewModels
 
                     Entity = navigationContext.Parameters.GetValue<SalesLine>("SalesLine");
 
-                    ObservableCollection<SalesProduction> _salesProductionList;
+                    ObservableCollection<SalesProduction> salesProductionList;
 
-                    _salesProductionList = _entityService.GetSalesProductionsBySalesLine(Entity);
+                    salesProductionList = _entityService.GetSalesProductionsBySalesLine(Entity);
 
                     // Each production is given the sales line's item as its product.
-                    _salesProductionList.ToList().ForEach(sp => sp.Product = Entity.Item);
+                    salesProductionList.ToList().ForEach(sp => sp.Product = Entity.Item);
 
-                    if (_selectedSalesProduction == null && _salesProductionList.Count > 0)
-                        SelectedSalesProduction = _salesProductionList[0];
+                    if (_selectedSalesProduction == null && salesProductionList.Count > 0)
+                        SelectedSalesProduction = salesProductionList[0];
                     
-                    SalesProductionList = _salesProductionList;
+                    SalesProductionList = salesProductionList;
 
                     // Loads the orders for the preselected production; with an empty list this
                     // clears the order grid.
