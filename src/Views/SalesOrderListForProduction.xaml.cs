@@ -23,15 +23,13 @@ namespace BELTATRO.Module.Production.Views
         {
             // ItemsSource must be an ObservableCollection<object>. Any other type makes the cast
             // throw, and null makes ToList throw.
-            var collection = ((ObservableCollection<Object>)pageControl.ItemsSource).ToList();
-            var count = collection.Count;
+            ((ObservableCollection<Object>)pageControl.ItemsSource).ToList();
         }
 
         void pageControl_PageChanged(object sender, PageChangedEventArgs args)
         {
             // Same ItemsSource precondition as the preview handler.
-            var collection = ((ObservableCollection<Object>)pageControl.ItemsSource).ToList();
-            var count = collection.Count;
+            ((ObservableCollection<Object>)pageControl.ItemsSource).ToList();
         }
 
         /// <summary>
