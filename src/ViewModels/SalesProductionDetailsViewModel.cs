@@ -110,7 +110,6 @@ namespace BELTATRO.Module.Production.ViewModels
         public void OnNavigatedTo(NavigationContext navigationContext)
         {
             string command = navigationContext.Parameters.GetValue<string>("Command");
-            navigationContext.Parameters.GetValue<int>("HashCode");
 
             IsReadOnly = false;
 

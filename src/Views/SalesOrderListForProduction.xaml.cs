@@ -23,13 +23,15 @@ namespace BELTATRO.Module.Production.Views
         {
             // ItemsSource must be an ObservableCollection<object>. Any other type makes the cast
             // throw, and null makes ToList throw.
-            ((ObservableCollection<Object>)pageControl.ItemsSource).ToList();
+            var collection = ((ObservableCollection<Object>)pageControl.ItemsSource).ToList();
+            var count = collection.Count;
         }
 
         void pageControl_PageChanged(object sender, PageChangedEventArgs args)
         {
             // Same ItemsSource precondition as the preview handler.
-            ((ObservableCollection<Object>)pageControl.ItemsSource).ToList();
+            var collection = ((ObservableCollection<Object>)pageControl.ItemsSource).ToList();
+            var count = collection.Count;
         }
 
         /// <summary>
