@@ -116,8 +116,8 @@ namespace BELTATRO.Module.Production.ViewModels
             if (_selectedEntity != null && _selectedEntity.WorkerType.CodeName.Equals("Individual"))
             {
                 IDialogParameters informationDialogParameters = new DialogParameters();
-                string historyAddInformation = (string)Application.Current.Resources["Information.IndividualCannotEdit"];
-                informationDialogParameters.Add("Message", historyAddInformation);
+                string message = (string)Application.Current.Resources["Information.IndividualCannotEdit"];
+                informationDialogParameters.Add("Message", message);
 
                 // Information dialog를 출력함
                 _dialogService.ShowDialog("InformationDialog", informationDialogParameters, r => { });
@@ -193,8 +193,8 @@ namespace BELTATRO.Module.Production.ViewModels
             // Question dialog를 출력하고 삭제를 확인받음
             IDialogParameters questionDialogParameters = new DialogParameters();
             string strQuestionDeletionConfirmation = (string)Application.Current.Resources["Question.DeletionConfirmation"];
-            string containerMessage = string.Format(strQuestionDeletionConfirmation, _selectedEntity.WorkerName);
-            questionDialogParameters.Add("Message", containerMessage);
+            string message = string.Format(strQuestionDeletionConfirmation, _selectedEntity.WorkerName);
+            questionDialogParameters.Add("Message", message);
             // The callback sets the flag that is read right after ShowDialog returns, so the early
             // return below works only because this dialog is shown modally and the callback runs
             // before the call returns.
@@ -259,7 +259,7 @@ namespace BELTATRO.Module.Production.ViewModels
 
             // Users already linked to Individual workers are passed as filters so the user dialog
             // can leave them out.
-            List<AppUser> users = _entityList.Where(w => w.WorkerType.CodeName.Equals("Individual")).Select(w1 => w1.User).ToList().ToList();
+            List<AppUser> users = _entityList.Where(w => w.WorkerType.CodeName.Equals("Individual")).Select(w => w.User).ToList();
 
             // 선택된 리스트 중에 null인 항목은 제거함
             for (int i = users.Count - 1; i >= 0; i--)
@@ -308,7 +308,7 @@ namespace BELTATRO.Module.Production.ViewModels
                         Worker newWorker = new Worker { WorkerName = selectedAppUser.Name,
                                                         WorkerType = _workerTypeCodes.ListOfCodes.ToList().Find(wtc => wtc.CodeName.Equals("Individual")),
                                                         User = selectedAppUser};
-                        int newWorkerID = _service.AddWorker(newWorker, _loginUser);
+                        _service.AddWorker(newWorker, _loginUser);
                     }
 
                     // One reload after all additions, so the list reflects every worker added in
@@ -340,8 +340,7 @@ namespace BELTATRO.Module.Production.ViewModels
                 {
                     // If the updated ID is no longer in the filtered results, FirstOrDefault
                     // yields null and the selection is cleared.
-                    Worker temp = _entityList.Where(x => x.WorkerID == _updatedID).FirstOrDefault();
-                    SelectedEntity = temp;
+                    SelectedEntity = _entityList.Where(x => x.WorkerID == _updatedID).FirstOrDefault();
                     _updatedID = 0;
                 }
         }
