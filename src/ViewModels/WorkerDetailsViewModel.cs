@@ -122,7 +122,6 @@ namespace BELTATRO.Module.Production.ViewModels
 
             WorkerType = navigationContext.Parameters.GetValue<string>("WorkerType");
 
-            Worker newWorker = null;
             int workerID = -1;
 
             switch (command)
@@ -149,8 +148,7 @@ namespace BELTATRO.Module.Production.ViewModels
                         if (navigationContext.Parameters.GetValue<int>("EntityCount") != 0)
                         {
                             workerID = navigationContext.Parameters.GetValue<int>("WorkerID");
-                            newWorker = this._entityService.GetWorkerByID(workerID);
-                            Entity = newWorker;
+                            Entity = this._entityService.GetWorkerByID(workerID);
                             Entity.setEventHandler(_propertyChangedEventHandler);
                             Nothing = false;
                         }
@@ -189,7 +187,6 @@ namespace BELTATRO.Module.Production.ViewModels
                             if (workerId != 0)
                             {
                                 this._entity.WorkerID = workerId;
-                                newWorker = this._entity;
 
                                 IsReadOnly = true;
                                 IsChanged = false;
@@ -235,20 +232,20 @@ namespace BELTATRO.Module.Production.ViewModels
                     if (Entity.WorkerList == null)
                         Entity.WorkerList = new ObservableCollection<Worker>();
 
-                    System.Collections.Generic.List<Worker> _list = resultParameters.GetValue<System.Collections.Generic.List<Worker>>("SelectedWorkers");
+                    System.Collections.Generic.List<Worker> selectedWorkers = resultParameters.GetValue<System.Collections.Generic.List<Worker>>("SelectedWorkers");
 
-                    foreach (var w in _list)
+                    foreach (var w in selectedWorkers)
                     {
                         bool isInDetailList = false;
-                        foreach (var detailCntGroup in Entity.WorkerList)
+                        foreach (var listedWorker in Entity.WorkerList)
                         {
                             // Picking a worker again that is already in the list, for example one
                             // marked for deletion, resets it to None instead of adding a
                             // duplicate.
-                            if (detailCntGroup.WorkerID == w.WorkerID)
+                            if (listedWorker.WorkerID == w.WorkerID)
                             {
                                 isInDetailList = true;
-                                detailCntGroup.Action = ListAction.None;
+                                listedWorker.Action = ListAction.None;
                             }
                         }
                         if (!isInDetailList)
@@ -274,9 +271,8 @@ namespace BELTATRO.Module.Production.ViewModels
 
         protected sealed override void OnDelete()
         {
-            var countries = Entity.WorkerList;
             // Entity.WorkerList must not be null here, or Any throws.
-            if (!countries.Any(mt => mt.IsSelected == true))
+            if (!Entity.WorkerList.Any(w => w.IsSelected == true))
             {
                 IDialogParameters parameters = new DialogParameters();
                 string message = (string)Application.Current.Resources["Information.NotSelected"];
