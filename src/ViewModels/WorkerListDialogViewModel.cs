@@ -93,16 +93,15 @@ namespace BELTATRO.Module.Production.ViewModels
         protected sealed override void CloseDialog(string parameter)
         {
             ButtonResult result = ButtonResult.None;
-            List<Worker> _selectedWorkers = null;
+            List<Worker> selectedWorkers = null;
             if (parameter?.ToLower() == "true")
             {
                 result = ButtonResult.OK;
 
-                List<Worker> _list = EntityList.ToList();
-                _selectedWorkers = _list.Where(p => p.IsSelected == true).ToList();
+                selectedWorkers = EntityList.Where(p => p.IsSelected == true).ToList();
                 // Selection flags are cleared so that the returned workers and the cached list
                 // start unselected the next time.
-                _selectedWorkers.ForEach(s => s.IsSelected = false);
+                selectedWorkers.ForEach(s => s.IsSelected = false);
 
             }
             else if (parameter?.ToLower() == "false") result = ButtonResult.Cancel;
@@ -110,7 +109,7 @@ namespace BELTATRO.Module.Production.ViewModels
             IDialogParameters parameters = new DialogParameters();
 
             ////Send back selected workers.
-            parameters.Add("SelectedWorkers", _selectedWorkers);
+            parameters.Add("SelectedWorkers", selectedWorkers);
 
             RaiseRequestClose(new DialogResult(result, parameters));
         }
