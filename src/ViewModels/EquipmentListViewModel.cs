@@ -241,18 +241,18 @@ namespace BELTATRO.Module.Production.ViewModels
             // Editing is turned off and the details panel is shown again for the current item
             // before the rows are removed.
             IsEditable = false;
-            var parameters2 = new NavigationParameters();
-            parameters2.Add("Command", "Show");
-            parameters2.Add("EquipmentID", _selectedEntity.EquipmentID);
-            parameters2.Add("HashCode", RuntimeHelpers.GetHashCode(this));
-            _regionManager.RequestNavigate("EquipmentDetails", "EquipmentDetails", selectionNavigationCallback, parameters2);
+            var navigationParameters = new NavigationParameters();
+            navigationParameters.Add("Command", "Show");
+            navigationParameters.Add("EquipmentID", _selectedEntity.EquipmentID);
+            navigationParameters.Add("HashCode", RuntimeHelpers.GetHashCode(this));
+            _regionManager.RequestNavigate("EquipmentDetails", "EquipmentDetails", selectionNavigationCallback, navigationParameters);
 
             // The new selection is the row just above the deleted one, or the first row when the
             // deleted one was first. Example: deleting index 3 of 5 gives 2; deleting the only row
             // gives -1 and nothing is selected.
-            int selectedID = _entityList.IndexOf(_selectedEntity);
-            if (_entityList.Count == 1) selectedID = -1;
-            else if(_entityList.Count > 1 && selectedID != 0) selectedID -= 1;
+            int selectedIndex = _entityList.IndexOf(_selectedEntity);
+            if (_entityList.Count == 1) selectedIndex = -1;
+            else if(_entityList.Count > 1 && selectedIndex != 0) selectedIndex -= 1;
              
             // Only rows with IsSelected set are deleted, whether or not they are the highlighted
             // row.
@@ -266,7 +266,7 @@ namespace BELTATRO.Module.Production.ViewModels
             GetEntitiesByName();
             // The index is checked against the reloaded list, because deleting several rows can
             // make it too large.
-            SelectedEntity = (selectedID >= 0 && selectedID < _entityList.Count) ? _entityList[selectedID] : null;
+            SelectedEntity = (selectedIndex >= 0 && selectedIndex < _entityList.Count) ? _entityList[selectedIndex] : null;
         }
 
         private void OnAllRefresh(object parameterCbo)
@@ -293,14 +293,13 @@ namespace BELTATRO.Module.Production.ViewModels
             if (_entityList.Count >= 1 && (_selectedEntity ==  null || _selectedEntity != _previousEntity))
                 if (_updatedID == 0)
                 {
-                    SelectedEntity = (Equipment)EntityList[0];
+                    SelectedEntity = EntityList[0];
                 }
                 else
                 {
                     // A non-zero _updatedID selects that item once and is reset to 0; if the item
                     // is no longer listed, the selection becomes null.
-                    Equipment item = _entityList.Where(x => x.EquipmentID == _updatedID).FirstOrDefault<Equipment>();                    
-                    SelectedEntity = (Equipment)item;
+                    SelectedEntity = _entityList.Where(x => x.EquipmentID == _updatedID).FirstOrDefault();
                     _updatedID = 0;
                 }
         }
