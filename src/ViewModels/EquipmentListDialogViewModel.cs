@@ -46,11 +46,11 @@ namespace BELTATRO.Module.Production.ViewModels
                 GetEntitiesByName();
             }
 
-            foreach (Equipment performance in _entityList)
+            foreach (Equipment equipment in _entityList)
             {
                 // Pre-checks the rows whose IDs appear in the filter list. A null filter list
                 // checks nothing.
-                if (_filterList != null && _filterList.Any(f => f.EquipmentID == performance.EquipmentID)) performance.IsSelected = true;
+                if (_filterList != null && _filterList.Any(f => f.EquipmentID == equipment.EquipmentID)) equipment.IsSelected = true;
             }
         }
 
