@@ -158,8 +158,6 @@ namespace BELTATRO.Module.Production.ViewModels
         /// </summary>
         protected void OnLoad()
         {
-            Equipment loadedEquipment = null;
-
             // Both views share one source list, and each needs its own CollectionViewSource so the
             // two filters stay independent.
             SizeUOMCollection = new CollectionViewSource { Source = _uomCodes.ListOfCodes }.View;
@@ -184,9 +182,7 @@ namespace BELTATRO.Module.Production.ViewModels
                     IsChanged = true;
                     break;
                 case Mode.ShowSingleItem:
-                    loadedEquipment = _entityService.GetEquipmentByID(_equipmentID);
-
-                    Entity = loadedEquipment;
+                    Entity = _entityService.GetEquipmentByID(_equipmentID);
                     // Each freshly loaded entity needs the handler attached again, otherwise its
                     // edits never reach IsChanged.
                     Entity.setEventHandler(_propertyChangedEventHandler);
@@ -211,7 +207,6 @@ namespace BELTATRO.Module.Production.ViewModels
             _entity.ValidateProperties();
             if (_entity.HasErrors) return;
 
-            Equipment newEquipment = null;
             if (_entity.EquipmentID == 0)
             {
                 int equipmentID = _entityService.InsertEquipment(_entity, _loginUser);
@@ -219,7 +214,6 @@ namespace BELTATRO.Module.Production.ViewModels
                 if (equipmentID != 0)
                 {
                     _entity.EquipmentID = equipmentID;
-                    newEquipment = _entity;
 
                     IsReadOnly = true;
                     IsChanged = false;
@@ -275,10 +269,7 @@ namespace BELTATRO.Module.Production.ViewModels
                 }
                 else
                 {
-                    Equipment loadedEquipment = null;
-                    loadedEquipment = _entityService.GetEquipmentByID(Entity.EquipmentID);
-
-                    Entity = loadedEquipment;
+                    Entity = _entityService.GetEquipmentByID(Entity.EquipmentID);
                     Entity.setEventHandler(_propertyChangedEventHandler);
                     Nothing = false;
 

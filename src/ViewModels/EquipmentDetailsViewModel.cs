@@ -147,7 +147,6 @@ namespace BELTATRO.Module.Production.ViewModels
             string command = navigationContext.Parameters.GetValue<string>("Command");
             int hashcode = navigationContext.Parameters.GetValue<int>("HashCode");
 
-            Equipment loadedEquipment = null;
             int searchedID;
 
             switch (command)
@@ -169,9 +168,7 @@ namespace BELTATRO.Module.Production.ViewModels
                     else
                     {
                         searchedID = navigationContext.Parameters.GetValue<int>("EquipmentID");
-                        loadedEquipment = _entityService.GetEquipmentByID(searchedID);
-
-                        Entity = loadedEquipment;
+                        Entity = _entityService.GetEquipmentByID(searchedID);
                         Entity.setEventHandler(_propertyChangedEventHandler);
 
                         Nothing = false;
@@ -200,7 +197,6 @@ namespace BELTATRO.Module.Production.ViewModels
                         if (equipmentID != 0)
                         {
                             _entity.EquipmentID = equipmentID;
-                            loadedEquipment = _entity;
 
                             IsReadOnly = true;
                             IsEnabled = false;
@@ -243,7 +239,6 @@ namespace BELTATRO.Module.Production.ViewModels
             _entity.ValidateProperties();
             if (_entity.HasErrors) return;
 
-            Equipment newEquipment = null;
             if (_entity.EquipmentID == 0)
             {
                 int equipmentID = _entityService.InsertEquipment(_entity, _loginUser);
@@ -251,7 +246,6 @@ namespace BELTATRO.Module.Production.ViewModels
                 if (equipmentID != 0)
                 {
                     _entity.EquipmentID = equipmentID;
-                    newEquipment = _entity;
 
                     IsReadOnly = true;
                     IsChanged = false;
@@ -306,10 +300,7 @@ namespace BELTATRO.Module.Production.ViewModels
                 }
                 else
                 {
-                    Equipment loadedEquipment = null;
-                    loadedEquipment = _entityService.GetEquipmentByID(Entity.EquipmentID);
-
-                    Entity = loadedEquipment;
+                    Entity = _entityService.GetEquipmentByID(Entity.EquipmentID);
                     Entity.setEventHandler(_propertyChangedEventHandler);
                     Nothing = false;
 
