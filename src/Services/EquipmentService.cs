@@ -67,11 +67,11 @@ namespace BELTATRO.Module.Production.Services
                         Width = getDouble(dr["width"]),
                         Height = getDouble(dr["height"]),
                         Depth = getDouble(dr["depth"]),
-                        SizeUOM = ((Codes)_uOMCodes).ListOfCodes.ToList().Find(c => c.CodeID == dr.Field<Nullable<int>>("size_uom_id")),
+                        SizeUOM = _uOMCodes.ListOfCodes.ToList().Find(c => c.CodeID == dr.Field<Nullable<int>>("size_uom_id")),
                         Weight = getDouble(dr["weight"]),
-                        WeightUOM = ((Codes)_uOMCodes).ListOfCodes.ToList().Find(c => c.CodeID == dr.Field<Nullable<int>>("weight_uom_id")),
+                        WeightUOM = _uOMCodes.ListOfCodes.ToList().Find(c => c.CodeID == dr.Field<Nullable<int>>("weight_uom_id")),
                         IPAddress = dr["ip_address"].ToString(),
-                        EquipmentStatus = ((Codes)_equipmentStatusCodes).ListOfCodes.ToList().Find(c => c.CodeID == dr.Field<int>("equipment_status_id"))
+                        EquipmentStatus = _equipmentStatusCodes.ListOfCodes.ToList().Find(c => c.CodeID == dr.Field<int>("equipment_status_id"))
                     });
                 }
             }
@@ -114,11 +114,11 @@ namespace BELTATRO.Module.Production.Services
                         Width = getDouble(dr["width"]),
                         Height = getDouble(dr["height"]),
                         Depth = getDouble(dr["depth"]),
-                        SizeUOM = ((Codes)_uOMCodes).ListOfCodes.ToList().Find(c => c.CodeID == dr.Field<Nullable<int>>("size_uom_id")),
+                        SizeUOM = _uOMCodes.ListOfCodes.ToList().Find(c => c.CodeID == dr.Field<Nullable<int>>("size_uom_id")),
                         Weight = getDouble(dr["weight"]),
-                        WeightUOM = ((Codes)_uOMCodes).ListOfCodes.ToList().Find(c => c.CodeID == dr.Field<Nullable<int>>("weight_uom_id")),
+                        WeightUOM = _uOMCodes.ListOfCodes.ToList().Find(c => c.CodeID == dr.Field<Nullable<int>>("weight_uom_id")),
                         IPAddress = dr["ip_address"].ToString(),
-                        EquipmentStatus = ((Codes)_equipmentStatusCodes).ListOfCodes.ToList().Find(c => c.CodeID == dr.Field<int>("equipment_status_id")),
+                        EquipmentStatus = _equipmentStatusCodes.ListOfCodes.ToList().Find(c => c.CodeID == dr.Field<int>("equipment_status_id")),
                         DeletedFlag = dr.Field<Boolean>("deleted_flag")
                     };
                 }
