@@ -34,10 +34,9 @@ namespace BELTATRO.Module.Production.Services
         {
             ObservableCollection<Worker> workerList = new ObservableCollection<Worker>();
             DataSet responseSet = _workerDAL.GetWorkers(searchText, workerType);
-            DataTable tbl = responseSet.Tables[0];
             // Users (table 1) are read before workers (table 0) so each worker can be linked to
             // its AppUser by app_user_id.
-            tbl = responseSet.Tables[1];
+            DataTable tbl = responseSet.Tables[1];
             var userList = new List<AppUser>();
             foreach (DataRow dr in tbl.Rows)
             {
@@ -154,15 +153,15 @@ namespace BELTATRO.Module.Production.Services
 
                 // Each sub-worker is mapped to the new id. Rows marked Delete are still sent to
                 // DeleteMapWorkerToWorker, and rows marked None or Update are skipped.
-                foreach (Worker li in worker.WorkerList)
+                foreach (Worker subWorker in worker.WorkerList)
                 {
-                    if (li.Action == ListAction.Insert)
+                    if (subWorker.Action == ListAction.Insert)
                     {
-                        _workerDAL.InsertMapWorkerToWorker(newWorkerID, li.WorkerID);
+                        _workerDAL.InsertMapWorkerToWorker(newWorkerID, subWorker.WorkerID);
                     }
-                    else if (li.Action == ListAction.Delete)
+                    else if (subWorker.Action == ListAction.Delete)
                     {
-                        _workerDAL.DeleteMapWorkerToWorker(newWorkerID, li.WorkerID);
+                        _workerDAL.DeleteMapWorkerToWorker(newWorkerID, subWorker.WorkerID);
                     }
                 }
                 // Walks backwards so RemoveAt(i) does not shift the rows still to be visited.
@@ -190,15 +189,15 @@ namespace BELTATRO.Module.Production.Services
                 if (worker.Action == ListAction.Update)
                     _workerDAL.UpdateWorker(worker.WorkerID, worker.WorkerName, worker.WorkerType.CodeID, worker.User?.AppUserID, loginUser.AppUserID);
 
-                foreach (Worker li in worker.WorkerList)
+                foreach (Worker subWorker in worker.WorkerList)
                 {
-                    if (li.Action == ListAction.Insert)
+                    if (subWorker.Action == ListAction.Insert)
                     {
-                        _workerDAL.InsertMapWorkerToWorker(worker.WorkerID, li.WorkerID);
+                        _workerDAL.InsertMapWorkerToWorker(worker.WorkerID, subWorker.WorkerID);
                     }
-                    else if (li.Action == ListAction.Delete)
+                    else if (subWorker.Action == ListAction.Delete)
                     {
-                        _workerDAL.DeleteMapWorkerToWorker(worker.WorkerID, li.WorkerID);
+                        _workerDAL.DeleteMapWorkerToWorker(worker.WorkerID, subWorker.WorkerID);
                     }
                 }
                 // Same clean-up as in AddWorker. It leaves the list matching what is stored, so
