@@ -71,12 +71,12 @@ namespace BELTATRO.Module.Production.ViewModels
                     IDialogParameters p = r.Parameters; //결과 파라미터를 전달 받을 필요가 없는 경우면 Null.
                     if (EntityList == null)
                         EntityList = new ObservableCollection<ProductionOrder>();
-                    ProductionOrder c = p.GetValue<ProductionOrder>("ProductionOrder");
+                    ProductionOrder productionOrder = p.GetValue<ProductionOrder>("ProductionOrder");
                     for (int i = 0; i < EntityList.Count; i++)
                     {
-                        if (EntityList[i].ProductionOrderID == c.ProductionOrderID)
+                        if (EntityList[i].ProductionOrderID == productionOrder.ProductionOrderID)
                         {
-                            EntityList[i] = c;
+                            EntityList[i] = productionOrder;
                         }
                     }
                 }
@@ -97,10 +97,10 @@ namespace BELTATRO.Module.Production.ViewModels
                     IDialogParameters p = r.Parameters; //결과 파라미터를 전달 받을 필요가 없는 경우면 Null.
                     if (EntityList == null)
                         EntityList = new ObservableCollection<ProductionOrder>();
-                    ProductionOrder c = p.GetValue<ProductionOrder>("ProductionOrder");
+                    ProductionOrder productionOrder = p.GetValue<ProductionOrder>("ProductionOrder");
                     // The new order goes to the top of the current page without a reload.
                     // NumberOfRows is not changed until the next load.
-                    EntityList.Insert(0, c);
+                    EntityList.Insert(0, productionOrder);
                 }
             }, "CustomDialogWindow");
             _dialogService.Activate(_token);
@@ -127,7 +127,7 @@ namespace BELTATRO.Module.Production.ViewModels
             {
                 // Every checked order must have the status code named "New". One checked order in
                 // any other status cancels the whole deletion before anything is removed.
-                BELTATRO.Core.Codes.Code newCode = ((BELTATRO.Core.Codes.Codes)_productionOrderStatusCodes).ListOfCodes.ToList().Find(c => c.CodeName == "New");             
+                BELTATRO.Core.Codes.Code newCode = _productionOrderStatusCodes.ListOfCodes.ToList().Find(c => c.CodeName == "New");             
 
                 foreach (ProductionOrder po in EntityList)
                 {
@@ -202,9 +202,7 @@ namespace BELTATRO.Module.Production.ViewModels
                 }
                 else
                 {
-                    ProductionOrder selected = _entityList.Where(x => x.ProductionOrderID == _updatedID).FirstOrDefault();
-
-                    SelectedEntity = selected;
+                    SelectedEntity = _entityList.Where(x => x.ProductionOrderID == _updatedID).FirstOrDefault();
                     _updatedID = 0;
                 }
         }
@@ -223,13 +221,12 @@ namespace BELTATRO.Module.Production.ViewModels
             _pageRowCount = numberOfRecords;
 
             GetEntitiesByFilter();
-            List<ProductionOrder> pos = _entityList.ToList(); // For cast. 
-            return pos.ToList<object>();
+            return _entityList.ToList<object>();
         }
 
         public void OnNavigatedTo(NavigationContext navigationContext)
         {
-            string permission = navigationContext.Parameters.GetValue<string>("Permission");
+            navigationContext.Parameters.GetValue<string>("Permission");
         }
 
         public bool IsNavigationTarget(NavigationContext navigationContext)
