@@ -72,16 +72,16 @@ namespace BELTATRO.Module.Production.ViewModels
                     if (EntityList is null)
                         EntityList = new ObservableCollection<ProductionOrder>();
 
-                    var ProductionOrder = p.GetValue<ProductionOrder>("ProductionOrder");
+                    var productionOrder = p.GetValue<ProductionOrder>("ProductionOrder");
 
                     // Replaces the row by ID rather than by reference because the dialog returns
                     // its own ProductionOrder instance; the loop does not stop at a match, so
                     // every row with the same ID is replaced.
                     for (var i = 0; i < EntityList.Count; i++)
                     {
-                        if (this.EntityList[i].ProductionOrderID == ProductionOrder.ProductionOrderID)
+                        if (this.EntityList[i].ProductionOrderID == productionOrder.ProductionOrderID)
                         {
-                            this.EntityList[i] = ProductionOrder;
+                            this.EntityList[i] = productionOrder;
                         }
                     }
                 }
@@ -106,15 +106,15 @@ namespace BELTATRO.Module.Production.ViewModels
                     if (EntityList is null)
                         EntityList = new ObservableCollection<ProductionOrder>();
 
-                    var ProductionOrder = p.GetValue<ProductionOrder>("ProductionOrder");
+                    var productionOrder = p.GetValue<ProductionOrder>("ProductionOrder");
 
                     // Same ID-based replacement as the production edit; the dialog differs only by
                     // the "Command" value, which selects the quality check.
                     for (var i = 0; i < EntityList.Count; i++)
                     {
-                        if (this.EntityList[i].ProductionOrderID == ProductionOrder.ProductionOrderID)
+                        if (this.EntityList[i].ProductionOrderID == productionOrder.ProductionOrderID)
                         {
-                            this.EntityList[i] = ProductionOrder;
+                            this.EntityList[i] = productionOrder;
                         }
                     }
                 }
@@ -136,11 +136,11 @@ namespace BELTATRO.Module.Production.ViewModels
                     if (EntityList is null)
                         EntityList = new ObservableCollection<ProductionOrder>();
 
-                    var ProductionOrder = p.GetValue<ProductionOrder>("ProductionOrder");
+                    var productionOrder = p.GetValue<ProductionOrder>("ProductionOrder");
 
                     // New orders go to the top of the current page without re-querying, so the
                     // paging totals stay unchanged until the next refresh.
-                    this.EntityList.Insert(0, ProductionOrder);
+                    this.EntityList.Insert(0, productionOrder);
                 }
             }, "CustomDialogWindow");
             _dialogService.Activate(_token);
@@ -175,8 +175,7 @@ namespace BELTATRO.Module.Production.ViewModels
                 }
                 else
                 {
-                    var model = this._entityList.Where(x => x.ProductionOrderID == _updatedID).FirstOrDefault();
-                    this.SelectedEntity = model;
+                    this.SelectedEntity = this._entityList.Where(x => x.ProductionOrderID == _updatedID).FirstOrDefault();
                     _updatedID = 0;
                 }
         }
@@ -195,14 +194,12 @@ namespace BELTATRO.Module.Production.ViewModels
             this._pageRowCount = numberOfRecords;
             this.GetEntitiesByFilter();
 
-            List<ProductionOrder> list = this.EntityList.ToList();
-
-            return list.ToList<object>();
+            return this.EntityList.ToList<object>();
         }
 
         public void OnNavigatedTo(NavigationContext navigationContext)
         {
-            var viewName = navigationContext.Parameters.GetValue<string>("Permission");
+            navigationContext.Parameters.GetValue<string>("Permission");
         }
 
         public bool IsNavigationTarget(NavigationContext navigationContext)
