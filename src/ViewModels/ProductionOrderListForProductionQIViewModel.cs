@@ -44,9 +44,7 @@ namespace BELTATRO.Module.Production.ViewModels
                 }
                 else
                 {
-                    ProductionOrder selected = _entityList.Where(x => x.ProductionOrderID == _updatedID).FirstOrDefault();
-
-                    SelectedEntity = selected;
+                    SelectedEntity = _entityList.Where(x => x.ProductionOrderID == _updatedID).FirstOrDefault();
                     _updatedID = 0;
                 }
         }
