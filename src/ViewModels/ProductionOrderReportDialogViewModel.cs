@@ -99,16 +99,16 @@ namespace BELTATRO.Module.Production.ViewModels
         {
             using (MemoryStream ms = new MemoryStream())
             {
-                var saveFileDialog1 = new SaveFileDialog();
+                var saveFileDialog = new SaveFileDialog();
 
-                saveFileDialog1.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
-                saveFileDialog1.Title = "파일 저장 위치 지정";
-                saveFileDialog1.DefaultExt = "tif";
-                saveFileDialog1.Filter = "Images Files(*.tif; *.tiff)| *.tif; *.tiff";
+                saveFileDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
+                saveFileDialog.Title = "파일 저장 위치 지정";
+                saveFileDialog.DefaultExt = "tif";
+                saveFileDialog.Filter = "Images Files(*.tif; *.tiff)| *.tif; *.tiff";
 
                 // ShowDialog returns a nullable bool, so only an explicit confirm exports;
                 // cancelling writes nothing.
-                if (saveFileDialog1.ShowDialog() == true)
+                if (saveFileDialog.ShowDialog() == true)
                 {
                     ImageExport export = new ImageExport();
                     // TIFF is chosen because it can hold several pages in one image file.
@@ -119,10 +119,10 @@ namespace BELTATRO.Module.Production.ViewModels
 
                     // The content format comes from ImageFormat, not from the extension in the
                     // chosen file name.
-                    report.Export(export, saveFileDialog1.FileName.ToString());
+                    report.Export(export, saveFileDialog.FileName.ToString());
                 }
 
-                saveFileDialog1 = null;
+                saveFileDialog = null;
             }
         }
         #endregion
