@@ -46,7 +46,7 @@ namespace BELTATRO.Module.Production.ViewModels
             set { SetProperty(ref _searchDateTo, value); }
         }
 
-        NetworkConnector share1 = new NetworkConnector();
+        NetworkConnector _networkConnector = new NetworkConnector();
         // The host of the result-file share, from the ResultFileShareHost setting.
         private static readonly string ShareHost = System.Configuration.ConfigurationManager.AppSettings["ResultFileShareHost"];
         private bool IsLocal;
@@ -60,7 +60,7 @@ namespace BELTATRO.Module.Production.ViewModels
             {
                 SearchDateFrom = DateTime.Today;
                 SearchDateTo = DateTime.Now;
-                bool check = ConnectNetworkDrive();
+                ConnectNetworkDrive();
                 FolderDir();
             }
         }
@@ -68,12 +68,12 @@ namespace BELTATRO.Module.Production.ViewModels
         {
             EntityList = new ObservableCollection<FileRead>();
             FileRead file = new FileRead();
-            string direcroty = "";
+            string directory = "";
             if (!IsLocal)
-                direcroty = @"\\" + ShareHost + @"\리핑\";
+                directory = @"\\" + ShareHost + @"\리핑\";
             else
-                direcroty = @"D:\리핑\";
-            System.IO.DirectoryInfo dirInfo = new System.IO.DirectoryInfo(direcroty);
+                directory = @"D:\리핑\";
+            System.IO.DirectoryInfo dirInfo = new System.IO.DirectoryInfo(directory);
             if (dirInfo.Exists)
             {
 
@@ -114,12 +114,12 @@ namespace BELTATRO.Module.Production.ViewModels
                     return IsLocal;
                 }
             }
-            string serverIP = @"\\" + ShareHost + @"\리핑";
+            string sharePath = @"\\" + ShareHost + @"\리핑";
             string username = "shareuser";
             string password = "<password>";
             // One logon attempt: when the share is unreachable or refuses it, the folder is not
             // found below and the list stays empty.
-            share1.TryConnectNetwork(serverIP, username, password);
+            _networkConnector.TryConnectNetwork(sharePath, username, password);
             IsLocal = false;
             return IsLocal;
         }
