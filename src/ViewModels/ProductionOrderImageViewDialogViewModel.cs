@@ -156,20 +156,20 @@ namespace BELTATRO.Module.Production.ViewModels
         }
         #endregion Methods
 
-        #region IDilaogAware 인터페이스 멤버
+        #region IDialogAware 인터페이스 멤버
 
         public event Action<IDialogResult> RequestClose;
 
         protected virtual void CloseDialog(string parameter)
         {
             ButtonResult result = ButtonResult.None;
-            IDialogParameters _dialogParameters = new DialogParameters();
+            IDialogParameters dialogParameters = new DialogParameters();
 
             // The match ignores case. A null or any other parameter closes with ButtonResult.None.
             if (parameter?.ToLower() == "true") result = ButtonResult.OK;
             else if (parameter?.ToLower() == "false") result = ButtonResult.No;
 
-            RaiseRequestClose(new DialogResult(result, _dialogParameters));
+            RaiseRequestClose(new DialogResult(result, dialogParameters));
         }
 
         public void OnClickImage(object sender, MouseButtonEventArgs e)
@@ -254,6 +254,6 @@ namespace BELTATRO.Module.Production.ViewModels
             _productionOrderID = parameters.GetValue<int>("ProductionOrderID");
             _fileAttachType = parameters.GetValue<Core.Codes.Code>("FileAttachType");
         }
-        #endregion IDilaogAware 인터페이스 멤버
+        #endregion IDialogAware 인터페이스 멤버
     }
 }
