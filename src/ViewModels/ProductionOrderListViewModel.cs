@@ -226,7 +226,6 @@ namespace BELTATRO.Module.Production.ViewModels
 
         public void OnNavigatedTo(NavigationContext navigationContext)
         {
-            navigationContext.Parameters.GetValue<string>("Permission");
         }
 
         public bool IsNavigationTarget(NavigationContext navigationContext)
