@@ -117,9 +117,9 @@ namespace BELTATRO.Module.Production.Services
             {
                 // Every check point must belong to a check list in table 6. If Find returns null,
                 // the QualityCheckPoints access throws NullReferenceException.
-                ObservableCollection<QualityCheckPoint> qcpCollection = qualityCheckListCollection.ToList().Find(qcl => qcl.QualityCheckListID == dr.Field<int>("quality_check_list_id")).QualityCheckPoints;
+                ObservableCollection<QualityCheckPoint> qualityCheckPoints = qualityCheckListCollection.ToList().Find(qcl => qcl.QualityCheckListID == dr.Field<int>("quality_check_list_id")).QualityCheckPoints;
 
-                qcpCollection.Add(new QualityCheckPoint()
+                qualityCheckPoints.Add(new QualityCheckPoint()
                 {
                     QualityCheckPointID = dr.Field<int>("quality_check_point_id"),
                     QualityCheckPointName = dr.Field<string>("quality_check_point_name"),
@@ -279,12 +279,12 @@ namespace BELTATRO.Module.Production.Services
                     // mark.
                     for (int i = productManufacturingProcess.ProcessAttributeList.Count - 1; i >= 0; i--)
                     {
-                        ProductManufacturingProcessAttribute productManufacturingProcessAgain = productManufacturingProcess.ProcessAttributeList[i];
+                        ProductManufacturingProcessAttribute productManufacturingProcessAttribute = productManufacturingProcess.ProcessAttributeList[i];
 
-                        if (productManufacturingProcessAgain.Action == ListAction.Insert)
-                            productManufacturingProcessAgain.Action = ListAction.None;
-                        else if (productManufacturingProcessAgain.Action == ListAction.Delete)
-                            productManufacturingProcess.ProcessAttributeList.Remove(productManufacturingProcessAgain);
+                        if (productManufacturingProcessAttribute.Action == ListAction.Insert)
+                            productManufacturingProcessAttribute.Action = ListAction.None;
+                        else if (productManufacturingProcessAttribute.Action == ListAction.Delete)
+                            productManufacturingProcess.ProcessAttributeList.Remove(productManufacturingProcessAttribute);
 
                     }
 
@@ -426,10 +426,8 @@ namespace BELTATRO.Module.Production.Services
                 productManufacturingProcessAttribute.ProcessAttributeValues.Filter = new Predicate<object>(productManufacturingProcessAttribute.Filter);
 
                 // Every attribute row in table 3 is attached to the single step loaded above.
-                ProductManufacturingProcess productManufacturingProcessAgain = productManufacturingProcess;
-
-                productManufacturingProcessAgain.ProcessAttributeList.Add(productManufacturingProcessAttribute);
-                productManufacturingProcessAgain.ProcessAttributeCollection = new CollectionViewSource { Source = productManufacturingProcessAgain.ProcessAttributeList }.View;
+                productManufacturingProcess.ProcessAttributeList.Add(productManufacturingProcessAttribute);
+                productManufacturingProcess.ProcessAttributeCollection = new CollectionViewSource { Source = productManufacturingProcess.ProcessAttributeList }.View;
             }
 
             dt = ds.Tables[5];
@@ -462,11 +460,9 @@ namespace BELTATRO.Module.Production.Services
                     Qty = double.Parse(row["qty"].ToString())
                 };
 
-                ProductManufacturingProcess productManufacturingProcessAgain = productManufacturingProcess;
+                productManufacturingProcess.ProductionBOMList.Add(productionBOMConsumption);
 
-                productManufacturingProcessAgain.ProductionBOMList.Add(productionBOMConsumption);
-
-                productManufacturingProcessAgain.ProductionBOMCollection = new CollectionViewSource { Source = productManufacturingProcessAgain.ProductionBOMList }.View;
+                productManufacturingProcess.ProductionBOMCollection = new CollectionViewSource { Source = productManufacturingProcess.ProductionBOMList }.View;
             }
 
             return productManufacturingProcess;
@@ -554,9 +550,9 @@ namespace BELTATRO.Module.Production.Services
 
             foreach (DataRow dr in dt.Rows)
             {
-                ObservableCollection<QualityCheckPoint> qcpCollection = qualityCheckListCollection.ToList().Find(qcl => qcl.QualityCheckListID == dr.Field<int>("quality_check_list_id")).QualityCheckPoints;
+                ObservableCollection<QualityCheckPoint> qualityCheckPoints = qualityCheckListCollection.ToList().Find(qcl => qcl.QualityCheckListID == dr.Field<int>("quality_check_list_id")).QualityCheckPoints;
 
-                qcpCollection.Add(new QualityCheckPoint()
+                qualityCheckPoints.Add(new QualityCheckPoint()
                 {
                     QualityCheckPointID = dr.Field<int>("quality_check_point_id"),
                     QualityCheckPointName = dr.Field<string>("quality_check_point_name"),
