@@ -157,7 +157,7 @@ namespace BELTATRO.Module.Production.ViewModels
 
         protected sealed override void OnCancel()
         {
-            bool PerformAction = true;
+            bool performAction = true;
             // Asks for confirmation whenever anything is changed, or whenever the product itself
             // is flagged None, Insert or Delete.
             if (IsChanged || (Entity != null && (Entity.Action == ListAction.None || Entity.Action == ListAction.Insert || Entity.Action == ListAction.Delete)))
@@ -167,18 +167,18 @@ namespace BELTATRO.Module.Production.ViewModels
                 var message = (string)Application.Current.Resources["Question.ProceedEvenDataChanged"];
                 parameters.Add("Message", message);
 
-                // PerformAction is only read after ShowDialog returns, so this relies on
+                // performAction is only read after ShowDialog returns, so this relies on
                 // ShowDialog being modal and running the callback before it returns.
                 _dialogService.ShowDialog("ConfirmationDialog", parameters, r =>
                 {
                     // Only an explicit Yes goes on to discard the edits; No or closing the
                     // confirmation dialog aborts.
                     if (r.Result != ButtonResult.Yes)
-                        PerformAction = false; // Abort.
+                        performAction = false; // Abort.
 
                 });
             }
-            if (PerformAction)
+            if (performAction)
             {
                 // Discards every pending edit by reloading the steps from the service, so all
                 // Action flags start fresh.
@@ -224,14 +224,14 @@ namespace BELTATRO.Module.Production.ViewModels
         /// Hides steps flagged Delete. They stay in the list so that the save can still send the
         /// delete.
         /// </summary>
-        private bool Filter(object productManufacturungProcess)
+        private bool Filter(object productManufacturingProcess)
         {
-            if ((productManufacturungProcess as ProductManufacturingProcess).Action == ListAction.Delete) return false;
+            if ((productManufacturingProcess as ProductManufacturingProcess).Action == ListAction.Delete) return false;
             return true;
         }
-        private bool BomFilter(object productManufacturungProcess)
+        private bool BomFilter(object productionBOM)
         {
-            if ((productManufacturungProcess as ProductionBOMConsumption).Action == ListAction.Delete) return false;
+            if ((productionBOM as ProductionBOMConsumption).Action == ListAction.Delete) return false;
             return true;
         }
         private bool AttributeFilter(object processAttribute)
@@ -263,7 +263,7 @@ namespace BELTATRO.Module.Production.ViewModels
             // the picker can leave them out. A deleted step can be picked again, and the loop
             // below then revives it.
             var filters = _productManufacturingProcessList.Where(pmp => pmp.Action != ListAction.Delete)
-                    .Select(pa => pa.ManufacturingProcess).ToList();
+                    .Select(pmp => pmp.ManufacturingProcess).ToList();
             parameters.Add("Filters", filters);
             _dialogService.ShowDialog("ManufacturingProcessDialog", parameters, r =>
             {
@@ -276,7 +276,7 @@ namespace BELTATRO.Module.Production.ViewModels
                     var manufacturingProcessList = parms.GetValue<List<ManufacturingProcess>>("SelectedManufacturingProcesses");
                     foreach (var mp in manufacturingProcessList)
                     {
-                        var f = false;                 
+                        var found = false;                 
                         foreach (var item in _productManufacturingProcessList)
                         {
                             // A step that already exists, including one flagged Delete, is flagged
@@ -285,11 +285,11 @@ namespace BELTATRO.Module.Production.ViewModels
                             // whatever flags OnDelete gave them.
                             if (item.ManufacturingProcess.ManufacturingProcessID == mp.ManufacturingProcessID)
                             {
-                                f = true;
+                                found = true;
                                 item.Action = ListAction.Update;
                             }
                         }
-                        if (f == false)
+                        if (found == false)
                         {
                             var productManufacturingProcess = new ProductManufacturingProcess()
                             {
@@ -301,7 +301,7 @@ namespace BELTATRO.Module.Production.ViewModels
                             // defaults, and the save checks apply to it like any other step.
                             ProductManufacturingProcessList.Add(productManufacturingProcess);
                         }
-                        f = false;
+                        found = false;
                     }
                     // SetInitialization walks ProcessAttributeList and ProductionBOMList of every
                     // step, so both collections must be non-null here, including on newly created
@@ -338,48 +338,48 @@ namespace BELTATRO.Module.Production.ViewModels
             // that are still to be visited.
             for (int i = this.ProductManufacturingProcessList.Count - 1; i >= 0; i--)
             {
-                ProductManufacturingProcess pmp = this.ProductManufacturingProcessList[i];
-                if (pmp.IsSelected)
+                ProductManufacturingProcess productManufacturingProcess = this.ProductManufacturingProcessList[i];
+                if (productManufacturingProcess.IsSelected)
                 {
 
                     // Rows that already exist in storage (Update or None) are only flagged
                     // Delete, so the save can remove them. New rows were never saved, so they are
                     // simply dropped. Child rows get the same treatment, but only Update children
                     // are flagged; None children keep their flag.
-                    if (pmp.Action == ListAction.Update || pmp.Action == ListAction.None)
+                    if (productManufacturingProcess.Action == ListAction.Update || productManufacturingProcess.Action == ListAction.None)
                     {
-                        pmp.Action = ListAction.Delete;
+                        productManufacturingProcess.Action = ListAction.Delete;
                         // Clears the checkbox so that the hidden row is not picked up again by a
                         // later delete or by the selection check.
-                        pmp.IsSelected = false;
-                        for (int j = pmp.ProcessAttributeList.Count - 1; j >= 0; j--)
+                        productManufacturingProcess.IsSelected = false;
+                        for (int j = productManufacturingProcess.ProcessAttributeList.Count - 1; j >= 0; j--)
                         {
-                            ProductManufacturingProcessAttribute pa = pmp.ProcessAttributeList[j];
+                            ProductManufacturingProcessAttribute pa = productManufacturingProcess.ProcessAttributeList[j];
                             if (pa.Action == ListAction.Update)
                             {
                                 pa.Action = ListAction.Delete;
                             }
                             else if (pa.Action == ListAction.Insert)
                             {
-                                pmp.ProcessAttributeList.Remove(pa);
+                                productManufacturingProcess.ProcessAttributeList.Remove(pa);
                             }
                         }
-                        for (int j = pmp.ProductionBOMList.Count - 1; j >= 0; j--)
+                        for (int j = productManufacturingProcess.ProductionBOMList.Count - 1; j >= 0; j--)
                         {
-                            ProductionBOMConsumption pa = pmp.ProductionBOMList[j];
-                            if (pa.Action == ListAction.Update)
+                            ProductionBOMConsumption productionBOM = productManufacturingProcess.ProductionBOMList[j];
+                            if (productionBOM.Action == ListAction.Update)
                             {
-                                pa.Action = ListAction.Delete;
+                                productionBOM.Action = ListAction.Delete;
                             }
-                            else if (pa.Action == ListAction.Insert)
+                            else if (productionBOM.Action == ListAction.Insert)
                             {
-                                pmp.ProductionBOMList.Remove(pa);
+                                productManufacturingProcess.ProductionBOMList.Remove(productionBOM);
                             }
                         }
                     }
-                    else if (pmp.Action == ListAction.Insert)
+                    else if (productManufacturingProcess.Action == ListAction.Insert)
                     {
-                        ProductManufacturingProcessList.Remove(pmp);
+                        ProductManufacturingProcessList.Remove(productManufacturingProcess);
                     }
                 }
             }
@@ -397,9 +397,9 @@ namespace BELTATRO.Module.Production.ViewModels
         /// <summary>
         /// Opens the dialog window and Add new 'Operating conditions' into the list
         /// </summary>
-        /// <param name="pmp"></param>
+        /// <param name="productManufacturingProcess"></param>
         /// 
-        private void OnAddProcessAttribute(object pmp)
+        private void OnAddProcessAttribute(object productManufacturingProcess)
         {
             var parameters = new DialogParameters();
            _dialogService.ShowDialog("ProcessAttributeDialog", parameters, r =>
@@ -408,24 +408,24 @@ namespace BELTATRO.Module.Production.ViewModels
                 {
                     var parms = r.Parameters;
 
-                    if ((pmp as ProductManufacturingProcess).ProcessAttributeList == null)
-                        (pmp as ProductManufacturingProcess).ProcessAttributeList = new ObservableCollection<ProductManufacturingProcessAttribute>();
+                    if ((productManufacturingProcess as ProductManufacturingProcess).ProcessAttributeList == null)
+                        (productManufacturingProcess as ProductManufacturingProcess).ProcessAttributeList = new ObservableCollection<ProductManufacturingProcessAttribute>();
 
                     var codeTypeList = parms.GetValue<List<CodeType>>("SelectedCodeTypes");
                     foreach (var codeType in codeTypeList)
                     {
-                        var f = false;
-                        foreach (var item in ((ProductManufacturingProcess)pmp).ProcessAttributeList)
+                        var found = false;
+                        foreach (var item in ((ProductManufacturingProcess)productManufacturingProcess).ProcessAttributeList)
                         {
                             // Matches on CodeTypeID. A stored condition that is picked again is
                             // revived as Update instead of being duplicated; an unsaved one stays New.
                             if (item.SubCodeType.CodeTypeID == codeType.CodeTypeID)
                             {
-                                f = true;
+                                found = true;
                                 if (item.Action != ListAction.Insert) item.Action = ListAction.Update;
                             }
                         }
-                        if (f == false)
+                        if (found == false)
                         {
                             var productManufacturingProcessAttribute = new ProductManufacturingProcessAttribute()
                             {
@@ -437,25 +437,25 @@ namespace BELTATRO.Module.Production.ViewModels
                                 }.View
                             };
                             productManufacturingProcessAttribute.ProcessAttributeValues.Filter = productManufacturingProcessAttribute.Filter;
-                            (pmp as ProductManufacturingProcess).ProcessAttributeList.Add(productManufacturingProcessAttribute);
+                            (productManufacturingProcess as ProductManufacturingProcess).ProcessAttributeList.Add(productManufacturingProcessAttribute);
                         }
-                        f = false;
+                        found = false;
                     }
                     SetInitialization();
-                    (pmp as ProductManufacturingProcess).ProcessAttributeCollection = new CollectionViewSource()
+                    (productManufacturingProcess as ProductManufacturingProcess).ProcessAttributeCollection = new CollectionViewSource()
                     {
-                        Source = (pmp as ProductManufacturingProcess).ProcessAttributeList
+                        Source = (productManufacturingProcess as ProductManufacturingProcess).ProcessAttributeList
                     }.View;
-                    ((ProductManufacturingProcess)pmp).ProcessAttributeCollection.Filter = AttributeFilter;
+                    ((ProductManufacturingProcess)productManufacturingProcess).ProcessAttributeCollection.Filter = AttributeFilter;
                     OnPropertyChanged(new PropertyChangedEventArgs("DetailList"));
                 }
             });
         }
 
-        private void OnDeleteProcessAttribute(object pmp)
+        private void OnDeleteProcessAttribute(object productManufacturingProcess)
         {
             //Check if anything is checked before proceeding to delete
-            if (((ProductManufacturingProcess)pmp).ProcessAttributeList.Any(mt => mt.IsSelected) == false)
+            if (((ProductManufacturingProcess)productManufacturingProcess).ProcessAttributeList.Any(mt => mt.IsSelected) == false)
             {
                 // Set parameters
                 var parameters = new DialogParameters();
@@ -464,9 +464,9 @@ namespace BELTATRO.Module.Production.ViewModels
                 _dialogService.ShowDialog("InformationDialog", parameters, r => { });
                 return;
             }
-            for (int i = ((ProductManufacturingProcess)pmp).ProcessAttributeList.Count - 1; i >= 0; i--)
+            for (int i = ((ProductManufacturingProcess)productManufacturingProcess).ProcessAttributeList.Count - 1; i >= 0; i--)
             {
-                ProductManufacturingProcessAttribute pa = ((ProductManufacturingProcess)pmp).ProcessAttributeList[i];
+                ProductManufacturingProcessAttribute pa = ((ProductManufacturingProcess)productManufacturingProcess).ProcessAttributeList[i];
                 if (pa.IsSelected)
                 {
                     // Stored rows (Update or None) are flagged Delete; new rows are dropped.
@@ -477,28 +477,28 @@ namespace BELTATRO.Module.Production.ViewModels
                     }
                     else if (pa.Action == ListAction.Insert)
                     {
-                        ((ProductManufacturingProcess)pmp).ProcessAttributeList.Remove(pa);
+                        ((ProductManufacturingProcess)productManufacturingProcess).ProcessAttributeList.Remove(pa);
                     }
                 }
             }
 
             SetInitialization();
-            ((ProductManufacturingProcess)pmp).ProcessAttributeCollection = new CollectionViewSource()
+            ((ProductManufacturingProcess)productManufacturingProcess).ProcessAttributeCollection = new CollectionViewSource()
             {
-                Source = (pmp as ProductManufacturingProcess).ProcessAttributeList
+                Source = (productManufacturingProcess as ProductManufacturingProcess).ProcessAttributeList
             }.View;
-            ((ProductManufacturingProcess)pmp).ProcessAttributeCollection.Filter = AttributeFilter;
+            ((ProductManufacturingProcess)productManufacturingProcess).ProcessAttributeCollection.Filter = AttributeFilter;
         }
         #endregion
 
         #region ProductionBOMConsumption
 
-        private void OnAddProductionBOM(object pmp)
+        private void OnAddProductionBOM(object productManufacturingProcess)
         {
             var parameters = new DialogParameters();
             // Reads ProductionBOMList before the null check inside the callback, so a step with a
             // null list throws at this point.
-            var filters = ((ProductManufacturingProcess)pmp).ProductionBOMList.Where(p => p.Action != ListAction.Delete).Select(pa => pa.Product).ToList();
+            var filters = ((ProductManufacturingProcess)productManufacturingProcess).ProductionBOMList.Where(p => p.Action != ListAction.Delete).Select(p => p.Product).ToList();
             parameters.Add("Filters", filters);
             _dialogService.ShowDialog("ProductionBOMDialog", parameters, r =>
             {
@@ -506,18 +506,18 @@ namespace BELTATRO.Module.Production.ViewModels
                 {
                     var parms = r.Parameters;
 
-                    if ((pmp as ProductManufacturingProcess).ProductionBOMList == null)
-                        (pmp as ProductManufacturingProcess).ProductionBOMList = new ObservableCollection<ProductionBOMConsumption>();
+                    if ((productManufacturingProcess as ProductManufacturingProcess).ProductionBOMList == null)
+                        (productManufacturingProcess as ProductManufacturingProcess).ProductionBOMList = new ObservableCollection<ProductionBOMConsumption>();
                     var productionBOMList = parms.GetValue<ObservableCollection<ProductionBOMConsumption>>("SelectedProductionBOMList");
                     foreach (var productionBOM in productionBOMList)
                     {
-                        var f = false;
+                        var found = false;
 
-                        foreach (var item in ((ProductManufacturingProcess)pmp).ProductionBOMList)
+                        foreach (var item in ((ProductManufacturingProcess)productManufacturingProcess).ProductionBOMList)
                         {
                             if (item.Product.ProductID == productionBOM.Product.ProductID)
                             {
-                                f = true;
+                                found = true;
                                 // The same product was picked again. A different quantity or BOM
                                 // type is copied onto the existing row. Either way the row is
                                 // flagged Update, since a deleted row may still hold a grid edit.
@@ -531,30 +531,30 @@ namespace BELTATRO.Module.Production.ViewModels
                                     item.Action = ListAction.Update;
                             }
                         }
-                        if (f == false)
+                        if (found == false)
                         {
                             // The row returned by the dialog is added itself, with no copy made,
                             // so the list now shares that object.
                             productionBOM.Action = ListAction.Insert;                          
-                            ((ProductManufacturingProcess)pmp).ProductionBOMList.Add(productionBOM);
+                            ((ProductManufacturingProcess)productManufacturingProcess).ProductionBOMList.Add(productionBOM);
                         }
-                        f = false;
+                        found = false;
                     }
                     SetInitialization();
-                    ((ProductManufacturingProcess)pmp).ProductionBOMCollection = new CollectionViewSource()
+                    ((ProductManufacturingProcess)productManufacturingProcess).ProductionBOMCollection = new CollectionViewSource()
                     {
-                        Source = (pmp as ProductManufacturingProcess).ProductionBOMList
+                        Source = (productManufacturingProcess as ProductManufacturingProcess).ProductionBOMList
                     }.View;
-                    ((ProductManufacturingProcess)pmp).ProductionBOMCollection.Filter = BomFilter;
+                    ((ProductManufacturingProcess)productManufacturingProcess).ProductionBOMCollection.Filter = BomFilter;
                     OnPropertyChanged(new PropertyChangedEventArgs("DetailList"));
                 }
             });
         }
 
-        private void OnDeleteProductionBOM(object pmp)
+        private void OnDeleteProductionBOM(object productManufacturingProcess)
         {
             //Check if anything is checked before proceeding to delete
-            if (((ProductManufacturingProcess)pmp).ProductionBOMList.Any(mt => mt.IsSelected) == false)
+            if (((ProductManufacturingProcess)productManufacturingProcess).ProductionBOMList.Any(mt => mt.IsSelected) == false)
             {
                 // Set parameters
                 var parameters = new DialogParameters();
@@ -563,29 +563,29 @@ namespace BELTATRO.Module.Production.ViewModels
                 _dialogService.ShowDialog("InformationDialog", parameters, r => { });
                 return;
             }
-            for (int i = ((ProductManufacturingProcess)pmp).ProductionBOMList.Count - 1; i >= 0; i--)
+            for (int i = ((ProductManufacturingProcess)productManufacturingProcess).ProductionBOMList.Count - 1; i >= 0; i--)
             {
-                ProductionBOMConsumption pa = ((ProductManufacturingProcess)pmp).ProductionBOMList[i];
-                if (pa.IsSelected)
+                ProductionBOMConsumption productionBOM = ((ProductManufacturingProcess)productManufacturingProcess).ProductionBOMList[i];
+                if (productionBOM.IsSelected)
                 {
-                    if (pa.Action == ListAction.Update || pa.Action == ListAction.None)
+                    if (productionBOM.Action == ListAction.Update || productionBOM.Action == ListAction.None)
                     {
-                        pa.Action = ListAction.Delete;
-                        pa.IsSelected = false;
+                        productionBOM.Action = ListAction.Delete;
+                        productionBOM.IsSelected = false;
                     }
-                    else if (pa.Action == ListAction.Insert)
+                    else if (productionBOM.Action == ListAction.Insert)
                     {
-                        ((ProductManufacturingProcess)pmp).ProductionBOMList.Remove(pa);
+                        ((ProductManufacturingProcess)productManufacturingProcess).ProductionBOMList.Remove(productionBOM);
                     }
                 }
             }
 
             SetInitialization();
-            ((ProductManufacturingProcess)pmp).ProductionBOMCollection = new CollectionViewSource()
+            ((ProductManufacturingProcess)productManufacturingProcess).ProductionBOMCollection = new CollectionViewSource()
             {
-                Source = (pmp as ProductManufacturingProcess).ProductionBOMList
+                Source = (productManufacturingProcess as ProductManufacturingProcess).ProductionBOMList
             }.View;
-            ((ProductManufacturingProcess)pmp).ProductionBOMCollection.Filter = BomFilter;
+            ((ProductManufacturingProcess)productManufacturingProcess).ProductionBOMCollection.Filter = BomFilter;
         }
 
 
@@ -633,16 +633,16 @@ namespace BELTATRO.Module.Production.ViewModels
         {
             // Sets IsInitialized on every step and on all of its child rows, as the views are
             // rebuilt after each change to the list.
-            foreach (ProductManufacturingProcess pmp in ProductManufacturingProcessList)
+            foreach (ProductManufacturingProcess productManufacturingProcess in ProductManufacturingProcessList)
             {
-                pmp.IsInitialized = true;
-                foreach (ProductManufacturingProcessAttribute pa in pmp.ProcessAttributeList)
+                productManufacturingProcess.IsInitialized = true;
+                foreach (ProductManufacturingProcessAttribute pa in productManufacturingProcess.ProcessAttributeList)
                 {
                     pa.IsInitialized = true;
                 }
-                foreach (ProductionBOMConsumption pa in pmp.ProductionBOMList)
+                foreach (ProductionBOMConsumption productionBOM in productManufacturingProcess.ProductionBOMList)
                 {
-                    pa.IsInitialized = true;
+                    productionBOM.IsInitialized = true;
                 }
             }
         }
