@@ -155,10 +155,10 @@ namespace BELTATRO.Module.Production.ViewModels
             NumberOfRows    = "(" + _numberOfTotalRows.ToString() + ")";
             // Each page load builds new Product instances, so the flag is reapplied by matching
             // ProductID against the filter list.
-            foreach (var filter in _entityList)
+            foreach (var product in _entityList)
             {
-                if (_filterList != null && _filterList.Any(f => f.ProductID == filter.ProductID ))
-                    filter.Action = ListAction.Delete; 
+                if (_filterList != null && _filterList.Any(f => f.ProductID == product.ProductID ))
+                    product.Action = ListAction.Delete; 
             }
         }
         protected sealed override void CloseDialog(string parameter)
@@ -196,9 +196,7 @@ namespace BELTATRO.Module.Production.ViewModels
 
             GetEntitesBySearchText();
 
-            var entities    = EntityList.ToList();
-            var objectList  = entities.ToList<object>();
-            return objectList;
+            return EntityList.ToList<object>();
         }
         protected sealed override void OnSelectionChanged(object parameter)
         {

@@ -87,8 +87,7 @@ namespace BELTATRO.Module.Production.ViewModels
             _pageNumber = pageNumber;
             _pageRowCount = numberOfRecords;
             GetEntitesBySearchText();
-            System.Collections.Generic.List<WoodPattern> list = this.EntityList.ToList();
-            return list.ToList<object>();
+            return this.EntityList.ToList<object>();
         }
 
 
