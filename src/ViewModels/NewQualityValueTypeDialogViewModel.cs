@@ -57,16 +57,16 @@ namespace BELTATRO.Module.Production.ViewModels
 
             // A match on either the name or the description blocks the save. This relies on the
             // list handed over in OnDialogOpened.
-            var duplicatedCountryCode = _qualityValueTypes.ToList().Any(qvt => qvt.QualityValueTypeName.Equals(_newQualityValueType.QualityValueTypeName) ||
+            var duplicated = _qualityValueTypes.ToList().Any(qvt => qvt.QualityValueTypeName.Equals(_newQualityValueType.QualityValueTypeName) ||
             qvt.QualityValueTypeDescription.Equals(_newQualityValueType.QualityValueTypeDescription));
 
-            if (!duplicatedCountryCode)
+            if (!duplicated)
             {
-                var newCodeTypeID = _qualityValueService.AddQualityValueType(_newQualityValueType, _loginUser);
+                var newQualityValueTypeID = _qualityValueService.AddQualityValueType(_newQualityValueType, _loginUser);
 
                 // A returned ID of 0 means the database already holds the name or description:
                 // the dialog stays open with the duplicate message.
-                if (newCodeTypeID != 0) _newQualityValueType.QualityValueTypeID = newCodeTypeID;
+                if (newQualityValueTypeID != 0) _newQualityValueType.QualityValueTypeID = newQualityValueTypeID;
                 else { Message = (string)Application.Current.Resources["CodeType.Duplicated"]; return; }
                 CloseDialog("true");
             }
