@@ -79,7 +79,6 @@ namespace BELTATRO.Module.Production.ViewModels
     {
       string command = navigationContext.Parameters.GetValue<string>("Command");
       int hashCode = navigationContext.Parameters.GetValue<int>("HashCode");
-      QualityCheckList qualityCheckList = null;
       int qualityCheckListID = -1;
 
       switch (command)
@@ -105,9 +104,8 @@ namespace BELTATRO.Module.Production.ViewModels
           else
           {
             qualityCheckListID = navigationContext.Parameters.GetValue<int>("QualityCheckListID");
-            qualityCheckList = _entityService.GetQualityCheckListByID(qualityCheckListID);
 
-            Entity = qualityCheckList;
+            Entity = _entityService.GetQualityCheckListByID(qualityCheckListID);
             Entity.setEventHandler(_propertyChangedEventHandler);
             Nothing = false;
             QualityCheckPointCollection = CollectionViewSource.GetDefaultView(Entity.QualityCheckPoints);
@@ -132,7 +130,6 @@ namespace BELTATRO.Module.Production.ViewModels
             if (newId != 0)
             {
               _entity.QualityCheckListID = newId;
-              qualityCheckList = _entity;
               IsReadOnly = true;
               IsChanged = false;
 
@@ -165,9 +162,8 @@ namespace BELTATRO.Module.Production.ViewModels
       {
         if (r.Result == ButtonResult.OK)
         {
-          IDialogParameters p = r.Parameters;
           if (Entity.QualityCheckPoints == null) Entity.QualityCheckPoints = new System.Collections.ObjectModel.ObservableCollection<QualityCheckPoint>();
-          System.Collections.Generic.List<QualityCheckPoint> selectedItems = p.GetValue<System.Collections.Generic.List<QualityCheckPoint>>("SelectedQualityCheckPoints");
+          System.Collections.Generic.List<QualityCheckPoint> selectedItems = r.Parameters.GetValue<System.Collections.Generic.List<QualityCheckPoint>>("SelectedQualityCheckPoints");
 
           foreach (var item in selectedItems)
           {
@@ -208,8 +204,7 @@ namespace BELTATRO.Module.Production.ViewModels
       if (!Entity.QualityCheckPoints.Any(mt => mt.IsSelected))
       {
         IDialogParameters parameters = new DialogParameters();
-        string message = (string)Application.Current.Resources["Information.NotSelected"];
-        parameters.Add("Message", message);
+        parameters.Add("Message", (string)Application.Current.Resources["Information.NotSelected"]);
         _dialogService.ShowDialog("InformationDialog", parameters, delegate (IDialogResult r)
         {
 
