@@ -200,8 +200,7 @@ namespace BELTATRO.Module.Production.ViewModels
         }
         else
         {
-          QualityCheckList item = _entityList.Where(x => x.QualityCheckListID == _updatedID).FirstOrDefault();
-          SelectedEntity = item;
+          SelectedEntity = _entityList.Where(x => x.QualityCheckListID == _updatedID).FirstOrDefault();
           _previousEntity = _selectedEntity;
           _updatedID = 0;
         }
