@@ -66,10 +66,10 @@ namespace BELTATRO.Module.Production.ViewModels
                                    ? _service.GetQualityCheckListByID(((QualityCheckList)parameter).QualityCheckListID)
                                    : null;
 
-            DialogParameters par = new();
-            par.Add("SelectedQualityCheckList", qualityCheckList);
+            DialogParameters parameters = new();
+            parameters.Add("SelectedQualityCheckList", qualityCheckList);
 
-            RaiseRequestClose(new DialogResult(res, par));
+            RaiseRequestClose(new DialogResult(res, parameters));
         }
         protected sealed override void GetEntitesBySearchText()
         {
@@ -83,20 +83,18 @@ namespace BELTATRO.Module.Production.ViewModels
 
         protected sealed override void CloseDialog(string parameter)
         {
-            ButtonResult b = ButtonResult.None;
+            ButtonResult result = ButtonResult.None;
 
             // Only "true" or "false" (any case) map to OK or Cancel; anything else or null closes
             // with None and no data.
             if (parameter?.ToLower() == "true")
             {
-                b = ButtonResult.OK;
+                result = ButtonResult.OK;
             }
             else if (parameter?.ToLower() == "false")
-                b = ButtonResult.Cancel;
+                result = ButtonResult.Cancel;
 
-            var parameters = new DialogParameters();
-
-            RaiseRequestClose(new DialogResult(b, parameters));
+            RaiseRequestClose(new DialogResult(result, new DialogParameters()));
         }
         public sealed override void OnDialogOpened(IDialogParameters parameters)
         {
@@ -122,8 +120,7 @@ namespace BELTATRO.Module.Production.ViewModels
                 if (_filterList != null && _filterList.Any(f => f.QualityCheckListID == q.QualityCheckListID))
                     q.Action = ListAction.Undefined;
 
-            var entityList = EntityList.ToList();
-            return entityList.Cast<object>().ToList();
+            return EntityList.Cast<object>().ToList();
         }
 
         uint IPageControlContract.GetTotalCount() => GetTotalCount();
