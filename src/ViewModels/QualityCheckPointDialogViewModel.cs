@@ -43,11 +43,11 @@ namespace BELTATRO.Module.Production.ViewModels
             set => SetProperty(ref _qualityResultTypeCodes, value);
         }
 
-        private QualityValueTypes _typesOfQualityResult;
-        public QualityValueTypes TypesOfQualityResult
+        private QualityValueTypes _qualityValueTypes;
+        public QualityValueTypes QualityValueTypes
         {
-            get => _typesOfQualityResult;
-            set => SetProperty(ref _typesOfQualityResult, value);
+            get => _qualityValueTypes;
+            set => SetProperty(ref _qualityValueTypes, value);
         }
 
 
@@ -88,22 +88,20 @@ namespace BELTATRO.Module.Production.ViewModels
                                                 IEventAggregator ea,
                                                 IDialogService dialogService,
                                                 QualityResultTypeCodes qualityResultTypeCodes,
-                                                QualityValueTypes typesOfQualityResult)
+                                                QualityValueTypes qualityValueTypes)
             : base(qualityCheckPointService, loginUser, ea)
         {
             _dialogService = dialogService;
             LoadedCommand = new DelegateCommand(OnLoad);
 
             _qualityResultTypeCodes = qualityResultTypeCodes;
-            _typesOfQualityResult = typesOfQualityResult;
+            _qualityValueTypes = qualityValueTypes;
 
             Title = (string)Application.Current.Resources["Title.QualityCheckPoint"];
         }
 
         protected void OnLoad()
         {
-            QualityCheckPoint qualityCheckPoint = null;
- 
             // Reset first; New mode sets it back to true so an unsaved new entry counts as
             // changed.
             IsChanged = false;
@@ -122,8 +120,7 @@ namespace BELTATRO.Module.Production.ViewModels
                     break;
 
                 case Mode.Inquiry:
-                    qualityCheckPoint = _entityService.GetQualityCheckPointByID(_qualityCheckPointID);
-                    Entity = qualityCheckPoint;
+                    Entity = _entityService.GetQualityCheckPointByID(_qualityCheckPointID);
                     Entity.setEventHandler(_propertyChangedEventHandler);
                     Entity.setEventHandler(QualityResultTypePropertyChanged);
 
@@ -202,11 +199,11 @@ namespace BELTATRO.Module.Production.ViewModels
                                                      (Entity.Action == ListAction.Delete) ||
                                                      Entity.Action == ListAction.Update)))
             {
-                DialogParameters pars = new();
-                pars.Add("Message", (string)Application.Current.Resources["Question.ProceedEvenDataChanged"]);//"변경된 데이터가 있는데 진행 하시겠습니까?"
+                DialogParameters parameters = new();
+                parameters.Add("Message", (string)Application.Current.Resources["Question.ProceedEvenDataChanged"]);//"변경된 데이터가 있는데 진행 하시겠습니까?"
 
                 // Modal; any answer but Yes sets result false and keeps the edits.
-                _dialogService.ShowDialog("ConfirmationDialog", pars, r =>
+                _dialogService.ShowDialog("ConfirmationDialog", parameters, r =>
                 {
                     if (r.Result != ButtonResult.Yes)
                         result = false;
@@ -225,8 +222,7 @@ namespace BELTATRO.Module.Production.ViewModels
                 }
 
                 // Reloads the stored copy, dropping every edit made since the last save.
-                var q = _entityService.GetQualityCheckPointByID(Entity.QualityCheckPointID);
-                Entity = q;
+                Entity = _entityService.GetQualityCheckPointByID(Entity.QualityCheckPointID);
                 Entity.setEventHandler(_propertyChangedEventHandler);
                 Entity.setEventHandler(QualityResultTypePropertyChanged);
 
@@ -250,21 +246,21 @@ namespace BELTATRO.Module.Production.ViewModels
 
         protected virtual void CloseDialog(string parameter)
         {
-            ButtonResult b = ButtonResult.None;
+            ButtonResult result = ButtonResult.None;
 
             if (parameter?.ToLower() == "true")
             {
-                b = ButtonResult.OK;
+                result = ButtonResult.OK;
             }
             else if (parameter?.ToLower() == "false")
-                b = ButtonResult.Cancel;
+                result = ButtonResult.Cancel;
 
             var parameters = new DialogParameters();
             // The entity is returned even on Cancel or None; callers check the result before using
             // it.
             parameters.Add("QualityCheckPoint", _entity);
 
-            RaiseRequestClose(new DialogResult(b, parameters));
+            RaiseRequestClose(new DialogResult(result, parameters));
         }
 
         public virtual void RaiseRequestClose(IDialogResult dialogResult)
