@@ -57,31 +57,29 @@ namespace BELTATRO.Module.Production.ViewModels
 
         protected sealed override void CloseDialog(string parameter)
         {
-            ButtonResult b = ButtonResult.None;
-            List<QualityCheckPoint> value = null;
+            ButtonResult result = ButtonResult.None;
+            List<QualityCheckPoint> selectedQualityCheckPoints = null;
             DialogParameters parameters;
 
             // Only OK returns the ticked rows; Cancel or any other value returns null.
             if (parameter?.ToLower() == "true")
             {
-                b = ButtonResult.OK;
-
-                var eList = EntityList.ToList();
+                result = ButtonResult.OK;
 
                 // Only the rows of the page being shown are checked, so ticks on other pages are
                 // not returned.
-                value = eList.Where(q => q.IsSelected).ToList();
+                selectedQualityCheckPoints = EntityList.Where(q => q.IsSelected).ToList();
 
                 // Clears the ticks so the same objects show unticked if the dialog is shown again.
-                value.ForEach(s => s.IsSelected = false);
+                selectedQualityCheckPoints.ForEach(s => s.IsSelected = false);
             }
             else if (parameter?.ToLower() == "false")
-                b = ButtonResult.Cancel;
+                result = ButtonResult.Cancel;
 
             parameters = new DialogParameters();
-            parameters.Add("SelectedQualityCheckPoints", value);
+            parameters.Add("SelectedQualityCheckPoints", selectedQualityCheckPoints);
 
-            RaiseRequestClose(new DialogResult(b, parameters));
+            RaiseRequestClose(new DialogResult(result, parameters));
         }
 
         public sealed override void OnDialogOpened(IDialogParameters parameters)
@@ -103,8 +101,7 @@ namespace BELTATRO.Module.Production.ViewModels
                 if (_filterList != null && _filterList.Any(f => f.QualityCheckPointID == q.QualityCheckPointID))
                     q.Action = ListAction.Undefined;
 
-            var entityList = EntityList.ToList();
-            return entityList.Cast<object>().ToList();
+            return EntityList.Cast<object>().ToList();
         }
 
         uint IPageControlContract.GetTotalCount() => GetTotalCount();
