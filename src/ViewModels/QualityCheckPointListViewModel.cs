@@ -51,23 +51,22 @@ namespace BELTATRO.Module.Production.ViewModels
 
         protected sealed override void OnSelectItem()
         {
-            DialogParameters pars = new();
+            DialogParameters parameters = new();
             // Passes this instance's identity so events from the dialog can be traced to this
             // list.
-            pars.Add("HashCode", RuntimeHelpers.GetHashCode(this));
-            pars.Add("mode", Mode.Inquiry);
-            pars.Add("QualityCheckPointID", _selectedEntity.QualityCheckPointID);
+            parameters.Add("HashCode", RuntimeHelpers.GetHashCode(this));
+            parameters.Add("mode", Mode.Inquiry);
+            parameters.Add("QualityCheckPointID", _selectedEntity.QualityCheckPointID);
 
             // ShowManaged returns a token that Activate then uses to bring the window forward.
-            _token = _dialogService.ShowManaged("QualityCheckPointDialog", pars, r =>
+            _token = _dialogService.ShowManaged("QualityCheckPointDialog", parameters, r =>
             {
                 if (r.Result == ButtonResult.OK)
                 {
-                    IDialogParameters param = r.Parameters;
                     if (EntityList == null)
                         EntityList = new ObservableCollection<QualityCheckPoint>();
 
-                    var q = param.GetValue<QualityCheckPoint>("QualityCheckPoint");
+                    var q = r.Parameters.GetValue<QualityCheckPoint>("QualityCheckPoint");
 
                     // Replaces the row in place by ID; if the entry is not on this page nothing
                     // changes.
@@ -88,19 +87,18 @@ namespace BELTATRO.Module.Production.ViewModels
 
         protected sealed override void OnNew()
         {
-            DialogParameters pars = new();
-            pars.Add("mode", Mode.New);
-            pars.Add("HashCode", RuntimeHelpers.GetHashCode(this));
+            DialogParameters parameters = new();
+            parameters.Add("mode", Mode.New);
+            parameters.Add("HashCode", RuntimeHelpers.GetHashCode(this));
 
-            _token = _dialogService.ShowManaged("QualityCheckPointDialog", pars, r =>
+            _token = _dialogService.ShowManaged("QualityCheckPointDialog", parameters, r =>
             {
                 if (r.Result == ButtonResult.OK)
                 {
-                    IDialogParameters param = r.Parameters;
                     if (EntityList == null)
                         EntityList = new ObservableCollection<QualityCheckPoint>();
 
-                    var q = param.GetValue<QualityCheckPoint>("QualityCheckPoint");
+                    var q = r.Parameters.GetValue<QualityCheckPoint>("QualityCheckPoint");
 
                     // New entries go to the top of the current page without a requery, unless the
                     // reload after the dialog's save already lists them.
@@ -126,22 +124,22 @@ namespace BELTATRO.Module.Production.ViewModels
                 return;
 
 
-            bool isDelete = false;
+            bool isCancelled = false;
             DialogParameters parameters = new();
             var msg = string.Format((string)Application.Current.Resources["Question.DeletionConfirmationForSelections"]); //"선택하신 품질검사 기준을 삭제하시겠습니까?"
 
             parameters.Add("Message", msg);
 
-            // Modal confirmation; any answer but Yes sets isDelete true, which here cancels the
+            // Modal confirmation; any answer but Yes sets isCancelled true, which here cancels the
             // deletion.
             _dialogService.ShowDialog("ConfirmationDialog", parameters, r =>
             {
                 if (r.Result != ButtonResult.Yes)
-                    isDelete = true;
+                    isCancelled = true;
             });
 
 
-            if (isDelete)
+            if (isCancelled)
                 return;
 
             // Works out the row to select after the reload: the one above the selected row, the
@@ -188,8 +186,7 @@ namespace BELTATRO.Module.Production.ViewModels
                 }
                 else
                 {
-                    var q = _entityList.Where(x => x.QualityCheckPointID == _updatedID).FirstOrDefault();
-                    SelectedEntity = q;
+                    SelectedEntity = _entityList.Where(x => x.QualityCheckPointID == _updatedID).FirstOrDefault();
 
                     _updatedID = 0;
                 }
@@ -214,14 +211,12 @@ namespace BELTATRO.Module.Production.ViewModels
 
             GetEntitiesByFilter();
 
-            var entityList = EntityList.ToList();
-
-            return entityList.Cast<object>().ToList();
+            return EntityList.Cast<object>().ToList();
         }
         #region INavigationAware implementation
         public void OnNavigatedTo(NavigationContext navigationContext)
         {
-            var permission = navigationContext.Parameters.GetValue<string>("Permission");
+            navigationContext.Parameters.GetValue<string>("Permission");
         }
 
         public bool IsNavigationTarget(NavigationContext navigationContext)
