@@ -84,9 +84,7 @@ namespace BELTATRO.Module.Production.ViewModels
         /// </summary>
         protected sealed override void OnNew()
         {
-            var list = _entity.QualityValueTranslationList;
-            var item = new QualityValueTranslation { Action = ListAction.Insert };
-            list.Add(item);
+            _entity.QualityValueTranslationList.Add(new QualityValueTranslation { Action = ListAction.Insert });
 
             // The default view is fetched again so the grid binding sees the refreshed collection.
             QualityValueTranslationCollection = CollectionViewSource.GetDefaultView(_entity.QualityValueTranslationList);
@@ -104,8 +102,7 @@ namespace BELTATRO.Module.Production.ViewModels
             {
 
                 IDialogParameters p = new DialogParameters();
-                string errorMessage = Application.Current.Resources["Information.NotSelected"] as string;
-                p.Add(Constants.Message, errorMessage);
+                p.Add(Constants.Message, Application.Current.Resources["Information.NotSelected"] as string);
                 _dialogService.ShowDialog(Constants.InformationDialog, p, r =>
                 {
                 }
@@ -173,10 +170,9 @@ namespace BELTATRO.Module.Production.ViewModels
             // The sender's hash code travels with the update event so the sending screen can tell
             // its own events apart.
             _hashcode = navigationContext.Parameters.GetValue<int>(Constants.HashCode);
-            QualityValueType qvt = navigationContext.Parameters.GetValue<QualityValueType>(Constants.QualityValueType);
+            QualityValueType qualityValueType = navigationContext.Parameters.GetValue<QualityValueType>(Constants.QualityValueType);
 
-            QualityValue item = null;
-            int cltID = -1;
+            int qualityValueID = -1;
 
             IsNew = false;
 
@@ -185,7 +181,7 @@ namespace BELTATRO.Module.Production.ViewModels
                 case "New":
                     IsReadOnly = false;
                     Entity = new QualityValue();
-                    Entity.QualityValueType = qvt;
+                    Entity.QualityValueType = qualityValueType;
                     // The handler is attached so later edits can set IsChanged.
                     Entity.setEventHandler(_propertyChangedEventHandler);
                     QualityValueTranslationCollection = CollectionViewSource.GetDefaultView(Entity.QualityValueTranslationList);
@@ -204,10 +200,9 @@ namespace BELTATRO.Module.Production.ViewModels
                     }
                     else
                     {
-                        cltID = navigationContext.Parameters.GetValue<int>(Constants.QualityValueID);
-                        item = _entityService.GetQualityValueByID(cltID);
-                        Entity = item;
-                        Entity.QualityValueType = qvt;
+                        qualityValueID = navigationContext.Parameters.GetValue<int>(Constants.QualityValueID);
+                        Entity = _entityService.GetQualityValueByID(qualityValueID);
+                        Entity.QualityValueType = qualityValueType;
                         Entity.setEventHandler(_propertyChangedEventHandler);
                         QualityValueTranslationCollection = CollectionViewSource.GetDefaultView(Entity.QualityValueTranslationList);
                         QualityValueTranslationCollection.Filter = new Predicate<object>(Filter);
@@ -229,17 +224,16 @@ namespace BELTATRO.Module.Production.ViewModels
                     // otherwise it is updated.
                     if (_entity.QualityValueID == 0)
                     {
-                        int newCltID = _entityService.AddQualityValue(_entity, _loginUser);
+                        int newQualityValueID = _entityService.AddQualityValue(_entity, _loginUser);
                         // A returned ID of 0 is treated as a failed insert, so the pane stays
                         // editable and nothing is published.
-                        if (newCltID != 0)
+                        if (newQualityValueID != 0)
                         {
-                            _entity.QualityValueID = newCltID;
-                            item = _entity;
+                            _entity.QualityValueID = newQualityValueID;
                             IsReadOnly = true;
                             IsChanged = false;
 
-                            _eventAggregator.GetEvent<QualityValueUpdatedEvent>().Publish(new EventArgsStrInt("NEW", newCltID, _hashcode));
+                            _eventAggregator.GetEvent<QualityValueUpdatedEvent>().Publish(new EventArgsStrInt("NEW", newQualityValueID, _hashcode));
                         }
                     }
                     else
