@@ -151,8 +151,7 @@ namespace BELTATRO.Module.Production.ViewModels
             {
 
                 IDialogParameters p = new DialogParameters();
-                string errorMessage = Application.Current.Resources["Information.NotSelected"] as string;
-                p.Add(Constants.Message, errorMessage);
+                p.Add(Constants.Message, Application.Current.Resources["Information.NotSelected"] as string);
                 _dialogService.ShowDialog(Constants.InformationDialog, p, r =>
                 {
                 }, "InformDialogWindow");
@@ -171,21 +170,21 @@ namespace BELTATRO.Module.Production.ViewModels
         {
             if (_selectedEntity == null)
                 return;
-            bool isDelete = false;
+            bool isCancelled = false;
             IDialogParameters p = new DialogParameters();
             // The value's name is inserted into the resource text as format argument {0}.
             string message = string.Format(Application.Current.Resources["Question.DeletionConfirmation"] as string, _selectedEntity.QualityValueName);
             p.Add(Constants.Message, message);
-            // The dialog is expected to block, so isDelete is already set when it is checked
-            // below. Despite its name, true means the user did not answer Yes.
+            // The dialog is expected to block, so isCancelled is already set when it is checked
+            // below. True means the user did not answer Yes.
             _dialogService.ShowDialog(Constants.ConfirmationDialog, p, r =>
             {
                 if (r.Result != ButtonResult.Yes)
-                    isDelete = true;
+                    isCancelled = true;
             }
             );
 
-            if (isDelete)
+            if (isCancelled)
                 return;
 
             // Chooses which row to select after the delete, either the previous row or the first.
@@ -222,8 +221,7 @@ namespace BELTATRO.Module.Production.ViewModels
             {
                 if (r.Result == ButtonResult.OK)
                 {
-                    IDialogParameters pr = r.Parameters;
-                    QualityValueTypes.Add(pr.GetValue<QualityValueType>(Constants.NewQualityValueType));
+                    QualityValueTypes.Add(r.Parameters.GetValue<QualityValueType>(Constants.NewQualityValueType));
                     // Raises a change for the name in Constants.DetailList so bindings that use
                     // that name refresh after a type is added.
                     OnPropertyChanged(new PropertyChangedEventArgs(Constants.DetailList));
@@ -288,8 +286,7 @@ namespace BELTATRO.Module.Production.ViewModels
                     {
                         // After an update the row with that ID is selected, or null if the current
                         // filter no longer contains it. The ID is used once and then cleared.
-                        var t = _entityList.Where( x => x.QualityValueID == _updatedID).FirstOrDefault();
-                        SelectedEntity = t;
+                        SelectedEntity = _entityList.Where( x => x.QualityValueID == _updatedID).FirstOrDefault();
                         _updatedID = 0;
                     }
                 }
