@@ -216,7 +216,6 @@ namespace BELTATRO.Module.Production.ViewModels
         #region INavigationAware implementation
         public void OnNavigatedTo(NavigationContext navigationContext)
         {
-            navigationContext.Parameters.GetValue<string>("Permission");
         }
 
         public bool IsNavigationTarget(NavigationContext navigationContext)
