@@ -94,24 +94,24 @@ namespace BELTATRO.Module.Production.Services
 
                     conformity.ConformityID = dr.Field<int>("conformity_id");
                     
-                    conformity.OccurrenceType = ((Codes)_occurrenceTypeCodes).ListOfCodes.ToList().Find(c => c.CodeID == dr.Field<int>("occurrence_type_id"));
+                    conformity.OccurrenceType = _occurrenceTypeCodes.ListOfCodes.ToList().Find(c => c.CodeID == dr.Field<int>("occurrence_type_id"));
                     conformity.ConformityDate = dr.Field<DateTime>("conformity_date");
                     conformity.Qty = getDouble(dr["qty"]);
                     conformity.Price = getDouble(dr["price"]);
                     // Defective types are matched on CodeTypeID in ListOfCodeTypes. The other
                     // codes match CodeID in ListOfCodes.
-                    conformity.DefectiveType = ((Codes)_defectiveTypeCodes).ListOfCodeTypes.ToList().Find(c => c.CodeTypeID == dr.Field<int>("defective_type_id"));
+                    conformity.DefectiveType = _defectiveTypeCodes.ListOfCodeTypes.ToList().Find(c => c.CodeTypeID == dr.Field<int>("defective_type_id"));
 
-                    conformity.DefectiveReason = ((Codes)_defectiveReasonCodes).ListOfCodes.ToList().Find(c => c.CodeID == dr.Field<int>("defective_reason_id"));
+                    conformity.DefectiveReason = _defectiveReasonCodes.ListOfCodes.ToList().Find(c => c.CodeID == dr.Field<int>("defective_reason_id"));
 
                     conformity.Result = dr.Field<string>("result");
-                    conformity.DisposalRecord = ((Codes)_disposalRecordCodes).ListOfCodes.ToList().Find(c => c.CodeID == dr.Field<int>("disposal_record_id"));
+                    conformity.DisposalRecord = _disposalRecordCodes.ListOfCodes.ToList().Find(c => c.CodeID == dr.Field<int>("disposal_record_id"));
                     conformity.WorkerName = dr.Field<string>("worker_name");
 
                     // Each row gets its own CollectionViewSource and so its own view of the shared
                     // reason list. The filter set on one row then does not narrow the list shown
                     // for another.
-                    conformity.DefectiveReasonCollection = new CollectionViewSource { Source = ((Codes)_defectiveReasonCodes).ListOfCodes }.View;
+                    conformity.DefectiveReasonCollection = new CollectionViewSource { Source = _defectiveReasonCodes.ListOfCodes }.View;
                     conformity.DefectiveReasonCollection.Filter = conformity.DefectiveReasonFilter;
 
                     result.ConformityList.Add(conformity);
@@ -203,15 +203,15 @@ namespace BELTATRO.Module.Production.Services
                     conformity.SalesProduction = new SalesProduction();
                     conformity.SalesProduction.SalesOrder = _salesOrderService.GetSalesOrderByID(dr.Field<int>("sales_order_id"));
                     conformity.ConformityDate = dr.Field<DateTime>("conformity_date");
-                    conformity.OccurrenceType = ((Codes)_occurrenceTypeCodes).ListOfCodes.ToList().Find(c => c.CodeID == dr.Field<int>("occurrence_type_id"));
+                    conformity.OccurrenceType = _occurrenceTypeCodes.ListOfCodes.ToList().Find(c => c.CodeID == dr.Field<int>("occurrence_type_id"));
                     conformity.Product = prd;
                     conformity.Customer = _customerService.GetCustomerByID(dr.Field<int>("customer_id"));
                     conformity.Qty = getDouble(dr["qty"]);
                     conformity.Price = getDouble(dr["price"]);
-                    conformity.DefectiveType = ((Codes)_defectiveTypeCodes).ListOfCodeTypes.ToList().Find(c => c.CodeTypeID == dr.Field<int>("defective_type_id"));
-                    conformity.DefectiveReason = ((Codes)_defectiveReasonCodes).ListOfCodes.ToList().Find(c => c.CodeID == dr.Field<int>("defective_reason_id"));
+                    conformity.DefectiveType = _defectiveTypeCodes.ListOfCodeTypes.ToList().Find(c => c.CodeTypeID == dr.Field<int>("defective_type_id"));
+                    conformity.DefectiveReason = _defectiveReasonCodes.ListOfCodes.ToList().Find(c => c.CodeID == dr.Field<int>("defective_reason_id"));
                     conformity.Result = dr.Field<string>("result");
-                    conformity.DisposalRecord = ((Codes)_disposalRecordCodes).ListOfCodes.ToList().Find(c => c.CodeID == dr.Field<int>("disposal_record_id"));
+                    conformity.DisposalRecord = _disposalRecordCodes.ListOfCodes.ToList().Find(c => c.CodeID == dr.Field<int>("disposal_record_id"));
                     conformity.WorkerName = dr.Field<string>("worker_name");
 
                     result.Add(conformity);
