@@ -61,8 +61,8 @@ namespace BELTATRO.Module.Production.Services
             DataSet dataSet = _productionQualityCheckResultDAL.GetProductionQualityCheckResultByProductionOrder(productionOrder.ProductionOrderID, qualityCheckType);
             // Check lists (table 1) are loaded before results (table 0) because each result looks
             // up its list by ID among them.
-            DataTable table2 = dataSet.Tables[1];
-            foreach (DataRow dr in table2.Rows)
+            DataTable checkListTable = dataSet.Tables[1];
+            foreach (DataRow dr in checkListTable.Rows)
             {
                 qualityCheckListList.Add(new QualityCheckList() { QualityCheckListID = dr.Field<int>("quality_check_list_id"),
                     QualityCheckListName = dr.Field<string>("quality_check_list_name"),
@@ -74,8 +74,8 @@ namespace BELTATRO.Module.Production.Services
             }
 
 
-            DataTable table1 = dataSet.Tables[0];
-            foreach (DataRow dr in table1.Rows)
+            DataTable resultTable = dataSet.Tables[0];
+            foreach (DataRow dr in resultTable.Rows)
             {
                 
                 productionQualityCheckResultList.Add(new ProductionQualityCheckResult()
@@ -216,8 +216,8 @@ namespace BELTATRO.Module.Production.Services
 
             // Check points (table 1) are loaded first so each detail row can find its point and
             // that point's value type.
-            DataTable table2 = dataSet.Tables[1];
-            foreach (DataRow dr in table2.Rows)
+            DataTable checkPointTable = dataSet.Tables[1];
+            foreach (DataRow dr in checkPointTable.Rows)
             {
 
                 qualityCheckPointList.Add(new QualityCheckPoint()
@@ -242,8 +242,8 @@ namespace BELTATRO.Module.Production.Services
 
 
 
-            DataTable table1 = dataSet.Tables[0];
-            foreach (DataRow dr in table1.Rows)
+            DataTable detailsTable = dataSet.Tables[0];
+            foreach (DataRow dr in detailsTable.Rows)
             {
 
                 // Each detail receives the code lists so it can resolve result codes itself.
@@ -275,8 +275,8 @@ namespace BELTATRO.Module.Production.Services
             ObservableCollection<ProductionQualityResult> productionQualityResultList = new ObservableCollection<ProductionQualityResult>();
 
             DataSet dataSet = _productionQualityCheckResultDAL.GetProductionQualityResultByDates(fromDate, toDate);
-            DataTable table1 = dataSet.Tables[0];
-            foreach (DataRow dr in table1.Rows)
+            DataTable resultTable = dataSet.Tables[0];
+            foreach (DataRow dr in resultTable.Rows)
             {
 
                 productionQualityResultList.Add(new ProductionQualityResult()
@@ -302,8 +302,8 @@ namespace BELTATRO.Module.Production.Services
             ObservableCollection<ProductionQualityResultDetails> productionQualityResultDetailsList = new ObservableCollection<ProductionQualityResultDetails>();
 
             DataSet dataSet = _productionQualityCheckResultDAL.GetProductionQualityResultDetailsByDates(fromDate, toDate);
-            DataTable table1 = dataSet.Tables[0];
-            foreach (DataRow dr in table1.Rows)
+            DataTable detailsTable = dataSet.Tables[0];
+            foreach (DataRow dr in detailsTable.Rows)
             {
 
                 productionQualityResultDetailsList.Add(new ProductionQualityResultDetails()
@@ -325,8 +325,8 @@ namespace BELTATRO.Module.Production.Services
         public ProductionQualityCheckResult GetProductionQualityCheckResult(int productionOrderID, int qualityCheckTypeID)
         {
             ProductionQualityCheckResult productionQualityCheckResult = new ProductionQualityCheckResult();
-            DataTable table1 = _productionQualityCheckResultDAL.GetProductionQualityCheckResult(productionOrderID, qualityCheckTypeID);
-            foreach (DataRow dr in table1.Rows)
+            DataTable resultTable = _productionQualityCheckResultDAL.GetProductionQualityCheckResult(productionOrderID, qualityCheckTypeID);
+            foreach (DataRow dr in resultTable.Rows)
             {
 
                 
@@ -354,11 +354,11 @@ namespace BELTATRO.Module.Production.Services
         public double GetProductionQualityCheckResultPassedQtyByProductionOrderID(int productionID, string qualityCheckType)
         {
 
-            DataTable table1 = _productionQualityCheckResultDAL.GetProductionQualityCheckResultPassedQtyByProductionOrderID(productionID, qualityCheckType);
-            if (table1.Rows.Count > 0)
+            DataTable resultTable = _productionQualityCheckResultDAL.GetProductionQualityCheckResultPassedQtyByProductionOrderID(productionID, qualityCheckType);
+            if (resultTable.Rows.Count > 0)
             {
 
-                decimal? passedQty = table1.Rows[0].Field<decimal?>("passed_qty");
+                decimal? passedQty = resultTable.Rows[0].Field<decimal?>("passed_qty");
                 if (passedQty.HasValue)
                 {
                     return double.Parse(passedQty.ToString());
