@@ -25,30 +25,30 @@ namespace BELTATRO.Module.Production.ViewModels
 	public class ConformityDetailsDialogViewModel : DetailDialogViewModelBase<SalesProduction, IConformityService>
 	{
 		private int _salesProductionID;
-		private BELTATRO.Core.Codes.OccurrenceTypeCodes _occurrenceTypeCodes;
-		private BELTATRO.Core.Codes.DefectiveTypeCodes _defectiveTypeCodes;
-		private BELTATRO.Core.Codes.DisposalRecordCodes _disposalRecordCodes;
-		private BELTATRO.Core.Codes.DefectiveReasonCodes _defectiveReasonCodes;
+		private OccurrenceTypeCodes _occurrenceTypeCodes;
+		private DefectiveTypeCodes _defectiveTypeCodes;
+		private DisposalRecordCodes _disposalRecordCodes;
+		private DefectiveReasonCodes _defectiveReasonCodes;
 		private Conformity _selectedConformity;
-		private BELTATRO.Core.Interfaces.ILoginUser _loginUser;
+		private ILoginUser _loginUser;
 		private ICollectionView _defectiveReasonCollection;
-		public BELTATRO.Core.Codes.OccurrenceTypeCodes OccurrenceTypeCodes
+		public OccurrenceTypeCodes OccurrenceTypeCodes
 		{
 			get { return _occurrenceTypeCodes; }
 			set { SetProperty(ref _occurrenceTypeCodes, value); }
 		}
 
-		public BELTATRO.Core.Codes.DefectiveTypeCodes DefectiveTypeCodes
+		public DefectiveTypeCodes DefectiveTypeCodes
 		{
 			get { return _defectiveTypeCodes; }
 			set { SetProperty(ref _defectiveTypeCodes, value); }
 		}
-		public BELTATRO.Core.Codes.DisposalRecordCodes DisposalRecordCodes
+		public DisposalRecordCodes DisposalRecordCodes
 		{
 			get { return _disposalRecordCodes; }
 			set { SetProperty(ref _disposalRecordCodes, value); }
 		}
-		public BELTATRO.Core.Codes.DefectiveReasonCodes DefectiveReasonCodes
+		public DefectiveReasonCodes DefectiveReasonCodes
 		{
 			get { return _defectiveReasonCodes; }
 			set { SetProperty(ref _defectiveReasonCodes, value); }
@@ -76,9 +76,9 @@ namespace BELTATRO.Module.Production.ViewModels
 		/// Keeps only reason codes whose SubCodeTypeID matches the selected row's defective type;
 		/// assumes SelectedConformity and its DefectiveType are set when the view is filtered.
 		/// </summary>
-		private bool DefectiveReasonFilter(object codeType)
+		private bool DefectiveReasonFilter(object item)
 		{
-			var code = codeType as Code;
+			var code = item as Code;
 
 			if (code.SubCodeTypeID == SelectedConformity.DefectiveType.CodeTypeID) return true;
 			else return false;
@@ -117,7 +117,7 @@ namespace BELTATRO.Module.Production.ViewModels
 		{
 			// New rows are stamped with the current time and the logged-in user's name, and marked
 			// Insert so save and remove can tell them apart.
-			Entity.ConformityList.Add(new Conformity() { ConformityDate = System.DateTime.Now, WorkerName = _loginUser.Name, Action = ListAction.Insert });
+			Entity.ConformityList.Add(new Conformity() { ConformityDate = DateTime.Now, WorkerName = _loginUser.Name, Action = ListAction.Insert });
 		}
 		private void OnRemoveRow()
 		{
@@ -219,17 +219,17 @@ namespace BELTATRO.Module.Production.ViewModels
 		{
 			// Every row is validated, not only the first with errors, so all invalid rows show
 			// their messages.
-			var bValid = false;
+			var hasErrors = false;
 			foreach (var item in Entity.ConformityList)
 			{
 				item.ValidateProperties();
 
 				if (item.HasErrors)
 				{
-					if (!bValid) bValid = true;
+					if (!hasErrors) hasErrors = true;
 				}
 			}
-			return bValid;
+			return hasErrors;
 		}
 
 		private void SetInitialization()
