@@ -28,7 +28,7 @@ namespace BELTATRO.Module.Production.ViewModels
 		private WindowToken _token;
 
 		private SalesProduction _selectedEntity;
-		private BELTATRO.Core.Distribution.Models.Product _product;
+		private Product _product;
 		private Customer _customer;
 		private string _salesOrderNumber;
 		private DateTime _fromDueDate;
@@ -43,7 +43,7 @@ namespace BELTATRO.Module.Production.ViewModels
 			get { return _selectedEntity; }
 			set { SetProperty(ref _selectedEntity, value); }
 		}
-		public BELTATRO.Core.Distribution.Models.Product Product
+		public Product Product
 		{
 			get { return _product; }
 			set { SetProperty(ref _product, value); }
@@ -102,7 +102,7 @@ namespace BELTATRO.Module.Production.ViewModels
 		{
 			// Empty product and customer objects stand for no filter, so their IDs can always be
 			// read without null checks.
-			Product = new BELTATRO.Core.Distribution.Models.Product();
+			Product = new Product();
 			Customer = new Customer();
 			SalesOrderNumber = "";
 			// Initial range is the last 100 days; refresh uses the last 7.
@@ -120,9 +120,9 @@ namespace BELTATRO.Module.Production.ViewModels
 			var screenPoint = ((Control)parameter).PointToScreen(new Point(0, 0));
 			var source = PresentationSource.FromVisual((Control)parameter);
 			var transform = source.CompositionTarget.TransformFromDevice;
-			var locationCircle = transform.Transform(screenPoint);
-			var LocationX = locationCircle.X;
-			var LocationY = locationCircle.Y;
+			var location = transform.Transform(screenPoint);
+			var LocationX = location.X;
+			var LocationY = location.Y;
 
 
 			dp.Add("X", LocationX);
@@ -145,9 +145,9 @@ namespace BELTATRO.Module.Production.ViewModels
 			var screenPoint = ((Control)parameter).PointToScreen(new Point(0, 0));
 			var source = PresentationSource.FromVisual((Control)parameter);
 			var transform = source.CompositionTarget.TransformFromDevice;
-			var locationCircle = transform.Transform(screenPoint);
-			var LocationX = locationCircle.X;
-			var LocationY = locationCircle.Y;
+			var location = transform.Transform(screenPoint);
+			var LocationX = location.X;
+			var LocationY = location.Y;
 
 
 			dp.Add("X", LocationX);
@@ -155,7 +155,7 @@ namespace BELTATRO.Module.Production.ViewModels
 
 			_dialogService.ShowDialog("ProductLookupDialog", dp, r =>
 			{
-				if (r.Result == ButtonResult.OK) Product = r.Parameters.GetValue<BELTATRO.Core.Distribution.Models.Product>("SelectedProduct");
+				if (r.Result == ButtonResult.OK) Product = r.Parameters.GetValue<Product>("SelectedProduct");
 			});
 		}
 		protected sealed override void OnDelete()
@@ -165,7 +165,7 @@ namespace BELTATRO.Module.Production.ViewModels
 		{
 
 			// Each date setter fires its own query, so refresh queries up to three times.
-			SalesOrderNumber = ""; Product = new BELTATRO.Core.Distribution.Models.Product(); Customer = new Customer(); FromDueDate = DateTime.Now.AddDays(-7); ToDueDate = DateTime.Now;
+			SalesOrderNumber = ""; Product = new Product(); Customer = new Customer(); FromDueDate = DateTime.Now.AddDays(-7); ToDueDate = DateTime.Now;
 			GetEntitiesByName(); IsChanged = false;
 		}
 		protected sealed override void GetEntitiesByName()
@@ -181,7 +181,7 @@ namespace BELTATRO.Module.Production.ViewModels
 		}
 		public void OnProductRefresh(object sender, RoutedEventArgs e)
 		{
-			Product = new BELTATRO.Core.Distribution.Models.Product();
+			Product = new Product();
 			GetEntitiesByName();
 		}
 		public void OnDoubleClick(object sender, MouseButtonEventArgs e)
@@ -189,7 +189,7 @@ namespace BELTATRO.Module.Production.ViewModels
 			if (SelectedEntity != null)
 			{
 				var parameters = new DialogParameters();
-				parameters.Add("mode", Core.Classes.Mode.EntityId);
+				parameters.Add("mode", Mode.EntityId);
 				parameters.Add("SalesProductionID", SelectedEntity.SalesProductionID);
 				// Passes this instance's identity hash so the dialog can be tied to the list that
 				// opened it.
