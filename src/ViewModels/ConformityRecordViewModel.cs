@@ -419,15 +419,15 @@ public class ConformityRecordViewModel : ListViewModelBase<Conformity,IConformit
 
         // The parameter must be the Control that opened the lookup, or the cast throws. That
         // control must also be shown in a window, so that a presentation source exists.
-        var p = ((Control)parameter).PointToScreen(new Point(0, 0));
-        var k = PresentationSource.FromVisual((Control)parameter);
+        var screenPoint = ((Control)parameter).PointToScreen(new Point(0, 0));
+        var source = PresentationSource.FromVisual((Control)parameter);
         // PointToScreen returns device pixels, and TransformFromDevice converts them to WPF units.
         // Without this step the popup would drift from the control on displays not scaled at 100%.
         // For example, at 150% scaling, device X 300 becomes 200.
-        var q = k.CompositionTarget.TransformFromDevice.Transform(p);
+        var location = source.CompositionTarget.TransformFromDevice.Transform(screenPoint);
 
-        double x = q.X;
-        double y = q.Y;
+        double x = location.X;
+        double y = location.Y;
 
         dialogParameters.Add("X", x);
         // The dialog is placed 25 units below the control's top edge, so it opens under the field
@@ -456,12 +456,12 @@ public class ConformityRecordViewModel : ListViewModelBase<Conformity,IConformit
             // The typed text is passed through so the dialog opens already filtered.
             dialogParameters.Add("SearchText", searchText);
 
-            var p = ((Control)parameter).PointToScreen(new Point(0, 0));
-            var k = PresentationSource.FromVisual((Control)parameter);
-            var q = k.CompositionTarget.TransformFromDevice.Transform(p);
+            var screenPoint = ((Control)parameter).PointToScreen(new Point(0, 0));
+            var source = PresentationSource.FromVisual((Control)parameter);
+            var location = source.CompositionTarget.TransformFromDevice.Transform(screenPoint);
 
-            double x = q.X;
-            double y = q.Y;
+            double x = location.X;
+            double y = location.Y;
 
             dialogParameters.Add("X", x);
             dialogParameters.Add("Y", y + 25);
@@ -485,12 +485,12 @@ public class ConformityRecordViewModel : ListViewModelBase<Conformity,IConformit
     {
         var dialogParameters = new DialogParameters();
 
-        var p = ((Control)parameter).PointToScreen(new Point(0, 0));
-        var k = PresentationSource.FromVisual((Control)parameter);
-        var q = k.CompositionTarget.TransformFromDevice.Transform(p);
+        var screenPoint = ((Control)parameter).PointToScreen(new Point(0, 0));
+        var source = PresentationSource.FromVisual((Control)parameter);
+        var location = source.CompositionTarget.TransformFromDevice.Transform(screenPoint);
 
-        double x = q.X;
-        double y = q.Y;
+        double x = location.X;
+        double y = location.Y;
 
         dialogParameters.Add("X", x);
         dialogParameters.Add("Y", y + 25);
@@ -516,12 +516,12 @@ public class ConformityRecordViewModel : ListViewModelBase<Conformity,IConformit
         }
         else
         {
-            var p = ((Control)parameter).PointToScreen(new Point(0, 0));
-            var k = PresentationSource.FromVisual((Control)parameter);
-            var q = k.CompositionTarget.TransformFromDevice.Transform(p);
+            var screenPoint = ((Control)parameter).PointToScreen(new Point(0, 0));
+            var source = PresentationSource.FromVisual((Control)parameter);
+            var location = source.CompositionTarget.TransformFromDevice.Transform(screenPoint);
 
-            double x = q.X;
-            double y = q.Y;
+            double x = location.X;
+            double y = location.Y;
 
             dialogParameters.Add("X", x);
             dialogParameters.Add("Y", y + 25);
@@ -625,7 +625,6 @@ public class ConformityRecordViewModel : ListViewModelBase<Conformity,IConformit
         _pageRowCount = numberOfRecords;
         GetEntitiesByFilter();
 
-        List<Conformity> tList = EntityList.ToList();
-        return tList.ToList<object>();
+        return EntityList.ToList<object>();
     }
 }
