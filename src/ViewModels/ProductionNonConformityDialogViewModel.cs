@@ -201,7 +201,7 @@ namespace BELTATRO.Module.Production.ViewModels
                     // 4, which gives max(5, 4) = 5. The empty catch swallows any exception, for
                     // example from Max when no row has a Result yet, and SamplingQty then keeps
                     // its previous value.
-                    SelectedEntity.SamplingQty = SelectedEntity.ProductionQualityCheckResultDetailsList.Where(d => d.Result != null && d.Action != ListAction.Delete).GroupBy(d1 => d1.QualityCheckPoint).Select(grouping => grouping.Sum(d2 => d2.Qty)).Max(n => n);
+                    SelectedEntity.SamplingQty = SelectedEntity.ProductionQualityCheckResultDetailsList.Where(d => d.Result != null && d.Action != ListAction.Delete).GroupBy(d => d.QualityCheckPoint).Select(grouping => grouping.Sum(d => d.Qty)).Max(n => n);
 
                 }
                 catch
@@ -490,20 +490,19 @@ namespace BELTATRO.Module.Production.ViewModels
 
         public void OnQtyChanged(object sender, RoutedEventArgs e)
         {
-            double d = 0;
+            double failedQty = 0;
             foreach (ProductionQualityCheckResultDetails pqcrd in SelectedEntity.ProductionQualityCheckResultDetailsList)
             {
-                double qty = pqcrd.Qty;
                 if (pqcrd.Qty > 0 && pqcrd.Action != ListAction.Delete && pqcrd.QualityValue != null && !pqcrd.QualityValue.IsPassed)
                 { 
-                    d += pqcrd.Qty;
+                    failedQty += pqcrd.Qty;
                 }
             }
             // PassedQty is the order quantity minus the positive Qty of rows, not marked Delete, whose value failed.
             // For example, an order of 100 with failing rows of 3 and 2 gives 95. Rows without a
             // QualityValue are not counted, and OnAddQualityCheckResultDetails sets only
             // QualityValues on its rows.
-            SelectedEntity.PassedQty = (double)ProductionOrder.Qty - d;
+            SelectedEntity.PassedQty = (double)ProductionOrder.Qty - failedQty;
         }
 
         private void SetInitialization()
