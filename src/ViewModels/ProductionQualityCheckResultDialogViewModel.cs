@@ -219,13 +219,13 @@ namespace BELTATRO.Module.Production.ViewModels
                     // and B has 4 (Passed). SamplingQty = max(5, 4) = 5 and PassedQty = min(5 - 3,
                     // 4) = 2.
                     SelectedEntity.SamplingQty = SelectedEntity.ProductionQualityCheckResultDetailsList
-                    .Where(d => d.Result != null && d.Action != ListAction.Delete).GroupBy(d1 => d1.QualityCheckPoint)
-                    .Select(grouping => grouping.Sum(d2 => d2.Qty)).Max(n => n);
+                    .Where(d => d.Result != null && d.Action != ListAction.Delete).GroupBy(d => d.QualityCheckPoint)
+                    .Select(grouping => grouping.Sum(d => d.Qty)).Max(n => n);
                 
                     SelectedEntity.PassedQty = SelectedEntity.ProductionQualityCheckResultDetailsList
-                        .Where(d => d.Result != null && d.Action != ListAction.Delete).GroupBy(d1 => d1.QualityCheckPoint)
-                        .Select(grouping => (grouping.Sum(d2 => d2.Qty) - 
-                                             grouping.Where(d3 => d3.Result.CodeName.Equals("Failed")).Sum(d4 => d4.Qty))).Min(n => n);
+                        .Where(d => d.Result != null && d.Action != ListAction.Delete).GroupBy(d => d.QualityCheckPoint)
+                        .Select(grouping => (grouping.Sum(d => d.Qty) - 
+                                             grouping.Where(d => d.Result.CodeName.Equals("Failed")).Sum(d => d.Qty))).Min(n => n);
 
                 }
                 catch { }
@@ -548,7 +548,7 @@ namespace BELTATRO.Module.Production.ViewModels
 
         private void OnSelectionChangedQualityCheckResult()
         {
-            bool cancel = true;
+            bool proceed = true;
             // _isCancelled is set when restoring the previous selection below; that selection
             // keeps its edited lines and is not reloaded. Both header and line Actions count as
             // unsaved changes; with no previous entity there is nothing to lose.
@@ -571,11 +571,11 @@ namespace BELTATRO.Module.Production.ViewModels
                 _dialogService.ShowDialog("ConfirmationDialog", parameters, (r) =>
                 {
                     if (r.Result != ButtonResult.Yes)
-                        cancel = false;
+                        proceed = false;
                 });
             } 
 
-            if (cancel)
+            if (proceed)
                 GetQualityCheckResultDetails();
             else
             {
