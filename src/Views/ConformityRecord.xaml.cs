@@ -35,9 +35,7 @@ namespace BELTATRO.Module.Production.Views
         /// </summary>
         private void pageControl_PreviewPageChange(object sender, PageChangedEventArgs args)
         {
-            List<object> items = ((ObservableCollection<object>)(pageControl.ItemsSource)).ToList();
-
-            int count = items.Count;
+            ((ObservableCollection<object>)(pageControl.ItemsSource)).ToList();
         }
 
         /// <summary>
@@ -45,16 +43,14 @@ namespace BELTATRO.Module.Production.Views
         /// </summary>
         private void pageControl_PageChanged(object sender, PageChangedEventArgs args)
         {
-            List<object> items = ((ObservableCollection<object>)(pageControl.ItemsSource)).ToList();
-
-            int count = items.Count;
+            ((ObservableCollection<object>)(pageControl.ItemsSource)).ToList();
         }
 
         /// <summary>
         /// Turns a column filter change into the pager's FilteredRoutedEvent so paging reacts to
         /// the new filter.
         /// </summary>
-        private void FilteredDataGridTemplateColumn_FilterChanged(object sender, System.Windows.DependencyPropertyChangedEventArgs e)
+        private void FilteredDataGridTemplateColumn_FilterChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             pageControl.RaiseEvent(new RoutedEventArgs(PaggingControl.FilteredRoutedEvent));
         }
