@@ -35,7 +35,9 @@ namespace BELTATRO.Module.Production.Views
         /// </summary>
         private void pageControl_PreviewPageChange(object sender, PageChangedEventArgs args)
         {
-            ((ObservableCollection<object>)(pageControl.ItemsSource)).ToList();
+            List<object> items = ((ObservableCollection<object>)(pageControl.ItemsSource)).ToList();
+
+            int count = items.Count;
         }
 
         /// <summary>
@@ -43,7 +45,9 @@ namespace BELTATRO.Module.Production.Views
         /// </summary>
         private void pageControl_PageChanged(object sender, PageChangedEventArgs args)
         {
-            ((ObservableCollection<object>)(pageControl.ItemsSource)).ToList();
+            List<object> items = ((ObservableCollection<object>)(pageControl.ItemsSource)).ToList();
+
+            int count = items.Count;
         }
 
         /// <summary>
