@@ -57,7 +57,7 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
         public ObservableCollection<ManufacturingProcess> GetManufacturingProcesses(string searchText, bool chkDelete)
         {
             ObservableCollection<ManufacturingProcess> result = new ObservableCollection<ManufacturingProcess>();
-            var processAttributeEntities = new ObservableCollection<ExtraAttribute>();
+            var extraAttributes = new ObservableCollection<ExtraAttribute>();
             // The tables are read out of index order, because detail rows can only be linked after
             // their processes and their attribute master rows are loaded.
             DataSet dataSet = _manufacturingProcessDAL.GetManufacturingProcesses(searchText, chkDelete); // Call the method of the DAL and return DataSet that contain three tables
@@ -87,7 +87,7 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
             {
                 // Each value type is resolved against the cached code list. An ID that is not
                 // found leaves ExtraAttributeValueType null.
-                processAttributeEntities.Add(new ExtraAttribute
+                extraAttributes.Add(new ExtraAttribute
                 {
                     ExtraAttributeID = t.Field<int>("extra_attribute_id"),
                     ExtraAttributeName = t.Field<string>("extra_attribute_name"),
@@ -107,7 +107,7 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
                 var processAttribute = new ManufacturingProcessAttribute
                 {
                     ManufacturingProcessAttributeID = t.Field<int>("manufacturing_process_attribute_id"),
-                    ExtraAttribute = processAttributeEntities.ToList().Find(ea => ea.ExtraAttributeID == t.Field<int>("extra_attribute_id"))
+                    ExtraAttribute = extraAttributes.ToList().Find(ea => ea.ExtraAttributeID == t.Field<int>("extra_attribute_id"))
                 };
                 // Find which manufacturing process this attribute belongs to and assign the attribute to mp
                 result.ToList().Find(mp => mp.ManufacturingProcessID == t.Field<int>("manufacturing_process_id")).ProcessAttributeList.Add(processAttribute);
@@ -121,10 +121,9 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
         public ManufacturingProcess GetManufacturingProcessByID(int selectedManufacturingProcessID)
         {
             ManufacturingProcess mp = null;
-            AppUser modifiedBy = null;
             DataSet dataSet = _manufacturingProcessDAL.GetManufacturingProcessByID(selectedManufacturingProcessID); // Call the method of the DAL and return DataSet
             // table 1: manufacturing process
-            var processAttributeEntities = new ObservableCollection<ExtraAttribute>();
+            var extraAttributes = new ObservableCollection<ExtraAttribute>();
             DataTable dataTable = dataSet.Tables[0];
             // Only one process is expected. Any rows after the first are ignored.
             if (dataTable.Rows.Count >= 1) // Check if the dataset is not empty
@@ -151,7 +150,7 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
             if (mp != null && dataTable.Rows.Count >= 1) // Check if the dataset is not empty
             {
                 DataRow t = dataSet.Tables[1].Rows[0]; // Access the first row of the table
-                modifiedBy = new AppUser
+                mp.ModifiedBy = new AppUser
                 {
                     AppUserID = t.Field<int>("app_user_id"),
                     UserAccount = t.Field<string>("user_account"),
@@ -160,7 +159,6 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
                     EmployeeNumber = t.Field<string>("employee_number"),
                     DeletedFlag = t.Field<bool>("deleted_flag"),
                 };
-                mp.ModifiedBy = modifiedBy;
             }
             // The master (index 4) is loaded before the attribute and quality attribute tables,
             // which look up their ExtraAttribute in it. Unlike the search, this load reads
@@ -169,7 +167,7 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
             //Table 5: process attribute master
             foreach (DataRow t in dataTable.Rows)
             {
-                processAttributeEntities.Add(new ExtraAttribute
+                extraAttributes.Add(new ExtraAttribute
                 {
                     ExtraAttributeID = t.Field<int>("extra_attribute_id"),
                     ExtraAttributeName = t.Field<string>("extra_attribute_name"),
@@ -187,7 +185,7 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
                 var processAttribute = new ManufacturingProcessAttribute
                 {
                     ManufacturingProcessAttributeID = t.Field<int>("manufacturing_process_attribute_id"),
-                    ExtraAttribute = processAttributeEntities.ToList().Find(ea => ea.ExtraAttributeID == t.Field<int>("extra_attribute_id")),
+                    ExtraAttribute = extraAttributes.ToList().Find(ea => ea.ExtraAttributeID == t.Field<int>("extra_attribute_id")),
                     SortOrder = t.Field<int>("sort_order")
                 };
                 // Rows are appended in table order. SortOrder is copied but not applied here.
@@ -200,7 +198,7 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
                 var processQualityAttribute = new ManufacturingProcessQualityAttribute
                 {
                     ManufacturingProcessQualityAttributeID = t.Field<int>("manufacturing_process_quality_attribute_id"),
-                    ExtraAttribute = processAttributeEntities.ToList().Find(ea => ea.ExtraAttributeID == t.Field<int>("extra_attribute_id")),
+                    ExtraAttribute = extraAttributes.ToList().Find(ea => ea.ExtraAttributeID == t.Field<int>("extra_attribute_id")),
                     SortOrder = t.Field<int>("sort_order")
                 };
                 mp.ProcessQualityAttributeList.Add(processQualityAttribute); // Assign the quality attribute to mp
@@ -263,11 +261,11 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
                     {
                         // This loop runs only after every DAL call above has returned. A call that
                         // throws therefore leaves every Action flag and list entry as it was.
-                        var t = entity.ProcessAttributeList[i];
-                        if (t.Action == ListAction.Insert)
-                            t.Action = ListAction.None;
-                        else if (t.Action == ListAction.Delete)
-                            entity.ProcessAttributeList.Remove(t);
+                        var processAttribute = entity.ProcessAttributeList[i];
+                        if (processAttribute.Action == ListAction.Insert)
+                            processAttribute.Action = ListAction.None;
+                        else if (processAttribute.Action == ListAction.Delete)
+                            entity.ProcessAttributeList.Remove(processAttribute);
                     }
                 }
 
@@ -299,11 +297,11 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
                     // second loop: Update Action to None for new and remove deleted items from the list since physically deleted
                     for (int i = entity.ProcessQualityAttributeList.Count - 1; i >= 0; i--) // Loop backwards so items can be removed
                     {
-                        var t = entity.ProcessQualityAttributeList[i];
-                        if (t.Action == ListAction.Insert)
-                            t.Action = ListAction.None;
-                        else if (t.Action == ListAction.Delete)
-                            entity.ProcessQualityAttributeList.Remove(t);
+                        var qualityAttribute = entity.ProcessQualityAttributeList[i];
+                        if (qualityAttribute.Action == ListAction.Insert)
+                            qualityAttribute.Action = ListAction.None;
+                        else if (qualityAttribute.Action == ListAction.Delete)
+                            entity.ProcessQualityAttributeList.Remove(qualityAttribute);
                     }
                 }
                 // Complete marks the scope for commit. The commit itself happens when the using
@@ -373,13 +371,13 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
                     // second loop: Update Action to None for new and remove deleted items from the list since physically deleted
                     for (int i = entity.ProcessAttributeList.Count - 1; i >= 0; i--) // Loop backwards so items can be removed
                     {
-                        var t = entity.ProcessAttributeList[i]; 
+                        var processAttribute = entity.ProcessAttributeList[i]; 
                         // Only Insert items are reset to None. Update items keep their flag
                         // after the save.
-                        if (t.Action == ListAction.Insert)
-                            t.Action = ListAction.None;
-                        else if (t.Action == ListAction.Delete)
-                            entity.ProcessAttributeList.Remove(t);
+                        if (processAttribute.Action == ListAction.Insert)
+                            processAttribute.Action = ListAction.None;
+                        else if (processAttribute.Action == ListAction.Delete)
+                            entity.ProcessAttributeList.Remove(processAttribute);
                     }
                 }
                 // A null or empty list skips both loops. Otherwise the same Insert/Update/Delete
@@ -422,11 +420,11 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
                     // second loop: Update Action to None for new and remove deleted items from the list since physically deleted
                     for (int i = entity.ProcessQualityAttributeList.Count - 1; i >= 0; i--) // Loop backwards so items can be removed
                     {
-                        var t = entity.ProcessQualityAttributeList[i];
-                        if (t.Action == ListAction.Insert)
-                            t.Action = ListAction.None;
-                        else if (t.Action == ListAction.Delete)
-                            entity.ProcessQualityAttributeList.Remove(t);
+                        var qualityAttribute = entity.ProcessQualityAttributeList[i];
+                        if (qualityAttribute.Action == ListAction.Insert)
+                            qualityAttribute.Action = ListAction.None;
+                        else if (qualityAttribute.Action == ListAction.Delete)
+                            entity.ProcessQualityAttributeList.Remove(qualityAttribute);
                     }
                 }
                 ts.Complete(); // Commit the transaction
