@@ -27,12 +27,12 @@ namespace BELTATRO.Module.Production.Services
             var salesLineProcessAttributesResult = new ObservableCollection<SalesLineProcessAttribute>();
             var woodPatterns = new List<WoodPattern>();
 
-            var dsSLPAttr = _salesLineProcessAttributeDAL.GetSalesLineProcessAttributesBySalesOrderID(salesOrder.SalesOrderID);
+            var dataSet = _salesLineProcessAttributeDAL.GetSalesLineProcessAttributesBySalesOrderID(salesOrder.SalesOrderID);
 
             // Patterns in table 1 must be loaded before table 0 so each attribute row can be
             // linked to its pattern.
-            var dtS = dsSLPAttr.Tables[1];
-            foreach (DataRow r in dtS.Rows)
+            var dataTable = dataSet.Tables[1];
+            foreach (DataRow r in dataTable.Rows)
             {
                 woodPatterns.Add(new WoodPattern()
                 {
@@ -42,8 +42,8 @@ namespace BELTATRO.Module.Production.Services
                 });
             }
 
-            dtS = dsSLPAttr.Tables[0];
-            foreach (DataRow r in dtS.Rows)
+            dataTable = dataSet.Tables[0];
+            foreach (DataRow r in dataTable.Rows)
             {
                 salesLineProcessAttributesResult.Add(new SalesLineProcessAttribute()
                 {
@@ -64,10 +64,10 @@ namespace BELTATRO.Module.Production.Services
             var salesLineProcessAttributesResult = new SalesLineProcessAttribute();
             var woodPatterns = new List<WoodPattern>();
 
-            var dsSLPAttr = _salesLineProcessAttributeDAL.GetSalesLineProcessAttributesBySalesLineID(salesLine.SalesLineID);
+            var dataSet = _salesLineProcessAttributeDAL.GetSalesLineProcessAttributesBySalesLineID(salesLine.SalesLineID);
 
-            var dtS = dsSLPAttr.Tables[1];
-            foreach (DataRow r in dtS.Rows)
+            var dataTable = dataSet.Tables[1];
+            foreach (DataRow r in dataTable.Rows)
             {
                 woodPatterns.Add(new WoodPattern()
                 {
@@ -77,8 +77,8 @@ namespace BELTATRO.Module.Production.Services
                 });
             }
 
-            dtS = dsSLPAttr.Tables[0];
-            foreach (DataRow r in dtS.Rows)
+            dataTable = dataSet.Tables[0];
+            foreach (DataRow r in dataTable.Rows)
             {
                 salesLineProcessAttributesResult = new SalesLineProcessAttribute()
                 {
