@@ -79,8 +79,8 @@ namespace BELTATRO.Module.Production.ViewModels
         /// </summary>
         private bool Filter(object processAttribute)
         {
-            ManufacturingProcessAttribute ba = processAttribute as ManufacturingProcessAttribute;
-            if (ba.Action == ListAction.Delete) return false;
+            ManufacturingProcessAttribute attribute = processAttribute as ManufacturingProcessAttribute;
+            if (attribute.Action == ListAction.Delete) return false;
             return true;
         }
 
@@ -101,8 +101,8 @@ namespace BELTATRO.Module.Production.ViewModels
         /// </summary>
         private bool QAFilter(object processQualityAttribute)
         {
-            ManufacturingProcessQualityAttribute ba = processQualityAttribute as ManufacturingProcessQualityAttribute;
-            if (ba.Action == ListAction.Delete) return false;
+            ManufacturingProcessQualityAttribute qualityAttribute = processQualityAttribute as ManufacturingProcessQualityAttribute;
+            if (qualityAttribute.Action == ListAction.Delete) return false;
             return true;
         }
         #endregion
@@ -145,7 +145,6 @@ namespace BELTATRO.Module.Production.ViewModels
             _codeType = navigationContext.Parameters.GetValue<CodeType>("CodeType");
             int hashCode = navigationContext.Parameters.GetValue<int>("HashCode");
         
-            ManufacturingProcess entityI = null;
             int manufacturingProcessID = -1;
             switch (command)
             {
@@ -182,9 +181,7 @@ namespace BELTATRO.Module.Production.ViewModels
                     {
                         manufacturingProcessID = navigationContext.Parameters.GetValue<int>("ManufacturingProcessID");
 
-                        entityI = _entityService.GetManufacturingProcessByID(manufacturingProcessID);
-
-                        Entity = entityI;
+                        Entity = _entityService.GetManufacturingProcessByID(manufacturingProcessID);
                         ProcessAttributeCollection = new CollectionViewSource
                         {
                             Source = Entity.ProcessAttributeList
@@ -224,7 +221,6 @@ namespace BELTATRO.Module.Production.ViewModels
                         {
                             _entity.ManufacturingProcessID = manufacturingProcessIDAdded;
 
-                            entityI = _entity;
                             ProcessAttributeCollection = new CollectionViewSource
                             {
                                 Source = Entity.ProcessAttributeList
