@@ -27,15 +27,15 @@ namespace BELTATRO.Module.Production.ViewModels
                 GetEntitiesByName();
             }
 
-            foreach (ManufacturingProcess Entity in _entityList)
+            foreach (ManufacturingProcess process in _entityList)
             {
                 if (_filterList != null)
                 {
                     // Processes already chosen by the caller get Action -1, a value outside the
                     // named ListAction members, which the view uses to grey them out. A mark set
                     // on an earlier open is cleared when the process is no longer in the filter.
-                    if (_filterList.Any(f => f.ManufacturingProcessID == Entity.ManufacturingProcessID)) Entity.Action = (ListAction)(-1);
-                    else if (Entity.Action == (ListAction)(-1)) Entity.Action = ListAction.None;
+                    if (_filterList.Any(f => f.ManufacturingProcessID == process.ManufacturingProcessID)) process.Action = (ListAction)(-1);
+                    else if (process.Action == (ListAction)(-1)) process.Action = ListAction.None;
                 }
             }
         }
@@ -55,8 +55,7 @@ namespace BELTATRO.Module.Production.ViewModels
             if (parameter?.ToLower() == "true")
             {
                 btnResult = ButtonResult.OK;
-                List<ManufacturingProcess> EntityList = _entityList.ToList();
-                returnEntityList = EntityList.Where(p => p.IsSelected == true).ToList();
+                returnEntityList = _entityList.Where(p => p.IsSelected == true).ToList();
                 // Selection flags are cleared so the reused entity list opens unselected next
                 // time.
                 returnEntityList.ForEach(s => s.IsSelected = false);        //selection 상태 해제
