@@ -235,8 +235,7 @@ namespace BELTATRO.Module.Production.ViewModels
                     SelectedEntity = _entityList[0];
                 else
                 {
-                    var find = _entityList.Where(x => x.ManufacturingProcessID == _updatedID).FirstOrDefault<ManufacturingProcess>();
-                    SelectedEntity = find;
+                    SelectedEntity = _entityList.Where(x => x.ManufacturingProcessID == _updatedID).FirstOrDefault<ManufacturingProcess>();
                     _updatedID = 0;
                 }
         }
