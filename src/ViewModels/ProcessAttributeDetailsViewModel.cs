@@ -85,10 +85,10 @@ namespace BELTATRO.Module.Production.ViewModels
         {
             if(!_entity.CodeTranslationList.Any(mt => mt.IsSelected))
             {
-                IDialogParameters confirmationParameters = new DialogParameters();
+                IDialogParameters informationParameters = new DialogParameters();
                 string message = (string)Application.Current.Resources["Information.NotSelected"];
-                confirmationParameters.Add("Message", message);
-                _dialogService.ShowDialog("InformationDialog", confirmationParameters, r =>
+                informationParameters.Add("Message", message);
+                _dialogService.ShowDialog("InformationDialog", informationParameters, r =>
                 {
                 }, "InformDialogWindow");
             }
@@ -131,10 +131,10 @@ namespace BELTATRO.Module.Production.ViewModels
             // ConfirmNavigationRequest does not treat them as pending edits.
             _entity.Action = ListAction.None;
             _entity.IsInitialized = true;
-            foreach (CodeTranslation list in _entity.CodeTranslationList.ToList())
+            foreach (CodeTranslation translation in _entity.CodeTranslationList.ToList())
             {
-                list.Action = ListAction.None;
-                list.IsInitialized = true;
+                translation.Action = ListAction.None;
+                translation.IsInitialized = true;
             }
         }
 
@@ -148,8 +148,7 @@ namespace BELTATRO.Module.Production.ViewModels
             CodeType codeType = navigationContext.Parameters.GetValue<CodeType>("CodeType");
             CodeType subCodeType = navigationContext.Parameters.GetValue<CodeType>("SubCodeType");
 
-            Code code = null;
-            int updatedID = -1;
+            int codeID = -1;
             IsNew = false;
 
             switch (command)
@@ -178,9 +177,8 @@ namespace BELTATRO.Module.Production.ViewModels
                         Nothing = true;
                     else
                     {
-                        updatedID = navigationContext.Parameters.GetValue<int>("CodeID");
-                        code = _entityService.GetCodeByID(updatedID);
-                        Entity = code;
+                        codeID = navigationContext.Parameters.GetValue<int>("CodeID");
+                        Entity = _entityService.GetCodeByID(codeID);
 
                         // The code types from the parameters replace the ones on the loaded code.
                         _entity.CodeType = codeType;
@@ -212,7 +210,6 @@ namespace BELTATRO.Module.Production.ViewModels
                         if (id != 0)
                         {
                             _entity.CodeID = id;
-                            code = _entity;
                             IsReadOnly = true;
                             IsChanged = false;
                             // Listeners get "NEW" here and "Update" below. The two differ in case,
