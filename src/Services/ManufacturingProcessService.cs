@@ -234,24 +234,24 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
                 // A null or empty list skips both loops.
                 if (entity.ProcessAttributeList != null && entity.ProcessAttributeList.Count > 0)
                 {
-                    foreach (ManufacturingProcessAttribute t in entity.ProcessAttributeList) // Repeat the loop for each process attribute
+                    foreach (ManufacturingProcessAttribute processAttribute in entity.ProcessAttributeList) // Repeat the loop for each process attribute
                     {
-                        if (t.Action == ListAction.Insert)
+                        if (processAttribute.Action == ListAction.Insert)
                         {
                             var resultingManufacturingProcessAttributeID = _manufacturingProcessDAL.InsertManufacturingProcessAttribute(
                                 entity.ManufacturingProcessID,
-                                t.ExtraAttribute.ExtraAttributeID,
-                                t.SortOrder,
+                                processAttribute.ExtraAttribute.ExtraAttributeID,
+                                processAttribute.SortOrder,
                                 loginUser.AppUserID
                             );
                             // When the DAL returns 0, the item keeps the ID it already had.
                             if (resultingManufacturingProcessAttributeID != 0)
-                                t.ManufacturingProcessAttributeID = resultingManufacturingProcessAttributeID;
+                                processAttribute.ManufacturingProcessAttributeID = resultingManufacturingProcessAttributeID;
                         }
-                        else if (t.Action == ListAction.Delete)
+                        else if (processAttribute.Action == ListAction.Delete)
                         {
                             _manufacturingProcessDAL.DeleteManufacturingProcessAttribute(
-                                t.ManufacturingProcessAttributeID,
+                                processAttribute.ManufacturingProcessAttributeID,
                                 loginUser.AppUserID
                             );
                         }
@@ -273,23 +273,23 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
                 // but are written with their own DAL calls.
                 if (entity.ProcessQualityAttributeList != null && entity.ProcessQualityAttributeList.Count > 0)
                 {
-                    foreach (ManufacturingProcessQualityAttribute t in entity.ProcessQualityAttributeList) // Repeat the loop for each process quality attribute
+                    foreach (ManufacturingProcessQualityAttribute qualityAttribute in entity.ProcessQualityAttributeList) // Repeat the loop for each process quality attribute
                     {
-                        if (t.Action == ListAction.Insert)
+                        if (qualityAttribute.Action == ListAction.Insert)
                         {
                             var resultingManufacturingProcessQualityAttributeID = _manufacturingProcessDAL.InsertManufacturingProcessQualityAttribute(
                                 entity.ManufacturingProcessID,
-                                t.ExtraAttribute.ExtraAttributeID,
-                                t.SortOrder,
+                                qualityAttribute.ExtraAttribute.ExtraAttributeID,
+                                qualityAttribute.SortOrder,
                                 loginUser.AppUserID
                             );
                             if (resultingManufacturingProcessQualityAttributeID != 0)
-                                t.ManufacturingProcessQualityAttributeID = resultingManufacturingProcessQualityAttributeID;
+                                qualityAttribute.ManufacturingProcessQualityAttributeID = resultingManufacturingProcessQualityAttributeID;
                         }
-                        else if (t.Action == ListAction.Delete)
+                        else if (qualityAttribute.Action == ListAction.Delete)
                         {
                             _manufacturingProcessDAL.DeleteManufacturingProcessQualityAttribute(
-                                t.ManufacturingProcessQualityAttributeID,
+                                qualityAttribute.ManufacturingProcessQualityAttributeID,
                                 loginUser.AppUserID
                             );
                         }
@@ -334,36 +334,36 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
                     );
                 if (entity.ProcessAttributeList != null && entity.ProcessAttributeList.Count > 0)
                 {
-                    foreach (ManufacturingProcessAttribute t in entity.ProcessAttributeList) // Repeat the loop for each process attribute
+                    foreach (ManufacturingProcessAttribute processAttribute in entity.ProcessAttributeList) // Repeat the loop for each process attribute
                     {
-                        if (t.Action == ListAction.Insert)
+                        if (processAttribute.Action == ListAction.Insert)
                         {
                             var resultingManufacturingProcessAttributeID = _manufacturingProcessDAL.InsertManufacturingProcessAttribute(
                                 entity.ManufacturingProcessID,
-                                t.ExtraAttribute.ExtraAttributeID,
-                                t.SortOrder,
+                                processAttribute.ExtraAttribute.ExtraAttributeID,
+                                processAttribute.SortOrder,
                                 loginUser.AppUserID
                             );
                             if (resultingManufacturingProcessAttributeID != 0)
-                                t.ManufacturingProcessAttributeID = resultingManufacturingProcessAttributeID;
+                                processAttribute.ManufacturingProcessAttributeID = resultingManufacturingProcessAttributeID;
                         }
-                        else if (t.Action == ListAction.Update)
+                        else if (processAttribute.Action == ListAction.Update)
                         {
                             // The parent ID and the extra attribute are written again along with
                             // the sort order. Moving an item to another attribute therefore goes
                             // through this path.
                             _manufacturingProcessDAL.UpdateManufacturingProcessAttribute(
-                                t.ManufacturingProcessAttributeID,
+                                processAttribute.ManufacturingProcessAttributeID,
                                 entity.ManufacturingProcessID,
-                                t.ExtraAttribute.ExtraAttributeID,
-                                t.SortOrder,
+                                processAttribute.ExtraAttribute.ExtraAttributeID,
+                                processAttribute.SortOrder,
                                 loginUser.AppUserID
                             );
                         }
-                        else if (t.Action == ListAction.Delete)
+                        else if (processAttribute.Action == ListAction.Delete)
                         {
                             _manufacturingProcessDAL.DeleteManufacturingProcessAttribute(
-                                t.ManufacturingProcessAttributeID,
+                                processAttribute.ManufacturingProcessAttributeID,
                                 loginUser.AppUserID
                             );
                         }
@@ -384,35 +384,35 @@ ExtraAttributeValueTypeCodes extraAttributeValueTypeCodes,
                 // handling applies.
                 if (entity.ProcessQualityAttributeList != null && entity.ProcessQualityAttributeList.Count > 0)
                 {
-                    foreach (ManufacturingProcessQualityAttribute t in entity.ProcessQualityAttributeList) // Repeat the loop for each process quality attribute
+                    foreach (ManufacturingProcessQualityAttribute qualityAttribute in entity.ProcessQualityAttributeList) // Repeat the loop for each process quality attribute
                     {
-                        if (t.Action == ListAction.Insert)
+                        if (qualityAttribute.Action == ListAction.Insert)
                         {
                             var resultingManufacturingProcessQualityAttributeID = _manufacturingProcessDAL.InsertManufacturingProcessQualityAttribute(
                                 entity.ManufacturingProcessID,
-                                t.ExtraAttribute.ExtraAttributeID,
-                                t.SortOrder,
+                                qualityAttribute.ExtraAttribute.ExtraAttributeID,
+                                qualityAttribute.SortOrder,
                                 loginUser.AppUserID
                             );
                             if (resultingManufacturingProcessQualityAttributeID != 0)
-                                t.ManufacturingProcessQualityAttributeID = resultingManufacturingProcessQualityAttributeID;
+                                qualityAttribute.ManufacturingProcessQualityAttributeID = resultingManufacturingProcessQualityAttributeID;
                         }
-                        else if (t.Action == ListAction.Update)
+                        else if (qualityAttribute.Action == ListAction.Update)
                         {
                             // The parent ID, the extra attribute and the sort order are all
                             // written along with the row ID.
                             _manufacturingProcessDAL.UpdateManufacturingProcessQualityAttribute(
-                                t.ManufacturingProcessQualityAttributeID,
+                                qualityAttribute.ManufacturingProcessQualityAttributeID,
                                 entity.ManufacturingProcessID,
-                                t.ExtraAttribute.ExtraAttributeID,
-                                t.SortOrder,
+                                qualityAttribute.ExtraAttribute.ExtraAttributeID,
+                                qualityAttribute.SortOrder,
                                 loginUser.AppUserID
                             );
                         }
-                        else if (t.Action == ListAction.Delete)
+                        else if (qualityAttribute.Action == ListAction.Delete)
                         {
                             _manufacturingProcessDAL.DeleteManufacturingProcessQualityAttribute(
-                                t.ManufacturingProcessQualityAttributeID,
+                                qualityAttribute.ManufacturingProcessQualityAttributeID,
                                 loginUser.AppUserID
                             );
                         }
