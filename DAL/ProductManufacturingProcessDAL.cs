@@ -125,7 +125,7 @@ namespace BELTATRO.DAL
                 "valueID", processAttributeValueID, "textValue", processAttributeTextValue, "appUserID", appUserID);
         }
 
-        public void DeleteProductanufacturingProcessAttribute(int productManufacturingProcessAttributeID, int appUserID)
+        public void DeleteProductManufacturingProcessAttribute(int productManufacturingProcessAttributeID, int appUserID)
         {
             ExecuteNonQuery("DELETE FROM product_manufacturing_process_attribute WHERE product_manufacturing_process_attribute_id = @id",
                 "id", productManufacturingProcessAttributeID);

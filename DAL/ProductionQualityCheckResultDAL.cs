@@ -122,11 +122,11 @@ namespace BELTATRO.DAL
         }
 
         /// <summary>The latest result of the order for the check type with that code name first.</summary>
-        public DataTable GetProductionQualityCheckResultPassedQtyByProductionOrderID(int productionID, string qualityCheckType)
+        public DataTable GetProductionQualityCheckResultPassedQtyByProductionOrderID(int productionOrderID, string qualityCheckType)
         {
             return GetDataTable("SELECT r.passed_qty " + OfOrder + @"
                 ORDER BY r.quality_check_date DESC, r.production_quality_check_result_id DESC",
-                "productionOrderID", productionID, "qualityCheckType", qualityCheckType);
+                "productionOrderID", productionOrderID, "qualityCheckType", qualityCheckType);
         }
     }
 }

@@ -164,13 +164,13 @@ namespace BELTATRO.Module.Production.Tests
             TestDatabase.NewProduct(prefix + "c");
             uint total = 0, filtered = 0;
 
-            var page = service.GetEntitesBySearchText(2, 2, prefix, null, ref total, ref filtered);
+            var page = service.GetEntitiesBySearchText(2, 2, prefix, null, ref total, ref filtered);
 
             Assert.Equal(new[] { prefix + "c" }, page.Select(p => p.ProductNumber));
             Assert.Equal(3u, filtered);
             Assert.True(total >= filtered);
 
-            var raw = service.GetEntitesBySearchText(1, 10, prefix, "RawMaterials", ref total, ref filtered);
+            var raw = service.GetEntitiesBySearchText(1, 10, prefix, "RawMaterials", ref total, ref filtered);
 
             Assert.Equal("RawMaterials", raw.Single().ProductType2.CodeName);
             Assert.Equal(1u, filtered);

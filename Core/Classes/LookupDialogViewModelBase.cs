@@ -4,7 +4,7 @@ namespace BELTATRO.Core.Classes
 {
     /// <summary>
     /// Paged, searchable lookup dialog. The view's pager calls the subclass's GetRecordsBy, which
-    /// stores the page and size and runs GetEntitesBySearchText; a search text change reaches the
+    /// stores the page and size and runs GetEntitiesBySearchText; a search text change reaches the
     /// pager through the view (PaggingControl.FilteredRoutedEvent).
     /// </summary>
     public abstract class LookupDialogViewModelBase<TEntity, TService> : DataGridDialogViewModelBase<TEntity, TService>
@@ -36,7 +36,7 @@ namespace BELTATRO.Core.Classes
             return _numberOfFilteredRows;
         }
 
-        protected virtual void GetEntitesBySearchText()
+        protected virtual void GetEntitiesBySearchText()
         {
         }
 

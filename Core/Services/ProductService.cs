@@ -40,7 +40,7 @@ namespace BELTATRO.Core.Services
         }
 
         /// <summary>One page of the products whose number or name contains searchText, only of the ProductType2 code named productType2Code when given.</summary>
-        public ObservableCollection<Product> GetEntitesBySearchText(uint pageNumber, uint pageRowCount, string searchText, string productType2Code,
+        public ObservableCollection<Product> GetEntitiesBySearchText(uint pageNumber, uint pageRowCount, string searchText, string productType2Code,
             ref uint numberOfTotalRows, ref uint numberOfFilteredRows)
         {
             DataSet ds = _productDAL.GetProductsBySearchText(pageNumber, pageRowCount, searchText, productType2Code);

@@ -25,11 +25,11 @@ namespace BELTATRO.Core.ViewModels
             X = parameters.GetValue<double>("X");
             Y = parameters.GetValue<double>("Y");
             SearchText = parameters.GetValue<string>("SearchText") ?? "";
-            GetEntitesBySearchText();
+            GetEntitiesBySearchText();
         }
 
         /// <summary>Runs on the view's search box when its text changes.</summary>
-        protected override void GetEntitesBySearchText()
+        protected override void GetEntitiesBySearchText()
         {
             EntityList = _service.GetCustomersBySearchText(_searchText);
             NumberOfRows = "(" + _entityList.Count + ")";

@@ -36,9 +36,9 @@ namespace BELTATRO.Core.ViewModels
             _productType2Code = parameters.GetValue<string>("ProductType2Code");
         }
 
-        protected override void GetEntitesBySearchText()
+        protected override void GetEntitiesBySearchText()
         {
-            EntityList = _service.GetEntitesBySearchText(_pageNumber, _pageRowCount, _searchText, _productType2Code, ref _numberOfTotalRows, ref _numberOfFilteredRows);
+            EntityList = _service.GetEntitiesBySearchText(_pageNumber, _pageRowCount, _searchText, _productType2Code, ref _numberOfTotalRows, ref _numberOfFilteredRows);
             NumberOfRows = "(" + _numberOfFilteredRows + ")";
         }
 
@@ -46,7 +46,7 @@ namespace BELTATRO.Core.ViewModels
         {
             _pageNumber = pageNumber;
             _pageRowCount = numberOfRecords;
-            GetEntitesBySearchText();
+            GetEntitiesBySearchText();
             return _entityList.ToList<object>();
         }
 

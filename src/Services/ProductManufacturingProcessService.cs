@@ -268,7 +268,7 @@ namespace BELTATRO.Module.Production.Services
                         }
                         else if (productManufacturingProcessAttribute.Action == ListAction.Delete)
                         {
-                            _productManufacturingProcessDAL.DeleteProductanufacturingProcessAttribute(productManufacturingProcessAttribute.ProductManufacturingProcessAttributeID, loginUser.AppUserID);
+                            _productManufacturingProcessDAL.DeleteProductManufacturingProcessAttribute(productManufacturingProcessAttribute.ProductManufacturingProcessAttributeID, loginUser.AppUserID);
                         }
                     }
 

@@ -351,10 +351,10 @@ namespace BELTATRO.Module.Production.Services
         /// <summary>
         /// Only the first row is read. No row, or a null passed_qty, returns 0.
         /// </summary>
-        public double GetProductionQualityCheckResultPassedQtyByProductionOrderID(int productionID, string qualityCheckType)
+        public double GetProductionQualityCheckResultPassedQtyByProductionOrderID(int productionOrderID, string qualityCheckType)
         {
 
-            DataTable resultTable = _productionQualityCheckResultDAL.GetProductionQualityCheckResultPassedQtyByProductionOrderID(productionID, qualityCheckType);
+            DataTable resultTable = _productionQualityCheckResultDAL.GetProductionQualityCheckResultPassedQtyByProductionOrderID(productionOrderID, qualityCheckType);
             if (resultTable.Rows.Count > 0)
             {
 

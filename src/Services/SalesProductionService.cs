@@ -645,7 +645,7 @@ namespace BELTATRO.Module.Production.Services
                     ScaleDownRate = getDouble(dr["scale_down_rate"]),
                     PrintWidth = getDouble(dr["print_width"]),
                     SpaceVertical = getDouble(dr["space_vertical"]),
-                    SpaceHorizental = getDouble(dr["space_horizontal"]),
+                    SpaceHorizontal = getDouble(dr["space_horizontal"]),
                     RollType = _rollTypeCodes.ListOfCodes.ToList<Code>().Find(
                         delegate (Code c)
                         {
@@ -964,7 +964,7 @@ namespace BELTATRO.Module.Production.Services
                                             salesProduction.ProductionProcessAttribute.CylinderSize3,
                                             salesProduction.ProductionProcessAttribute.ScaleDownRate,
                                             salesProduction.ProductionProcessAttribute.SpaceVertical,
-                                            salesProduction.ProductionProcessAttribute.SpaceHorizental,
+                                            salesProduction.ProductionProcessAttribute.SpaceHorizontal,
                                             salesProduction.ProductionProcessAttribute.RollType?.CodeID,
                                             salesProduction.ProductionProcessAttribute.CuttingType?.CodeID,
                                             salesProduction.ProductionProcessAttribute.PrintWidth,
@@ -988,7 +988,7 @@ namespace BELTATRO.Module.Production.Services
                         productProcessAttribute.CylinderSize3 == salesProduction.ProductionProcessAttribute.CylinderSize3 &&
                         productProcessAttribute.ScaleDownRate == salesProduction.ProductionProcessAttribute.ScaleDownRate &&
                         productProcessAttribute.SpaceVertical == salesProduction.ProductionProcessAttribute.SpaceVertical &&
-                        productProcessAttribute.SpaceHorizental == salesProduction.ProductionProcessAttribute.SpaceHorizental &&
+                        productProcessAttribute.SpaceHorizontal == salesProduction.ProductionProcessAttribute.SpaceHorizontal &&
                         productProcessAttribute.RollType?.CodeID == salesProduction.ProductionProcessAttribute.RollType?.CodeID &&
                         productProcessAttribute.CuttingType?.CodeID == salesProduction.ProductionProcessAttribute.CuttingType?.CodeID &&
                         productProcessAttribute.PrintWidth == salesProduction.ProductionProcessAttribute.PrintWidth &&
@@ -1013,7 +1013,7 @@ namespace BELTATRO.Module.Production.Services
                                             salesProduction.ProductionProcessAttribute.CylinderSize3,
                                             salesProduction.ProductionProcessAttribute.ScaleDownRate,
                                             salesProduction.ProductionProcessAttribute.SpaceVertical,
-                                            salesProduction.ProductionProcessAttribute.SpaceHorizental,
+                                            salesProduction.ProductionProcessAttribute.SpaceHorizontal,
                                             salesProduction.ProductionProcessAttribute.RollType?.CodeID,
                                             salesProduction.ProductionProcessAttribute.CuttingType?.CodeID,
                                             salesProduction.ProductionProcessAttribute.PrintWidth,
@@ -1036,7 +1036,7 @@ namespace BELTATRO.Module.Production.Services
                                             salesProduction.ProductionProcessAttribute.CylinderSize3,
                                             salesProduction.ProductionProcessAttribute.ScaleDownRate,
                                             salesProduction.ProductionProcessAttribute.SpaceVertical,
-                                            salesProduction.ProductionProcessAttribute.SpaceHorizental,
+                                            salesProduction.ProductionProcessAttribute.SpaceHorizontal,
                                             salesProduction.ProductionProcessAttribute.RollType?.CodeID,
                                             salesProduction.ProductionProcessAttribute.CuttingType?.CodeID,
                                             salesProduction.ProductionProcessAttribute.PrintWidth,
@@ -1182,7 +1182,7 @@ namespace BELTATRO.Module.Production.Services
                                         salesProduction.ProductionProcessAttribute.CylinderSize3,
                                         salesProduction.ProductionProcessAttribute.ScaleDownRate,
                                         salesProduction.ProductionProcessAttribute.SpaceVertical,
-                                        salesProduction.ProductionProcessAttribute.SpaceHorizental,
+                                        salesProduction.ProductionProcessAttribute.SpaceHorizontal,
                                         salesProduction.ProductionProcessAttribute.RollType?.CodeID,
                                         salesProduction.ProductionProcessAttribute.CuttingType?.CodeID,
                                         salesProduction.ProductionProcessAttribute.PrintWidth,
@@ -1207,7 +1207,7 @@ namespace BELTATRO.Module.Production.Services
                                         salesProduction.ProductionProcessAttribute.CylinderSize3,
                                         salesProduction.ProductionProcessAttribute.ScaleDownRate,
                                         salesProduction.ProductionProcessAttribute.SpaceVertical,
-                                        salesProduction.ProductionProcessAttribute.SpaceHorizental,
+                                        salesProduction.ProductionProcessAttribute.SpaceHorizontal,
                                         salesProduction.ProductionProcessAttribute.RollType?.CodeID,
                                         salesProduction.ProductionProcessAttribute.CuttingType?.CodeID,
                                         salesProduction.ProductionProcessAttribute.PrintWidth,
@@ -1354,7 +1354,7 @@ namespace BELTATRO.Module.Production.Services
                         CylinderSize3 = salesProduction.ProductionProcessAttribute.CylinderSize3,
                         ScaleDownRate = salesProduction.ProductionProcessAttribute.ScaleDownRate,
                         SpaceVertical = salesProduction.ProductionProcessAttribute.SpaceVertical,
-                        SpaceHorizental = salesProduction.ProductionProcessAttribute.SpaceHorizental,
+                        SpaceHorizontal = salesProduction.ProductionProcessAttribute.SpaceHorizontal,
                         RollType = salesProduction.ProductionProcessAttribute.RollType,
                         CuttingType = salesProduction.ProductionProcessAttribute.CuttingType,
                         PrintWidth = salesProduction.ProductionProcessAttribute.PrintWidth,
@@ -1660,7 +1660,7 @@ namespace BELTATRO.Module.Production.Services
                     ScaleDownRate = getDouble(dr["scale_down_rate"]),
                     PrintWidth = getDouble(dr["print_width"]),
                     SpaceVertical = getDouble(dr["space_vertical"]),
-                    SpaceHorizental = getDouble(dr["space_horizontal"]),
+                    SpaceHorizontal = getDouble(dr["space_horizontal"]),
                     RollType = _rollTypeCodes.ListOfCodes.ToList<Code>().Find(
                         delegate (Code c)
                         {

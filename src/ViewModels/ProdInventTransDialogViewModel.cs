@@ -29,7 +29,7 @@ namespace BELTATRO.Module.Production.ViewModels
             _consumptions = _service.GetProductionBOMConsumptionByProductID(product?.ProductID ?? 0).ToList();
         }
 
-        protected override void GetEntitesBySearchText()
+        protected override void GetEntitiesBySearchText()
         {
             List<ProductionBOMConsumption> found = _consumptions.Where(c => c.Product.ProductID.ToString().Contains(_searchText)).ToList();
             _numberOfTotalRows = (uint)_consumptions.Count;
@@ -42,7 +42,7 @@ namespace BELTATRO.Module.Production.ViewModels
         {
             _pageNumber = pageNumber;
             _pageRowCount = numberOfRecords;
-            GetEntitesBySearchText();
+            GetEntitiesBySearchText();
             return EntityList.ToList<object>();
         }
     }

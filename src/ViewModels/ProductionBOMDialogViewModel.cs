@@ -75,7 +75,7 @@ namespace BELTATRO.Module.Production.ViewModels
             // dialog loads again.
             if (_entityList.Count == 0)
             {
-                GetEntitesBySearchText();
+                GetEntitiesBySearchText();
             }
         }
         public void OnAdd()
@@ -148,9 +148,9 @@ namespace BELTATRO.Module.Production.ViewModels
         #region Open GUI Methods - Overriding
 
 
-        protected sealed override void GetEntitesBySearchText()
+        protected sealed override void GetEntitiesBySearchText()
         {
-            EntityList          = new ObservableCollection<Product>(_service.GetEntitesBySearchText(_pageNumber, _pageRowCount, _searchText, null, ref _numberOfTotalRows, ref _numberOfFilteredRows));
+            EntityList          = new ObservableCollection<Product>(_service.GetEntitiesBySearchText(_pageNumber, _pageRowCount, _searchText, null, ref _numberOfTotalRows, ref _numberOfFilteredRows));
             // Shows the total row count, not the filtered count.
             NumberOfRows    = "(" + _numberOfTotalRows.ToString() + ")";
             // Each page load builds new Product instances, so the flag is reapplied by matching
@@ -194,7 +194,7 @@ namespace BELTATRO.Module.Production.ViewModels
             _pageNumber = pageNumber;
             _pageRowCount = numberOfRecords;
 
-            GetEntitesBySearchText();
+            GetEntitiesBySearchText();
 
             return EntityList.ToList<object>();
         }

@@ -23,7 +23,7 @@ namespace BELTATRO.Module.Production.ViewModels
         IDialogService _dialogService;
         ILoginUser _loginUser;
         IQualityCheckListService _qualityCheckListService;
-        QualityCheckTypeCodes _qualtyCheckTypeCodes;
+        QualityCheckTypeCodes _qualityCheckTypeCodes;
         QualityResultTypeCodes _qualityResultTypeCodes;
         QualityResultCodes _qualityResultCodes;
         ObservableCollection<QualityValue> qualityValues;
@@ -112,7 +112,7 @@ namespace BELTATRO.Module.Production.ViewModels
 
         public ProductionNonConformityDialogViewModel(IProductionQualityCheckResultService qualityCheckResultService, 
             IDialogService dialogService, ILoginUser loginUser, 
-            QualityCheckTypeCodes qualtyCheckTypeCodes, IQualityCheckListService qualityCheckListService, 
+            QualityCheckTypeCodes qualityCheckTypeCodes, IQualityCheckListService qualityCheckListService, 
             QualityResultTypeCodes qualityResultTypeCodes, QualityResultCodes qualityResultCodes)
             : base(qualityCheckResultService)
         {
@@ -130,7 +130,7 @@ namespace BELTATRO.Module.Production.ViewModels
             DeleteQualityCheckResultCommand = new DelegateCommand(OnDeleteQualityCheckResultDetails);
             SelectionChangedCommand = new DelegateCommand(OnSelectionChangedQualityCheckResult);
            
-            _qualtyCheckTypeCodes = qualtyCheckTypeCodes;
+            _qualityCheckTypeCodes = qualityCheckTypeCodes;
             _qualityResultTypeCodes = qualityResultTypeCodes;
             _qualityResultCodes = qualityResultCodes;
 
@@ -554,7 +554,7 @@ namespace BELTATRO.Module.Production.ViewModels
             _qualityCheckTypeName = parameters.GetValue<string>("QualityCheckType");
             // The type is matched by CodeName. Find returns null when no code has that name, and
             // the same name is passed to the service when loading results.
-            QualityCheckType = _qualtyCheckTypeCodes.ListOfCodes.ToList().Find(c => c.CodeName.Equals(_qualityCheckTypeName));
+            QualityCheckType = _qualityCheckTypeCodes.ListOfCodes.ToList().Find(c => c.CodeName.Equals(_qualityCheckTypeName));
         }
     }
 

@@ -23,7 +23,7 @@ namespace BELTATRO.Module.Production.ViewModels
         private IDialogService _dialogService;
         private ILoginUser _loginUser;
         private IQualityCheckListService _qualityCheckListService;
-        private QualityCheckTypeCodes _qualtyCheckTypeCodes;
+        private QualityCheckTypeCodes _qualityCheckTypeCodes;
         private QualityResultTypeCodes _qualityResultTypeCodes;
         private QualityResultCodes _qualityResultCodes;
         private ObservableCollection<QualityValue> qualityValues;
@@ -38,7 +38,7 @@ namespace BELTATRO.Module.Production.ViewModels
         private ICollectionView _productionQualityCheckResultDetailsCollection;
 
         public ProductionQualityCheckResultDialogViewModel(IProductionQualityCheckResultService qualityCheckResultService, IDialogService dialogService, ILoginUser loginUser, 
-                                                           QualityCheckTypeCodes qualtyCheckTypeCodes, IQualityCheckListService qualityCheckListService, 
+                                                           QualityCheckTypeCodes qualityCheckTypeCodes, IQualityCheckListService qualityCheckListService, 
                                                            QualityResultTypeCodes qualityResultTypeCodes, QualityResultCodes qualityResultCodes) : base(qualityCheckResultService)
         {
             _dialogService = dialogService;
@@ -57,7 +57,7 @@ namespace BELTATRO.Module.Production.ViewModels
             SelectionChangedCommand = new DelegateCommand(OnSelectionChangedQualityCheckResult);
             #endregion
 
-            _qualtyCheckTypeCodes = qualtyCheckTypeCodes;
+            _qualityCheckTypeCodes = qualityCheckTypeCodes;
             _qualityResultTypeCodes = qualityResultTypeCodes;
             _qualityResultCodes = qualityResultCodes;
 
@@ -626,7 +626,7 @@ namespace BELTATRO.Module.Production.ViewModels
             _qualityCheckList = parameters.GetValue<QualityCheckList>("QualityCheckList");
             _qualityCheckTypeName = parameters.GetValue<string>("QualityCheckType");
             // Find returns null when no code has this name, leaving QualityCheckType null.
-            QualityCheckType = _qualtyCheckTypeCodes.ListOfCodes.ToList()
+            QualityCheckType = _qualityCheckTypeCodes.ListOfCodes.ToList()
                 .Find(c => c.CodeName.Equals(_qualityCheckTypeName));
         }
         #endregion

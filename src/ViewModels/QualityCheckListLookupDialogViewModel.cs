@@ -35,7 +35,7 @@ namespace BELTATRO.Module.Production.ViewModels
             // result.
             if (_entityList.Count == 0)
             {
-                GetEntitesBySearchText();
+                GetEntitiesBySearchText();
             }
 
             // Marks rows whose ID is in the filter list with ListAction.Undefined so they show as
@@ -71,7 +71,7 @@ namespace BELTATRO.Module.Production.ViewModels
 
             RaiseRequestClose(new DialogResult(res, parameters));
         }
-        protected sealed override void GetEntitesBySearchText()
+        protected sealed override void GetEntitiesBySearchText()
         {
             // The service fills both row counts through ref; the header shows the total, not the
             // filtered count.
@@ -113,7 +113,7 @@ namespace BELTATRO.Module.Production.ViewModels
             _pageNumber = pageNumber;
             _pageRowCount = numberOfRecords;
 
-            GetEntitesBySearchText();
+            GetEntitiesBySearchText();
 
             // The new page's rows are marked against the filters as OnLoad marks the first page.
             foreach (var q in _entityList)

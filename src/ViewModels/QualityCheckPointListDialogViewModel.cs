@@ -34,7 +34,7 @@ namespace BELTATRO.Module.Production.ViewModels
             // Queries only on the first load so paging and search survive reopening.
             if (_entityList.Count == 0)
             {
-                GetEntitesBySearchText();
+                GetEntitiesBySearchText();
             }
 
             foreach (var q in _entityList)
@@ -45,7 +45,7 @@ namespace BELTATRO.Module.Production.ViewModels
             }
         }
 
-        protected sealed override void GetEntitesBySearchText()
+        protected sealed override void GetEntitiesBySearchText()
         {
             // Both counts come back through ref; the header shows the total row count.
             EntityList = new ObservableCollection<QualityCheckPoint>((_service.GetQualityCheckPointsBySearchText(_pageNumber, _pageRowCount, _searchText,
@@ -94,7 +94,7 @@ namespace BELTATRO.Module.Production.ViewModels
             _pageNumber = pageNumber;
             _pageRowCount = numberOfRecords;
 
-            GetEntitesBySearchText();
+            GetEntitiesBySearchText();
 
             // The new page's rows are marked against the filters as OnLoad marks the first page.
             foreach (var q in _entityList)

@@ -41,11 +41,11 @@ namespace BELTATRO.Module.Production.ViewModels
             // Reopening the dialog keeps the rows already loaded and does not query again.
             if (_entityList.Count == 0)
             {
-                GetEntitesBySearchText();
+                GetEntitiesBySearchText();
             }
         }
 
-        protected sealed override void GetEntitesBySearchText()
+        protected sealed override void GetEntitiesBySearchText()
         {
             // The service fills the total and filtered row counts through the ref arguments, so
             // they are valid only after this call.
@@ -86,7 +86,7 @@ namespace BELTATRO.Module.Production.ViewModels
             // searches use the same page.
             _pageNumber = pageNumber;
             _pageRowCount = numberOfRecords;
-            GetEntitesBySearchText();
+            GetEntitiesBySearchText();
             return this.EntityList.ToList<object>();
         }
 

@@ -22,7 +22,7 @@ namespace BELTATRO.Module.Production.Views
         /// Every update of the search text binding raises FilteredRoutedEvent on the pager, so it
         /// can refilter the listed transactions.
         /// </summary>
-        private void SeachText_Changed(object sender, DataTransferEventArgs e)
+        private void SearchText_Changed(object sender, DataTransferEventArgs e)
         {
             pageControl.RaiseEvent(new RoutedEventArgs(PaggingControl.FilteredRoutedEvent));
         }

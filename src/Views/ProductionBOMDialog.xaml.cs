@@ -56,7 +56,7 @@ namespace BELTATRO.Module.Production.Views
             this.window.Close();
         }
 
-        private void SeachText_Changed(object sender, DataTransferEventArgs e)
+        private void SearchText_Changed(object sender, DataTransferEventArgs e)
         {
             // Search text changes make the pager refilter the listed entries.
             pageControl.RaiseEvent(new RoutedEventArgs(PaggingControl.FilteredRoutedEvent));

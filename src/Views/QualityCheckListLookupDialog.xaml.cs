@@ -14,7 +14,7 @@ namespace BELTATRO.Module.Production.Views
         /// The XAML binds this by its current name, so a rename must change the markup too. Changed
         /// search text refreshes the page control.
         /// </summary>
-        private void SeachText_Changed(object sender, System.Windows.Data.DataTransferEventArgs e)
+        private void SearchText_Changed(object sender, System.Windows.Data.DataTransferEventArgs e)
         {
             this.pageControl.RaiseEvent(new RoutedEventArgs(BELTATRO.Core.Controls.PaggingControl.FilteredRoutedEvent));         
         }

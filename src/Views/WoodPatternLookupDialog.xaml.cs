@@ -47,7 +47,7 @@ namespace BELTATRO.Module.Production.Views
         /// <summary>
         /// Each search text update makes the pager re-apply its filter.
         /// </summary>
-        private void SeachText_Changed(object sender, System.Windows.Data.DataTransferEventArgs e)
+        private void SearchText_Changed(object sender, System.Windows.Data.DataTransferEventArgs e)
         {
             pageControl.RaiseEvent(new RoutedEventArgs(PaggingControl.FilteredRoutedEvent));
         }

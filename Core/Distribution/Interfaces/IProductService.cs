@@ -5,6 +5,6 @@ namespace BELTATRO.Core.Distribution.Interfaces
 {
     public interface IProductService
     {
-        ObservableCollection<Product> GetEntitesBySearchText(uint pageNumber, uint pageRowCount, string searchText, string productType2Code, ref uint numberOfTotalRows, ref uint numberOfFilteredRows);
+        ObservableCollection<Product> GetEntitiesBySearchText(uint pageNumber, uint pageRowCount, string searchText, string productType2Code, ref uint numberOfTotalRows, ref uint numberOfFilteredRows);
     }
 }

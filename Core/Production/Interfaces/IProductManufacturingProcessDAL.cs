@@ -27,7 +27,7 @@ namespace BELTATRO.Core.Production.Interfaces
             string processAttributeTextValue, int appUserID);
         void UpdateProductManufacturingProcessAttribute(int productManufacturingProcessAttributeID, int productManufacturingProcessID, int subCodeTypeID,
             int? processAttributeValueID, string processAttributeTextValue, int appUserID);
-        void DeleteProductanufacturingProcessAttribute(int productManufacturingProcessAttributeID, int appUserID);
+        void DeleteProductManufacturingProcessAttribute(int productManufacturingProcessAttributeID, int appUserID);
         int InsertProductionBOMConsumption(int productManufacturingProcessID, int bomTypeID, int productID, double qty, int appUserID);
         void UpdateProductionBOMConsumption(int productionBOMConsumptionID, int productManufacturingProcessID, int bomTypeID, int productID, double qty, int appUserID);
         void DeleteProductionBOMConsumption(int productionBOMConsumptionID, int appUserID);

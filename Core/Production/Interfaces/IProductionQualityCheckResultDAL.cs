@@ -20,6 +20,6 @@ namespace BELTATRO.Core.Production.Interfaces
         DataSet GetProductionQualityResultByDates(DateTime fromDate, DateTime toDate);
         DataSet GetProductionQualityResultDetailsByDates(DateTime fromDate, DateTime toDate);
         DataTable GetProductionQualityCheckResult(int productionOrderID, int qualityCheckTypeID);
-        DataTable GetProductionQualityCheckResultPassedQtyByProductionOrderID(int productionID, string qualityCheckType);
+        DataTable GetProductionQualityCheckResultPassedQtyByProductionOrderID(int productionOrderID, string qualityCheckType);
     }
 }

@@ -14,7 +14,7 @@ namespace BELTATRO.Core.Production.Models
         public double? ScaleDownRate { get; set; }
         public double? PrintWidth { get; set; }
         public double? SpaceVertical { get; set; }
-        public double? SpaceHorizental { get; set; }
+        public double? SpaceHorizontal { get; set; }
         public Code RollType { get; set; }
         public Code CuttingType { get; set; }
         public int? SheetPerSet { get; set; }
